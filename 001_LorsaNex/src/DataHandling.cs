@@ -289,7 +289,7 @@ namespace LorsaNex.Common {
         /// <param name="Sql"></param>
         /// <param name="Params"></param>
         /// <returns></returns>
-        static public IEnumerable<object> DynamicListFromSql(DbContext db, string Sql, Dictionary<string, object> Params) {
+        static public IEnumerable<object> DynamicListFromSql(this DbContext db, string Sql, Dictionary<string, object> Params) {
             // This method is an iterator, so nothing here runs until the caller starts
             // enumerating. The command is disposed only when enumeration finishes or the
             // enumerator is disposed.
