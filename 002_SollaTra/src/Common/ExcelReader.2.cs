@@ -9,9 +9,6 @@ using System.Xml.Linq;
 using LorsaNex;
 using SollaTra;
 using SollaTra.Properties;
-using SollaTra.Windows;
-using SollaTra.Windows.ExcelWindowSteps;
-using SollaTra.Windows.WordWindowSteps;
 
 namespace SollaTra.Common
 {

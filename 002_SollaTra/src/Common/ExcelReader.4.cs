@@ -11,7 +11,7 @@ using System.Xml.Linq;
 using DocumentFormat.OpenXml.Presentation;
 using Microsoft.VisualBasic                      ;
 using Microsoft.VisualBasic.Devices;
-using SollaTra.common;
+using SollaTra.Common;
 
 using LorsaNex;
 

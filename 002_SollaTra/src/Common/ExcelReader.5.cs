@@ -15,7 +15,6 @@ using LorsaNex;
 using System.Xml.XPath;
 using System.Xml.Schema;
 using LorsaNex.Common;
-using LorsaNex.Common.Enums;
 using System.Security.Permissions;
 using Microsoft.Win32;
 

@@ -1315,7 +1315,7 @@ namespace SollaTra.Common
                                                                         }
                                                                         string lookupColumn = string.Format("{0}{1}", alpharefnumber, row);
 
-                                                                        ExcelsharedStringsToBeInerted esstbi = this._excelStringsToBeInserted.FirstOrDefault(p => p.column.Contains(lookupColumn));
+                                                                        ExcelsharedStringsToBeInerted esstbi = this._excelStringsToBeInserted.FirstOrDefault(p => p.cellReference.Contains(lookupColumn));
 
                                                                         if (esstbi != null)
                                                                         {

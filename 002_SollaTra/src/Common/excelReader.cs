@@ -13,7 +13,6 @@ using System.Xml;
 using System.Xml.Linq;
 using SollaTra;
 using SollaTra.Common;
-using static LorsaNex.Util;
 using X = DocumentFormat.OpenXml.Spreadsheet;
 using XDR = DocumentFormat.OpenXml.Drawing.Spreadsheet;
 

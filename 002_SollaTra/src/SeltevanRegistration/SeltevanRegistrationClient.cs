@@ -18,15 +18,15 @@ namespace SollaTra.SeltevanRegistration
         {
         }
 
-        public SeltevanRegistrationClient(string endpointConfigurationName) : base(endpointConfigurationName)
+        public SeltevanRegistrationClient(string endpointConfigurationName) : base(SeltevanRegistrationEndpoints.Binding(endpointConfigurationName), SeltevanRegistrationEndpoints.Address(endpointConfigurationName))
         {
         }
 
-        public SeltevanRegistrationClient(string endpointConfigurationName, string remoteAddress) : base(endpointConfigurationName, remoteAddress)
+        public SeltevanRegistrationClient(string endpointConfigurationName, string remoteAddress) : base(SeltevanRegistrationEndpoints.Binding(endpointConfigurationName), new EndpointAddress(remoteAddress))
         {
         }
 
-        public SeltevanRegistrationClient(string endpointConfigurationName, EndpointAddress remoteAddress) : base(endpointConfigurationName, remoteAddress)
+        public SeltevanRegistrationClient(string endpointConfigurationName, EndpointAddress remoteAddress) : base(SeltevanRegistrationEndpoints.Binding(endpointConfigurationName), remoteAddress)
         {
         }
 

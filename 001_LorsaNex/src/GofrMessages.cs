@@ -1,0 +1,13 @@
+namespace LorsaNex.Common
+{
+    /// <summary>
+    /// A hyperlink relationship seen while a document was processed: its id, the document and
+    /// the original target.
+    /// </summary>
+    public class GofrMessages
+    {
+        public string Id { get; set; }
+        public string message1 { get; set; }
+        public string message2 { get; set; }
+    }
+}
