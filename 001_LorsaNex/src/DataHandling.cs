@@ -111,13 +111,17 @@ namespace LorsaNex.Common {
 
             pattern = System.Text.RegularExpressions.Regex.Replace(pattern, escape1, escape2, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
+            // A typed backslash is a literal backslash. It is doubled before the escapes below are
+            // added, so their own backslashes stay single.
+            pattern = pattern.Replace(@"\", @"\\");
+
             // need to escape regex charactors that are not meant to be wild
             //https://regex101.com/
-            pattern = pattern.Replace("+", @"\\+");
-            pattern = pattern.Replace("|", @"\\|");
-            pattern = pattern.Replace("^", @"\\^");
-            pattern = pattern.Replace("$", @"\\$");
-            pattern = pattern.Replace("#", @"\\#");
+            pattern = pattern.Replace("+", @"\+");
+            pattern = pattern.Replace("|", @"\|");
+            pattern = pattern.Replace("^", @"\^");
+            pattern = pattern.Replace("$", @"\$");
+            pattern = pattern.Replace("#", @"\#");
 
 
             // need to make some characters that are not normal wild into wild
@@ -169,7 +173,6 @@ namespace LorsaNex.Common {
             // This runs after the marker loop, so the "*" already swapped for NUL is not turned
             // into ".*?".
             pattern = pattern.Replace("*", ".*?");  //modified 3/15/2017 .* = * in notepad++ is a non-greedy search.
-            pattern = pattern.Replace(@"\", @"\\");
             // "<" and ">" become word boundaries only here, after the loop has used them to find
             // pairs. For example, "<cat>" becomes "\bcat\b".
             pattern = pattern.Replace("<", @"\b");

@@ -75,6 +75,24 @@ namespace SollaTra.Tests
         }
 
         /// <summary>
+        /// A package with the given parts, each written as it is.
+        /// </summary>
+        public static string Package(string path, params string[] entryAndXml)
+        {
+            using (System.IO.Compression.ZipArchive zip = System.IO.Compression.ZipFile.Open(path, System.IO.Compression.ZipArchiveMode.Create))
+            {
+                for (int i = 0; i < entryAndXml.Length; i += 2)
+                {
+                    using (StreamWriter w = new StreamWriter(zip.CreateEntry(entryAndXml[i]).Open()))
+                    {
+                        w.Write(entryAndXml[i + 1]);
+                    }
+                }
+            }
+            return path;
+        }
+
+        /// <summary>
         /// The text of every w:t, a:t, t or Visio Text of the package's parts, joined.
         /// </summary>
         public static string Text(string path, string partPrefix)

@@ -136,9 +136,11 @@ namespace SollaTra.Common
                         }
                         // This moves past the inserted text, so the replacement is not matched
                         // again. For example, replacing "a" with "aa" would otherwise loop
-                        // forever. With an empty result the position stays at the removal point.
+                        // forever. With an empty result the next search starts at the removal point.
                         if (!String.IsNullOrEmpty(result) && result.Length > 0)
                             thisLocation = thisLocation + result.Length - 1;
+                        else
+                            thisLocation--;
                         inVal = beforeReplacement;
                     }
                     // The search stops when no character remains after the current position.
@@ -711,7 +713,7 @@ namespace SollaTra.Common
                 sbReAssemble.Append(result);
                 if (!documentProperties & doesItCompare && listOfXmlTrace != null)
                 {
-                    removeFromXmlTraceAndInsertNewValue(startPosition, (startPosition + result.Length - 1), result, parm);
+                    removeFromXmlTraceAndInsertNewValue(startPosition, (startPosition + parm.TextToFind.Length - 1), result, parm);
                     recalcXmlTrace();
                 }
             }

@@ -730,7 +730,7 @@ namespace SollaTra.Common
             if (String.IsNullOrEmpty(originalString)
                 || String.IsNullOrEmpty(newString))
                 return newString;
-            if (startingIndex + newString.Length > originalString.Length)
+            if (startingIndex + length > originalString.Length)
             {
                 originalString = originalString.Substring(startingIndex);
             }

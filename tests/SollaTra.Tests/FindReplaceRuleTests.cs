@@ -1,0 +1,130 @@
+using LorsaNex;
+using OpenMcdf;
+using SollaTra.Common;
+using System.IO;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace SollaTra.Tests
+{
+    public class FindReplaceRuleTests
+    {
+        private static async Task<string> replaceInDocx(string body, params parameters[] parms)
+        {
+            using (var folder = new TestFolder())
+            {
+                string input = Engine.Docx(Path.Combine(folder.Sub("in"), "doc.docx"), body);
+                await Engine.Run(input, Engine.Settings(folder.Sub("out")), parms);
+                string output = Path.Combine(folder.Root, "out", "doc.docx");
+                return File.Exists(output) ? Engine.Text(output, "word/document") : body;
+            }
+        }
+
+        [Fact]
+        public async Task WholeWordReplacesOnlyWholeWordsUpToTheLastOne()
+        {
+            parameters p = Engine.Find("hello", "hi");
+            p.wholeWordMustMatch = true;
+            Assert.Equal("othello says hi", await replaceInDocx("othello says hello", p));
+        }
+
+        [Fact]
+        public async Task CaseIsMatchedUnlessCaseInsensitive()
+        {
+            Assert.Equal("Old new", await replaceInDocx("Old old", Engine.Find("old", "new")));
+            parameters p = Engine.Find("old", "new");
+            p.caseInsensitive = true;
+            Assert.Equal("new new", await replaceInDocx("Old old", p));
+        }
+
+        [Fact]
+        public async Task WildcardsMatchAnyCharacterAndKeepOtherCharactersLiteral()
+        {
+            parameters p = Engine.Find("rep?rt.docx", "summary");
+            p.WildCardsFind = true;
+            Assert.Equal("see summary or reportXdocx", await replaceInDocx("see report.docx or reportXdocx", p));
+        }
+
+        [Fact]
+        public async Task RegularExpressionsReplaceWithGroups()
+        {
+            parameters p = Engine.Find(@"(\d+) units", "$1 pieces");
+            p.RegExpFind = true;
+            p.RegExpReplace = true;
+            Assert.Equal("Order 12 pieces and 7 pieces", await replaceInDocx("Order 12 units and 7 units", p));
+        }
+
+        [Fact]
+        public async Task FollowCaseKeepsTheCaseOfTheFoundText()
+        {
+            parameters p = Engine.Find("abc", "xyzxyzxyz");
+            p.caseInsensitive = true;
+            p.FollowCase = true;
+            Assert.Equal("Call xyzxyzxyz or Xyzxyzxyz or XYZXYZXYZ now", await replaceInDocx("Call abc or Abc or ABC now", p));
+        }
+
+        [Fact]
+        public async Task RemovingTextRemovesNeighbouringOccurrencesToo()
+        {
+            Assert.Equal("ab", await replaceInDocx("a--b", Engine.Find("-", "")));
+        }
+
+        [Fact]
+        public async Task ReplacesAnExcelSharedString()
+        {
+            using (var folder = new TestFolder())
+            {
+                string input = Engine.Package(Path.Combine(folder.Sub("in"), "book.xlsx"),
+                    "xl/sharedStrings.xml", "<sst xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\" count=\"2\" uniqueCount=\"2\"><si><t>old value</t></si><si><r><t>keep</t></r><r><rPr><b/></rPr><t> old</t></r></si></sst>",
+                    "xl/worksheets/sheet1.xml", "<worksheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>0</v></c><c r=\"B1\" t=\"s\"><v>1</v></c></row></sheetData></worksheet>");
+                ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")), Engine.Find("old", "new"));
+                Assert.Equal(2, reader.numberOfSubstitutions);
+                Assert.Equal("new valuekeep new", Engine.Text(Path.Combine(folder.Root, "out", "book.xlsx"), "xl/sharedStrings"));
+            }
+        }
+
+        [Fact]
+        public async Task ReplacesTextOnAPowerPointSlide()
+        {
+            using (var folder = new TestFolder())
+            {
+                string input = Engine.Package(Path.Combine(folder.Sub("in"), "deck.pptx"),
+                    "ppt/slides/slide1.xml", "<p:sld xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\" xmlns:p=\"http://schemas.openxmlformats.org/presentationml/2006/main\"><p:cSld><p:spTree><p:sp><p:txBody><a:bodyPr/><a:p><a:r><a:rPr lang=\"en-US\"/><a:t>old title</a:t></a:r></a:p></p:txBody></p:sp></p:spTree></p:cSld></p:sld>");
+                ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")), Engine.Find("old", "new"));
+                Assert.Equal(1, reader.numberOfSubstitutions);
+                Assert.Equal("new title", Engine.Text(Path.Combine(folder.Root, "out", "deck.pptx"), "ppt/slides"));
+            }
+        }
+
+        [Fact]
+        public async Task ReplacesTextInAVisioShape()
+        {
+            using (var folder = new TestFolder())
+            {
+                string input = Engine.Package(Path.Combine(folder.Sub("in"), "plan.vsdx"),
+                    "visio/pages/page1.xml", "<PageContents xmlns=\"http://schemas.microsoft.com/office/visio/2012/main\"><Shapes><Shape ID=\"1\" Type=\"Shape\"><Text>old shape</Text></Shape></Shapes></PageContents>");
+                ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")), Engine.Find("old", "new"));
+                Assert.Equal(1, reader.numberOfSubstitutions);
+                Assert.Equal("new shape", Engine.Text(Path.Combine(folder.Root, "out", "plan.vsdx"), "visio/pages"));
+            }
+        }
+
+        [Fact]
+        public async Task SkipsAPasswordProtectedFileWithAnError()
+        {
+            using (var folder = new TestFolder())
+            {
+                string input = Path.Combine(folder.Sub("in"), "secret.docx");
+                using (RootStorage root = RootStorage.Create(input))
+                {
+                    root.CreateStream("EncryptionInfo").Write(new byte[] { 4, 0, 4, 0 }, 0, 4);
+                    root.CreateStream("EncryptedPackage").Write(new byte[16], 0, 16);
+                }
+                ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")), Engine.Find("old", "new"));
+                Assert.Equal(1, reader.numberOfErrors);
+                Assert.Contains("password protected", File.ReadAllText(Path.Combine(folder.Root, "in", "log.csv")));
+                Assert.Empty(Directory.GetFiles(Path.Combine(folder.Root, "out")));
+            }
+        }
+    }
+}
