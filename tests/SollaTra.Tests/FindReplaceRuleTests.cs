@@ -70,6 +70,28 @@ namespace SollaTra.Tests
         }
 
         [Fact]
+        public async Task FormatFiltersChooseTheRunsAndFormatChangesAreApplied()
+        {
+            using (var folder = new TestFolder())
+            {
+                string input = Engine.Package(Path.Combine(folder.Sub("in"), "doc.docx"),
+                    "word/document.xml", "<w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body><w:p><w:r><w:t xml:space=\"preserve\">plain old, </w:t></w:r><w:r><w:rPr><w:i/></w:rPr><w:t>italic old</w:t></w:r></w:p></w:body></w:document>");
+                parameters p = Engine.Find("old", "new");
+                p.ItalicsPre = "Y";
+                p.BoldPost = "Y";
+                ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")), p);
+                Assert.Equal(1, reader.numberOfSubstitutions);
+                string output = Path.Combine(folder.Root, "out", "doc.docx");
+                Assert.Equal("plain old, italic new", Engine.Text(output, "word/document"));
+                using (System.IO.Compression.ZipArchive zip = System.IO.Compression.ZipFile.OpenRead(output))
+                using (StreamReader r = new StreamReader(zip.GetEntry("word/document.xml").Open()))
+                {
+                    Assert.Contains("<w:r><w:rPr><w:b /><w:i /></w:rPr><w:t>new</w:t></w:r>", r.ReadToEnd());
+                }
+            }
+        }
+
+        [Fact]
         public async Task ReplacesAnExcelSharedString()
         {
             using (var folder = new TestFolder())

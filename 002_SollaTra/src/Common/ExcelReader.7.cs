@@ -308,10 +308,9 @@ namespace SollaTra.Common
                                 foreach (LorsaNex.parameters p in
                                     this._documentPropertyChanges.Where(p => (string.IsNullOrEmpty(p.TextToFind) || (p.TextToFind == ".*")) && (!string.IsNullOrEmpty(p.TextToReplace))))
                                 {
-                                    // An empty or ".*" find value satisfies this predicate for any
-                                    // element, so the first cross-reference entry is always picked
-                                    // when the list is not empty.
-                                    LorsaNex.xmlBySchemaCategory dx = this._documentPropertyChangesXref.FirstOrDefault(z => p.TextToFind.ToLower().Contains(z.elementValue.ToLower()) || string.IsNullOrEmpty(p.TextToFind) || (p.TextToFind == ".*"));
+                                    // Only a change of a custom property creates custom.xml: the
+                                    // cross-reference entry it points at names the property.
+                                    LorsaNex.xmlBySchemaCategory dx = this._documentPropertyChangesXref.FirstOrDefault(z => z.Id == p.XmlSchemaId && z.type == "custom.xml" && (p.TextToFind.ToLower().Contains(z.elementValue.ToLower()) || string.IsNullOrEmpty(p.TextToFind) || (p.TextToFind == ".*")));
                                     if (dx != null)
                                     {
                                         counter++;
@@ -336,7 +335,7 @@ namespace SollaTra.Common
                                             this._documentPropertyChanges.Where(p => (string.IsNullOrEmpty(p.TextToFind) || (p.TextToFind == ".*")) && (!string.IsNullOrEmpty(p.TextToReplace))))
                                             {
 
-                                                LorsaNex.xmlBySchemaCategory dx = this._documentPropertyChangesXref.FirstOrDefault(z => p.TextToFind.ToLower().Contains(z.elementValue.ToLower()) || string.IsNullOrEmpty(p.TextToFind) || (p.TextToFind == ".*"));
+                                                LorsaNex.xmlBySchemaCategory dx = this._documentPropertyChangesXref.FirstOrDefault(z => z.Id == p.XmlSchemaId && z.type == "custom.xml" && (p.TextToFind.ToLower().Contains(z.elementValue.ToLower()) || string.IsNullOrEmpty(p.TextToFind) || (p.TextToFind == ".*")));
 
                                                 if (dx != null)
                                                 {
@@ -345,7 +344,7 @@ namespace SollaTra.Common
                                                         writer.Write(SollaTra.Properties.Resources.XmlHeader);
                                                         writer.Write(SollaTra.Properties.Resources.customXmlPropertyHeader);
                                                     }
-                                                    string prop1 = SollaTra.Properties.Resources.CustomXmlProperty.Replace("{0}", propertyNumber.ToString()).Replace("{1}", dx.element).Replace("{2}", p.TextToReplace);
+                                                    string prop1 = SollaTra.Properties.Resources.CustomXmlProperty.Replace("{0}", propertyNumber.ToString()).Replace("{1}", dx.element).Replace("{2}", replaceXmlInvalidCharacters(p.TextToReplace, true));
                                                     // Line breaks are stripped from the resource
                                                     // template, so each property is written as one line
                                                     // of XML.

@@ -57,6 +57,9 @@ namespace SollaTra.Common
                 writeError(string.Format("Could not process the paragraphs of {0}: {1}", entryFullName, e.Message), "");
             }
             if (_isThisPowerPoint && (runType == "hdr" || runType == "ftr")) runType = "";
+            // Values outside paragraphs (attributes, relationship targets) are replaced as plain
+            // text, not through this paragraph's trace.
+            listOfXmlTrace = new List<UpdateXMLtrace>();
             writemyxml(xmlWriter, result.Replace("{{/n}}", _isThisExcel ? "\n" : "{{/n}}"));
         }
 
@@ -358,6 +361,7 @@ namespace SollaTra.Common
                 {
                     replaceInParagraph(paragraph, "body", _multipleParameters);
                 }
+                listOfXmlTrace = new List<UpdateXMLtrace>();
                 return withoutWrapper(root);
             }
             catch (Exception e)

@@ -101,6 +101,7 @@ namespace SollaTra.Common
                         {
                             idCount++;
                             a = new specificFilesSelected();
+                            a.Id = idCount;
                             a.path = fi;
                             // If any existing entry is deselected, new files also start
                             // deselected.

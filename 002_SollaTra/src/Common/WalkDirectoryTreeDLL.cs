@@ -127,6 +127,7 @@ namespace SollaTra.Common
                     {
                         idCount++;
                         sfs = new specificFilesSelected();
+                        sfs.Id = idCount;
                         sfs.path = useFileName;
 
                         // Unlike WalkDirectoryTree4, new entries are always selected.

@@ -1,0 +1,214 @@
+using LorsaNex;
+using SollaTra.Common;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace SollaTra.Tests
+{
+    public class OtherJobsTests
+    {
+        private const string W = "xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"";
+        private const string R = "xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\"";
+
+        /// <summary>
+        /// The catalogue of changeable values as the program has it: from the clean template.
+        /// </summary>
+        private static List<xmlBySchemaCategory> catalogue(TestFolder folder)
+        {
+            string startup = folder.Sub("program");
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "CleanDB.sdf"), Path.Combine(startup, "CleanDB.sdf"));
+            SettingsDataAccess db = SettingsDataAccess.open(startup, OFDRerrors.error_handler);
+            List<xmlBySchemaCategory> list = db.getXmlBySchemaCategory();
+            db._context.Dispose();
+            return list;
+        }
+
+        private static string entry(string package, string name)
+        {
+            using (ZipArchive zip = ZipFile.OpenRead(package))
+            {
+                ZipArchiveEntry e = zip.GetEntry(name);
+                if (e == null) return null;
+                using (StreamReader r = new StreamReader(e.Open())) return r.ReadToEnd();
+            }
+        }
+
+        [Fact]
+        public async Task ReplacesHyperlinkTargets()
+        {
+            using (var folder = new TestFolder())
+            {
+                string input = Engine.Package(Path.Combine(folder.Sub("in"), "links.docx"),
+                    "word/_rels/document.xml.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId9\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/hyperlink\" Target=\"http://example.com/old/page\" TargetMode=\"External\"/></Relationships>",
+                    "word/document.xml", "<w:document " + W + " " + R + "><w:body><w:p><w:hyperlink r:id=\"rId9\"><w:r><w:t>a link</w:t></w:r></w:hyperlink></w:p></w:body></w:document>");
+                ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")), Engine.Find("old", "new"));
+                Assert.Equal(1, reader.numberOfSubstitutions);
+                Assert.Contains("Target=\"http://example.com/new/page\"", entry(Path.Combine(folder.Root, "out", "links.docx"), "word/_rels/document.xml.rels"));
+            }
+        }
+
+        [Fact]
+        public async Task ReplacesDataConnectionStrings()
+        {
+            using (var folder = new TestFolder())
+            {
+                string input = Engine.Package(Path.Combine(folder.Sub("in"), "data.xlsx"),
+                    "xl/connections.xml", "<connections xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><connection id=\"1\" name=\"sales\" type=\"1\"><dbPr connection=\"Provider=SQLOLEDB;Data Source=oldserver\" command=\"select 1\"/></connection></connections>");
+                parameters change = Engine.Find("oldserver", "newserver");
+                change.XmlSchemaId = 60;
+                ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")), new List<parameters>(), new List<parameters>(), catalogue(folder),
+                    new List<parameters>() { change }, new List<parameters>());
+                Assert.Equal(1, reader.connectionStringChanges);
+                Assert.Contains("connection=\"Provider=SQLOLEDB;Data Source=newserver\"", entry(Path.Combine(folder.Root, "out", "data.xlsx"), "xl/connections.xml"));
+            }
+        }
+
+        [Fact]
+        public async Task ChangesCoreAndCustomPropertiesAndTheFileDate()
+        {
+            using (var folder = new TestFolder())
+            {
+                string input = Engine.Package(Path.Combine(folder.Sub("in"), "props.docx"),
+                    "[Content_Types].xml", "<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"xml\" ContentType=\"application/xml\"/></Types>",
+                    "_rels/.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument\" Target=\"word/document.xml\"/></Relationships>",
+                    "docProps/core.xml", "<cp:coreProperties xmlns:cp=\"http://schemas.openxmlformats.org/package/2006/metadata/core-properties\" xmlns:dc=\"http://purl.org/dc/elements/1.1/\"><dc:creator>Old Author</dc:creator></cp:coreProperties>",
+                    "word/document.xml", "<w:document " + W + "><w:body><w:p><w:r><w:t>text</w:t></w:r></w:p></w:body></w:document>");
+                List<xmlBySchemaCategory> schema = catalogue(folder);
+                schema.Add(new xmlBySchemaCategory() { Id = 900, xmlPartName = "custom.xml", element = "Project", Attribute = "", ContainerProperty = "Properties", schema = "custom-properties", type = "custom.xml", nameSpace = "", elementValue = "", category = "documentproperties" });
+                parameters author = Engine.Find(".*", "New Author"), title = Engine.Find("", "New Title"), project = Engine.Find("", "Apollo & Co"), modified = Engine.Find(".*", "2020-01-02T03:04:05Z");
+                author.XmlSchemaId = 13;
+                title.XmlSchemaId = 11;
+                project.XmlSchemaId = 900;
+                modified.XmlSchemaId = 7;
+                modified.entireCellMustMatch = true;
+                ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")), new List<parameters>(), new List<parameters>() { author, title, project, modified }, schema,
+                    new List<parameters>(), new List<parameters>());
+                string output = Path.Combine(folder.Root, "out", "props.docx");
+                string core = entry(output, "docProps/core.xml");
+                Assert.Contains("<dc:creator>New Author</dc:creator>", core);
+                Assert.Contains(">New Title</dc:title>", core);
+                Assert.Contains("<dcterms:modified xsi:type=\"dcterms:W3CDTF\">2020-01-02T03:04:05Z</dcterms:modified>", core);
+                Assert.Contains("name=\"Project\"><vt:lpwstr>Apollo &amp; Co</vt:lpwstr>", entry(output, "docProps/custom.xml"));
+                Assert.Contains("docProps/custom.xml", entry(output, "_rels/.rels"));
+                Assert.Contains("/docProps/custom.xml", entry(output, "[Content_Types].xml"));
+                Assert.Equal(new DateTime(2020, 1, 2, 3, 4, 5, DateTimeKind.Utc), File.GetLastWriteTimeUtc(output));
+                Assert.Equal(1, reader.documentPropertyChanges);
+            }
+        }
+
+        [Fact]
+        public async Task SetsTheGlobalFontAndReplacesAStyleFont()
+        {
+            using (var folder = new TestFolder())
+            {
+                string input = Engine.Package(Path.Combine(folder.Sub("in"), "fonts.docx"),
+                    "word/styles.xml", "<w:styles " + W + "><w:docDefaults><w:rPrDefault><w:rPr><w:rFonts w:ascii=\"Calibri\" w:hAnsi=\"Calibri\"/><w:sz w:val=\"22\"/></w:rPr></w:rPrDefault></w:docDefaults>"
+                        + "<w:style w:type=\"paragraph\" w:styleId=\"Heading1\"><w:rPr><w:rFonts w:ascii=\"Cambria\" w:hAnsi=\"Cambria\"/></w:rPr></w:style></w:styles>");
+                localSettings settings = Engine.Settings(folder.Sub("out"));
+                settings.GlobalFontName = "Arial";
+                settings.GlobalFontSize = 24;
+                parameters heading = Engine.Find("Cambria", "Georgia");
+                heading.XmlSchemaId = 70;
+                heading.ContainerElement = "Heading1";
+                await Engine.Run(input, settings, new List<parameters>(), new List<parameters>(), catalogue(folder), new List<parameters>(), new List<parameters>() { heading });
+                string styles = entry(Path.Combine(folder.Root, "out", "fonts.docx"), "word/styles.xml");
+                Assert.Contains("<w:rFonts w:ascii=\"Arial\" w:hAnsi=\"Arial\"", styles);
+                Assert.Contains("<w:sz w:val=\"24\"", styles);
+                Assert.Contains("<w:rFonts w:ascii=\"Georgia\" w:hAnsi=\"Cambria\"", styles);
+            }
+        }
+
+        [Fact]
+        public async Task RemovesAnImageFromTheDocumentAndThePackage()
+        {
+            using (var folder = new TestFolder())
+            {
+                string input = Engine.Package(Path.Combine(folder.Sub("in"), "pictures.docx"),
+                    "word/_rels/document.xml.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId5\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/image\" Target=\"media/image1.png\"/></Relationships>",
+                    "word/document.xml", "<w:document " + W + " " + R + " xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\"><w:body><w:p><w:r><w:t>before</w:t></w:r><w:r><w:drawing><a:graphic><a:graphicData><a:blip r:embed=\"rId5\"/></a:graphicData></a:graphic></w:drawing></w:r></w:p></w:body></w:document>",
+                    "word/media/image1.png", "not really a png");
+                try
+                {
+                    Util.Images = new List<ImageClass>() { new ImageClass() { ImageUniqueId = "img1", changed = true, RemoveImage = true, Extension = ".png", newImageExtension = ".png",
+                        ImageSource = { input }, ImageFileNameInSource = { "word/media/image1.png" }, contentTypeTarget = { "media/image1.png" } } };
+                    Util.RelationXrefs = new List<ImageRelatioshipXref>() { new ImageRelatioshipXref() { ImageSource = input, OfficeId = "rId5", EntryName = "word/_rels/document.xml.rels", ImageUniqueId = "img1", ImageFileNameInSource = "word/media/image1.png" } };
+                    Util.OfficeDocsWithImageChanges = new List<string>() { input };
+                    ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")));
+                    Assert.True(reader.numberOfImageSubstitutions > 0);
+                    string output = Path.Combine(folder.Root, "out", "pictures.docx");
+                    Assert.DoesNotContain("w:drawing", entry(output, "word/document.xml"));
+                    Assert.Null(entry(output, "word/media/image1.png"));
+                    Assert.Equal("before", Engine.Text(output, "word/document"));
+                }
+                finally
+                {
+                    Util.Images = new List<ImageClass>();
+                    Util.RelationXrefs = new List<ImageRelatioshipXref>();
+                    Util.OfficeDocsWithImageChanges = new List<string>();
+                }
+            }
+        }
+
+        [Fact]
+        public async Task FileNameParametersRenameTheOutput()
+        {
+            using (var folder = new TestFolder())
+            {
+                string input = Engine.Docx(Path.Combine(folder.Sub("in"), "report draft.docx"), "unchanged");
+                parameters rename = Engine.Find("draft", "final");
+                rename.FileName = true;
+                rename.Body = false;
+                await Engine.Run(input, Engine.Settings(folder.Sub("out")), rename);
+                Assert.Equal(new[] { "report final.docx" }, Directory.GetFiles(Path.Combine(folder.Root, "out")).Select(Path.GetFileName));
+            }
+        }
+
+        [Fact]
+        public void FolderScanningFindsTheChosenTypesAndNumbersNewEntries()
+        {
+            using (var folder = new TestFolder())
+            {
+                string root = folder.Sub("docs");
+                Directory.CreateDirectory(Path.Combine(root, "sub"));
+                foreach (string name in new[] { "a.docx", "~$a.docx", "notes.txt", Path.Combine("sub", "b.xlsx") }) File.WriteAllText(Path.Combine(root, name), "x");
+                var selected = new ObservableCollection<specificFilesSelected>() { new specificFilesSelected() { Id = 4, path = "/elsewhere/old.docx", useFile = true } };
+                new WalkDirectoryTreeDLL(root, true, new List<string>() { ".docx", ".xlsx" }, selected, true, 3, 0).startReading();
+                Assert.Equal(new[] { "a.docx", "b.xlsx" }, selected.Skip(1).Select(s => s.displayName).OrderBy(n => n));
+                Assert.All(selected.Skip(1), s => Assert.Equal(3, s.FolderId));
+                Assert.Equal(new[] { 4, 5, 6 }, selected.Select(s => s.Id).OrderBy(i => i));
+
+                var list = new List<specificFilesSelected>();
+                new WalkDirectoryTree4(root, true, new List<string>() { ".docx" }, list, true, 2).startReading();
+                Assert.Equal(new[] { "a.docx" }, list.Select(s => s.displayName));
+                Assert.Equal(1, list[0].Id);
+            }
+        }
+
+        [Fact]
+        public async Task OverwritingKeepsABackupOfTheOriginalAndLogsIt()
+        {
+            using (var folder = new TestFolder())
+            {
+                string input = Engine.Docx(Path.Combine(folder.Sub("in"), "memo.docx"), "old text");
+                localSettings settings = Engine.Settings("");
+                settings.BackupInTheSameFolder = true;
+                settings.PreserveOldFileDates = true;
+                DateTime written = new DateTime(2019, 5, 6, 7, 8, 9, DateTimeKind.Utc);
+                File.SetLastWriteTimeUtc(input, written);
+                await Engine.Run(input, settings, new List<parameters>() { Engine.Find("old", "new") }, new List<parameters>(), new List<xmlBySchemaCategory>(),
+                    new List<parameters>(), new List<parameters>(), true, new List<Folders>() { new Folders() { Id = 1, folder = Path.Combine(folder.Root, "in") } }, 1);
+                Assert.Equal("new text", Engine.Text(input, "word/document"));
+                Assert.Equal(written, File.GetLastWriteTimeUtc(input));
+                Assert.Equal("old text", Engine.Text(Path.Combine(folder.Root, "in", "backup", "memo.docx"), "word/document"));
+                Assert.Equal("old text", Engine.Text(Path.Combine(folder.Root, "in", "memo - Backup.docx"), "word/document"));
+                Assert.Contains("ORIGINAL OVERWRITTEN", File.ReadAllText(Path.Combine(folder.Root, "in", "log.csv")));
+            }
+        }
+    }
+}
