@@ -170,6 +170,18 @@ namespace SollaTra.Tests
         }
 
         [Fact]
+        public async Task OutputKeepsTheInputSubfolders()
+        {
+            using (var folder = new TestFolder())
+            {
+                string input = Engine.Docx(Path.Combine(folder.Sub(Path.Combine("in", "2024", "q1")), "memo.docx"), "old text");
+                await Engine.Run(input, Engine.Settings(folder.Sub("out")), new List<parameters>() { Engine.Find("old", "new") }, new List<parameters>(), new List<xmlBySchemaCategory>(),
+                    new List<parameters>(), new List<parameters>(), false, new List<Folders>() { new Folders() { Id = 1, folder = Path.Combine(folder.Root, "in") } }, 1);
+                Assert.Equal("new text", Engine.Text(Path.Combine(folder.Root, "out", "2024", "q1", "memo.docx"), "word/document"));
+            }
+        }
+
+        [Fact]
         public void FolderScanningFindsTheChosenTypesAndNumbersNewEntries()
         {
             using (var folder = new TestFolder())
