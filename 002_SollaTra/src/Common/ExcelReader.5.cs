@@ -968,14 +968,15 @@ namespace SollaTra.Common
                         dealwith = true;
                     }
                     // Any exit code other than 0 and the one other code listed counts as failure,
-                    // as does a start exception.
-                    if ((thisProcess.ExitCode != 0 && thisProcess.ExitCode != -1073741819) | dealwith)
+                    // as does a start exception, which leaves no exit code to read.
+                    int exitCode = dealwith ? -1 : thisProcess.ExitCode;
+                    if ((exitCode != 0 && exitCode != -1073741819) | dealwith)
                     {
                         // For old binary documents a failed pack run falls back to interop and is
                         // logged only as a warning. Other files return the failure text.
                         if (_oldWordDoc || _oldPptDoc || _oldExcelDoc)
                         {
-                            OFDRerrors.error_handler(string.Format("Warning: compatibility pack failed: {0} {1} {2} {3} out={4} err={5}", thisCommand, parameters, thisProcess.ExitCode, fromFile, output, errorOutput), null, null);
+                            OFDRerrors.error_handler(string.Format("Warning: compatibility pack failed: {0} {1} {2} {3} out={4} err={5}", thisCommand, parameters, exitCode, fromFile, output, errorOutput), null, null);
 
                             ConvertToPdf cm = new ConvertToPdf();
                             oldDocumentConversionMethod = OldDocumentConversionMethod.interop;
@@ -986,7 +987,7 @@ namespace SollaTra.Common
                         }
                         else
                         {
-                            error = string.Format("Failedtoconvert: {1}, Cor: {0} Out: {2} Executable: {3} {4}", thisProcess.ExitCode, errorOutput, output, thisCommand, parameters);
+                            error = string.Format("Failedtoconvert: {1}, Cor: {0} Out: {2} Executable: {3} {4}", exitCode, errorOutput, output, thisCommand, parameters);
 
                             try { thisProcess.Close(); } catch { }
                             try { thisProcess.Dispose(); } catch { }

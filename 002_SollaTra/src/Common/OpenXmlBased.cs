@@ -31,7 +31,8 @@ namespace SollaTra.Common
             int currentNumber = currentNumberOfSubstitutions;
             // The Excel instance is created hidden through COM; the finally block must quit and
             // release it, or the process stays running in the background.
-            Excel.Application excelApp = (Excel.Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+            // Where the system has no COM class for Excel, Excel's own type is created.
+            Excel.Application excelApp = (Excel.Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")) ?? typeof(Excel.Application));
             excelApp.Visible = false;
             // Opened read-write with update-links off and without adding to the recently used
             // list; a password-protected workbook fails here, outside the try, so the process is
