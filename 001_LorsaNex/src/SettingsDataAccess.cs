@@ -1,14 +1,18 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Data.Entity;
 using System.Diagnostics;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 
 namespace LorsaNex
 {
     /// <summary>
     /// The settings database as the program uses it (MainPage._mydb): opens it through
-    /// createDatabaseConnection and reads and writes its tables through settingsDBEntities.
+    /// createDatabaseConnection and reads and writes its tables through settingsDBEntities. The
+    /// windows call it from worker threads too, so every call holds the context's lock.
     /// </summary>
     public class SettingsDataAccess
     {
@@ -42,40 +46,231 @@ namespace LorsaNex
         /// </summary>
         public localSettings loadSettings()
         {
-            localSettings settings = _context.localSettings.FirstOrDefault();
-            if (settings == null)
+            lock (_context)
             {
-                settings = Common.LorsaNexUtil.createDefaultSettings();
-                _context.localSettings.Add(settings);
-                saveSettings();
+                localSettings settings = _context.localSettings.FirstOrDefault();
+                if (settings == null)
+                {
+                    settings = Common.LorsaNexUtil.createDefaultSettings();
+                    _context.localSettings.Add(settings);
+                    save();
+                }
+                return settings;
             }
-            return settings;
         }
 
         public List<parameters> loadParameters()
         {
-            return _context.parameters.ToList();
+            lock (_context) return _context.parameters.ToList();
         }
 
         public List<Folders> loadFolders()
         {
-            return _context.Folders.ToList();
+            lock (_context) return _context.Folders.ToList();
         }
 
         public List<specificFilesSelected> loadSelectedFiles()
         {
-            return _context.specificFilesSelected.ToList();
+            lock (_context) return _context.specificFilesSelected.ToList();
         }
 
         public List<xmlBySchemaCategory> getXmlBySchemaCategory()
         {
-            return _context.xmlBySchemaCategory.ToList();
+            lock (_context) return _context.xmlBySchemaCategory.ToList();
         }
 
         /// <summary>
         /// Writes every change of the loaded rows, localSettings included.
         /// </summary>
         public void saveSettings()
+        {
+            lock (_context) save();
+        }
+
+        /// <summary>
+        /// Stores a new parameter row, which gets its id, or the changes of a stored one.
+        /// </summary>
+        public Task writeMultipleParameter(parameters parameter)
+        {
+            lock (_context)
+            {
+                track(parameter);
+                save();
+            }
+            return Task.CompletedTask;
+        }
+
+        public void deleteMultipleParameter(parameters parameter)
+        {
+            lock (_context)
+            {
+                parameters stored = _context.parameters.Local.FirstOrDefault(p => p.id == parameter.id) ?? _context.parameters.Find(parameter.id);
+                if (stored != null)
+                {
+                    _context.parameters.Remove(stored);
+                    save();
+                }
+            }
+        }
+
+        public Task deleteMultipleParametersbytype(string type)
+        {
+            lock (_context)
+            {
+                _context.parameters.RemoveRange(_context.parameters.Where(p => p.type == type).ToList());
+                save();
+            }
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Makes the stored rows of the type the list: new rows are added (and get their ids),
+        /// changed ones written, and stored rows the list no longer holds deleted.
+        /// </summary>
+        public Task upsertMultipleParameters(List<parameters> list, string type)
+        {
+            lock (_context)
+            {
+                List<parameters> kept = list.Select(p => track(p)).ToList();
+                _context.parameters.RemoveRange(_context.parameters.Where(p => p.type == type).ToList().Where(p => !kept.Contains(p)));
+                save();
+            }
+            return Task.CompletedTask;
+        }
+
+        public Task DeleteDocumentPropertyChangesForCategory(string category)
+        {
+            lock (_context)
+            {
+                _context.DocumentPropertyChanges.RemoveRange(_context.DocumentPropertyChanges.Where(p => p.category == category).ToList());
+                save();
+            }
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Stores a catalogue row, such as a custom property found in a document.
+        /// </summary>
+        public void writeXmlBySchemaCategory(xmlBySchemaCategory row)
+        {
+            lock (_context)
+            {
+                _context.xmlBySchemaCategory.Add(row);
+                save();
+            }
+        }
+
+        /// <summary>
+        /// Removes the custom properties (custom.xml) found for the category from the catalogue.
+        /// </summary>
+        public void deleteCusomXmlSchemaByCategory(string category)
+        {
+            lock (_context)
+            {
+                _context.xmlBySchemaCategory.RemoveRange(_context.xmlBySchemaCategory.Where(p => p.category == category && p.type == "custom.xml").ToList());
+                save();
+            }
+        }
+
+        public Task writeSelectedFile(int id, bool useFile)
+        {
+            lock (_context)
+            {
+                specificFilesSelected stored = _context.specificFilesSelected.Find(id);
+                if (stored != null)
+                {
+                    stored.useFile = useFile;
+                    save();
+                }
+            }
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Writes the use flags (and any other change) of the listed files.
+        /// </summary>
+        public void reloadSelectedFilesList(ObservableCollection<specificFilesSelected> list)
+        {
+            lock (_context)
+            {
+                foreach (specificFilesSelected file in list.ToList())
+                {
+                    trackFile(file);
+                }
+                save();
+            }
+        }
+
+        /// <summary>
+        /// Makes the stored selected files the list.
+        /// </summary>
+        public void writeSelectedFilesList(ObservableCollection<specificFilesSelected> list)
+        {
+            lock (_context)
+            {
+                List<specificFilesSelected> kept = list.ToList().Select(f => trackFile(f)).ToList();
+                _context.specificFilesSelected.RemoveRange(_context.specificFilesSelected.ToList().Where(f => !kept.Contains(f)));
+                save();
+            }
+        }
+
+        /// <summary>
+        /// Stores a new input folder, which gets its id.
+        /// </summary>
+        public void writeFolder(Folders folder)
+        {
+            lock (_context)
+            {
+                _context.Folders.Add(folder);
+                save();
+            }
+        }
+
+        /// <summary>
+        /// Removes the folder and the selected files found in it.
+        /// </summary>
+        public void deleteFolderById(int id)
+        {
+            lock (_context)
+            {
+                _context.specificFilesSelected.RemoveRange(_context.specificFilesSelected.Where(f => f.FolderId == id).ToList());
+                Folders folder = _context.Folders.Find(id);
+                if (folder != null) _context.Folders.Remove(folder);
+                save();
+            }
+        }
+
+        /// <summary>
+        /// The tracked row for the parameter: the parameter itself, added when it is new, or the
+        /// stored row with its values.
+        /// </summary>
+        private parameters track(parameters parameter)
+        {
+            if (_context.Entry(parameter).State != EntityState.Detached) return parameter;
+            parameters stored = parameter.id == 0 ? null : (_context.parameters.Local.FirstOrDefault(p => p.id == parameter.id) ?? _context.parameters.Find(parameter.id));
+            if (stored == null)
+            {
+                _context.parameters.Add(parameter);
+                return parameter;
+            }
+            _context.Entry(stored).CurrentValues.SetValues(parameter);
+            return stored;
+        }
+
+        private specificFilesSelected trackFile(specificFilesSelected file)
+        {
+            if (_context.Entry(file).State != EntityState.Detached) return file;
+            specificFilesSelected stored = file.Id == 0 ? null : (_context.specificFilesSelected.Local.FirstOrDefault(f => f.Id == file.Id) ?? _context.specificFilesSelected.Find(file.Id));
+            if (stored == null)
+            {
+                _context.specificFilesSelected.Add(file);
+                return file;
+            }
+            _context.Entry(stored).CurrentValues.SetValues(file);
+            return stored;
+        }
+
+        private void save()
         {
             try
             {

@@ -1,9 +1,15 @@
 using LorsaNex;
+using LorsaNex.Common;
+using LorsaNex.Extensions;
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Diagnostics;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Text.Json;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 
 namespace SollaTra.Common
@@ -181,6 +187,262 @@ namespace SollaTra.Common
             return new XElement(element.Name.LocalName,
                 element.Attributes().Where(a => !a.IsNamespaceDeclaration).Select(a => new XAttribute(a.Name.LocalName, a.Value)),
                 element.Nodes().Select(n => n is XElement ? ((XElement)n).StripNamespaces() : n));
+        }
+
+        private static readonly object _conversionLock = new object();
+
+        /// <summary>
+        /// Reads the values of the category's catalogue rows from one document: element values
+        /// and attribute values of the parts the rows name, and (for the document properties)
+        /// every custom property, which is added to the catalogue when it is new.
+        /// </summary>
+        public static void readOfficeDocProperties(specificFilesSelected file, List<DocumentPropertyChanges> values, string category, List<xmlBySchemaCategory> catalogue, SettingsDataAccess db, bool ignoreCompatibilityPack)
+        {
+            readValues(file, values, category, catalogue, db, ignoreCompatibilityPack, false);
+        }
+
+        /// <summary>
+        /// Reads the fonts and sizes of the category's catalogue rows from one document, each with
+        /// the style it belongs to (Util.setDefaultStyleName for values outside a style).
+        /// </summary>
+        public static Task readOfficeFonts(specificFilesSelected file, List<DocumentPropertyChanges> values, string category, List<xmlBySchemaCategory> catalogue,
+            AsyncObservableCollection<UniquePropertyList> uniqueFonts, SettingsDataAccess db, bool ignoreCompatibilityPack)
+        {
+            readValues(file, values, category, catalogue, db, ignoreCompatibilityPack, true);
+            return Task.CompletedTask;
+        }
+
+        private static void readValues(specificFilesSelected file, List<DocumentPropertyChanges> values, string category, List<xmlBySchemaCategory> catalogue, SettingsDataAccess db,
+            bool ignoreCompatibilityPack, bool withStyles)
+        {
+            string converted = null;
+            try
+            {
+                string package = file.path;
+                string extension = Path.GetExtension(file.path).ToLower();
+                if (_oldOfficeDocs.Contains(extension))
+                {
+                    converted = getTempFileName(extension == ".xls" ? (ignoreCompatibilityPack ? ".xlsm" : ".xlsx") : extension + "x", false);
+                    string error = new ConvertToPdf().convertBinaryToXml(file.path, converted, _conversionLock, true, true, false, null, null, null);
+                    if (!string.IsNullOrEmpty(error)) throw new InvalidOperationException(error);
+                    package = converted;
+                }
+                List<xmlBySchemaCategory> rows;
+                lock (catalogue) rows = catalogue.Where(r => r.category == category && !string.IsNullOrEmpty(r.xmlPartName) && r.type != "custom.xml").ToList();
+                bool customProperties = rows.Any(r => (r.EntryFullName ?? "").StartsWith("docProps/"));
+                List<DocumentPropertyChanges> found = new List<DocumentPropertyChanges>();
+                using (ZipArchive zip = ZipFile.OpenRead(GofrIo.localPath(package)))
+                {
+                    foreach (ZipArchiveEntry entry in zip.Entries.Where(e => e.FullName.EndsWith(".xml")))
+                    {
+                        List<xmlBySchemaCategory> partRows = rows.Where(r => entry.FullName.EndsWith(r.xmlPartName, StringComparison.OrdinalIgnoreCase)).ToList();
+                        bool customPart = customProperties && entry.FullName == "docProps/custom.xml";
+                        if (partRows.Count == 0 && !customPart) continue;
+                        XElement root;
+                        using (Stream stream = entry.Open()) root = XElement.Load(stream);
+                        string style = setDefaultStyleName(entry.FullName);
+                        foreach (XElement element in root.DescendantsAndSelf())
+                        {
+                            if (element.Name.LocalName == "style" && element.Attributes().Any(a => a.Name.LocalName == "styleId")) style = element.Attributes().First(a => a.Name.LocalName == "styleId").Value;
+                            foreach (xmlBySchemaCategory row in partRows.Where(r => string.Compare(r.element, qualifiedName(element, element.Name), true) == 0))
+                            {
+                                string value = null;
+                                if (string.IsNullOrEmpty(row.Attribute))
+                                {
+                                    if (!element.HasElements) value = element.Value;
+                                }
+                                else
+                                {
+                                    XAttribute attribute = element.Attributes().FirstOrDefault(a => string.Compare(qualifiedName(element, a.Name), row.Attribute, true) == 0);
+                                    if (attribute != null) value = attribute.Value;
+                                }
+                                if (value != null) found.Add(new DocumentPropertyChanges() { category = category, XmlSchemaId = row.Id, OldValue = value, NewValue = "", fileName = file.path, ContainerElement = withStyles ? style : "" });
+                            }
+                        }
+                        if (!customPart) continue;
+                        foreach (XElement property in root.Elements().Where(e => e.Name.LocalName == "property" && e.Attribute("name") != null))
+                        {
+                            string name = property.Attribute("name").Value;
+                            xmlBySchemaCategory row;
+                            lock (catalogue)
+                            {
+                                row = catalogue.FirstOrDefault(r => r.category == category && r.type == "custom.xml" && r.element == name);
+                                if (row == null)
+                                {
+                                    row = new xmlBySchemaCategory() { xmlPartName = "custom.xml", element = name, Attribute = "", ContainerProperty = "Properties", schema = "custom-properties", type = "custom.xml",
+                                        nameSpace = "", elementValue = "", DisplayLabel = name, category = category, EntryFullName = "docProps/custom.xml" };
+                                    db.writeXmlBySchemaCategory(row);
+                                    catalogue.Add(row);
+                                }
+                            }
+                            found.Add(new DocumentPropertyChanges() { category = category, XmlSchemaId = row.Id, OldValue = property.Elements().Select(v => v.Value).FirstOrDefault() ?? "", NewValue = "", fileName = file.path, ContainerElement = "" });
+                        }
+                    }
+                }
+                lock (values) values.AddRange(found);
+            }
+            catch (Exception e)
+            {
+                lock (OFDRerrors.fileReadingErrorList) OFDRerrors.fileReadingErrorList.Add(string.Format("Could not read {0}: {1}", file.path, e.Message));
+            }
+            finally
+            {
+                if (converted != null && File.Exists(converted)) File.Delete(converted);
+            }
+        }
+
+        /// <summary>
+        /// The name as written in the part: "dc:creator", or "Company" in the default namespace.
+        /// </summary>
+        private static string qualifiedName(XElement element, XName name)
+        {
+            string prefix = name.Namespace == XNamespace.None ? null : element.GetPrefixOfNamespace(name.Namespace);
+            return prefix == null ? name.LocalName : prefix + ":" + name.LocalName;
+        }
+
+        /// <summary>
+        /// Adds the file to the entry of this property and value, or adds the entry.
+        /// </summary>
+        public static void createUniqueProperty(string oldValue, xmlBySchemaCategory property, List<UniquePropertyList> list, string fileName, string newValue)
+        {
+            addUniqueProperty(oldValue, property, list, fileName, newValue, "");
+        }
+
+        /// <summary>
+        /// As createUniqueProperty, with the style the value belongs to as part of the key.
+        /// </summary>
+        public static void createUniquePropertyForObservableCollection(string oldValue, xmlBySchemaCategory property, AsyncObservableCollection<UniquePropertyList> list, string fileName, string newValue, string containerElement)
+        {
+            addUniqueProperty(oldValue, property, list, fileName, newValue, containerElement);
+        }
+
+        private static void addUniqueProperty(string oldValue, xmlBySchemaCategory property, ICollection<UniquePropertyList> list, string fileName, string newValue, string containerElement)
+        {
+            lock (list)
+            {
+                UniquePropertyList entry = list.FirstOrDefault(p => p.XmlSchemaId == property.Id && p.OldValue == oldValue && p.ContainerElement == containerElement);
+                if (entry == null)
+                {
+                    entry = new UniquePropertyList() { id = list.Count, category = property.category, displayLabel = property.DisplayLabel, XmlSchemaId = property.Id, OldValue = oldValue, newValue = newValue, ContainerElement = containerElement };
+                    list.Add(entry);
+                }
+                if (!entry.fileNames.Contains(fileName)) entry.fileNames.Add(fileName);
+            }
+        }
+
+        /// <summary>
+        /// Writes the values read, one line per file and property, to DocumentPropertiesByFile.csv
+        /// in the per-user folder.
+        /// </summary>
+        public static void exportDocumentPropertiesByFile(List<DocumentPropertyChanges> values)
+        {
+            try
+            {
+                using (StreamWriter writer = new StreamWriter(Path.Combine(createDatabaseConnection.userFilePath, "DocumentPropertiesByFile.csv"), false, new System.Text.UTF8Encoding(true)))
+                {
+                    writer.WriteLine("\"File\",\"Category\",\"Property\",\"Style\",\"Value\"");
+                    foreach (DocumentPropertyChanges value in values.ToList().OrderBy(p => p.fileName))
+                    {
+                        writer.WriteLine(string.Join(",", new[] { value.fileName, value.category, value.XmlSchemaId.ToString(), value.ContainerElement, value.OldValue }.Select(s => "\"" + (s ?? "").Replace("\"", "\"\"") + "\"")));
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                OFDRerrors.error_handler(string.Format("Could not export the document properties: {0}", e.Message), e, new StackTrace(true));
+            }
+        }
+
+        /// <summary>
+        /// Sets the parameter field of one template column (the lower-case headers Export to CSV
+        /// writes). Schema and element choose the property and are read by the caller.
+        /// </summary>
+        public static void importRecordLogic(string columnId, parameters parameter, string cellValue)
+        {
+            bool flag = get0or1fromvalue(cellValue, "0") == "1";
+            switch (columnId)
+            {
+                case "text to find": parameter.TextToFind = cellValue ?? ""; break;
+                case "regex find": parameter.RegExpFind = flag; break;
+                case "wildcard find": parameter.WildCardsFind = flag; break;
+                case "text to replace": parameter.TextToReplace = cellValue ?? ""; break;
+                case "regex replace": parameter.RegExpReplace = flag; break;
+                case "wildcard replace": parameter.WildCardsReplace = flag; break;
+                case "case insensitive": parameter.caseInsensitive = flag; break;
+                case "whole word": parameter.wholeWordMustMatch = flag; break;
+            }
+        }
+
+        /// <summary>
+        /// An imported row reads its find and replace text either as a regular expression or as
+        /// wildcards, and is an ordinary row, not a quick update.
+        /// </summary>
+        public static void finalizeParameterRecord(parameters parameter)
+        {
+            if (parameter.RegExpFind) parameter.WildCardsFind = false;
+            if (parameter.RegExpReplace) parameter.WildCardsReplace = false;
+            parameter.QuickUpdate = false;
+        }
+
+        public static Task WriteTextAsync(StreamWriter writer, string text)
+        {
+            return writer.WriteAsync(text);
+        }
+
+        /// <summary>
+        /// Opens a help page (Help folder beside the program) in the viewer of the system.
+        /// </summary>
+        public static void showhelp(string topic)
+        {
+            try
+            {
+                string page = Path.Combine(AppContext.BaseDirectory, "Help", topic);
+                if (!File.Exists(page))
+                {
+                    OFDRerrors.error_handler(string.Format("Help page not found: {0}", topic));
+                    return;
+                }
+                Process.Start(new ProcessStartInfo(page) { UseShellExecute = true });
+            }
+            catch (Exception e)
+            {
+                OFDRerrors.error_handler(string.Format("Could not open help {0}: {1}", topic, e.Message), e, new StackTrace(true));
+            }
+        }
+
+        private static string hiddenMessagesFile
+        {
+            get { return Path.Combine(createDatabaseConnection.userFilePath, "HiddenMessages.txt"); }
+        }
+
+        /// <summary>
+        /// Shows a tip (MessageWindow) near the given position, unless the user chose not to see
+        /// it again.
+        /// </summary>
+        public static void showHelpMessage(int messageNumber, double top, double left)
+        {
+            if (File.Exists(hiddenMessagesFile) && File.ReadAllLines(hiddenMessagesFile).Contains(messageNumber.ToString())) return;
+            new MessageWindow(messageNumber) { WindowStartupLocation = System.Windows.WindowStartupLocation.Manual, Top = top + 40, Left = left + 40 }.Show();
+        }
+
+        public static void dontShowHelpMessage(int messageNumber)
+        {
+            try
+            {
+                File.AppendAllLines(hiddenMessagesFile, new[] { messageNumber.ToString() });
+            }
+            catch (Exception e)
+            {
+                OFDRerrors.error_handler(e.Message, e, new StackTrace(true));
+            }
+        }
+
+        /// <summary>
+        /// Removes every item the predicate matches.
+        /// </summary>
+        public static int RemoveAll<T>(this ObservableCollection<T> collection, Func<T, bool> predicate)
+        {
+            return collection.Remove(predicate);
         }
     }
 }
