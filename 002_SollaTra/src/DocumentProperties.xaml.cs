@@ -1903,6 +1903,7 @@ namespace SollaTra
                                 if (rowCounter == 0)
                                 {
                                     foreach (string cell in values)
+                                    {
                                         if (!string.IsNullOrEmpty(cell))
                                         {
                                             SollaTra.Common.templateHeader th = new SollaTra.Common.templateHeader();
@@ -1912,10 +1913,11 @@ namespace SollaTra
                                             {
                                                 templateHeaders.Add(th);
                                                 headersFound = true;
-
-                                                cellCounter++;
                                             }
                                         }
+                                        // Every header cell, blank or not, takes its column's position.
+                                        cellCounter++;
+                                    }
                                 }
                                 else
                                 {
@@ -2285,22 +2287,22 @@ namespace SollaTra
                                 if (xml != null)
                                 {
                                     await SollaTra.Common.Util.WriteTextAsync(outputFileStream, String.Format("\"{0}\",", dpc.fileName));
-                                    await SollaTra.Common.Util.WriteTextAsync(outputFileStream, String.Format("{0},", xml.DisplayLabel));
-                                    await SollaTra.Common.Util.WriteTextAsync(outputFileStream, String.Format("\"{0}\"\n", dpc.OldValue));
+                                    await SollaTra.Common.Util.WriteTextAsync(outputFileStream, String.Format("\"{0}\",", xml.DisplayLabel.Replace("\"", "\"\"")));
+                                    await SollaTra.Common.Util.WriteTextAsync(outputFileStream, String.Format("\"{0}\"\n", (dpc.OldValue ?? "").Replace("\"", "\"\"")));
                                 }
 
                             }
 
                             outputFileStream.Close();
+                            messageText =  "Export completed successfully!";
                             try
                             {
-                                System.Diagnostics.Process.Start(saveFileDialog1.FileName); 
+                                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(saveFileDialog1.FileName) { UseShellExecute = true }); 
                             }
                             catch
                           {
                                 messageText = string.Format("Could not automatically open metadata export file.  It is located here: {0} ", saveFileDialog1.FileName);
                             }
-                            messageText =  "Export completed successfully!";
                         }
                     }
                     else

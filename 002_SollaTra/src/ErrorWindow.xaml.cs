@@ -178,7 +178,7 @@ namespace SollaTra
             {
                 // Starting a folder path opens it in the shell; an empty or missing path ends in
                 // the message below.
-                System.Diagnostics.Process.Start(_mainWindow._localSettings.BackupDirectory);
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(_mainWindow._localSettings.BackupDirectory) { UseShellExecute = true });
             }
             catch (Exception)
             {

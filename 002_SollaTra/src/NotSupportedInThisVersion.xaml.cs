@@ -58,7 +58,7 @@ namespace SollaTra
             {
                 // Opens the link in the default browser. Any failure to start it is swallowed so
                 // the dialog stays open.
-                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(e.Uri.AbsoluteUri));
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
             }
             catch (Exception) { }
             // Marked handled so WPF does not also try to navigate inside the window.

@@ -129,8 +129,6 @@ namespace SollaTra
         /// Only .xlsm workbooks can be picked, since that format holds macro code.
         /// </summary>
         private void BTSelectVBsource_click(object sender, RoutedEventArgs e) {
-            _mainWindow.localSettings.RemoveFooter = false;
-
             var openfiledialog = new System.Windows.Forms.OpenFileDialog();
             openfiledialog.Multiselect = false;
             openfiledialog.Filter = "xlsm files (*.xlsm)" + "|" + "*.xlsm";

@@ -156,7 +156,7 @@ namespace SollaTra
             {
                 // On .NET Framework, starting a URL opens the default browser. If that throws, the
                 // user is told the address instead.
-                Process.Start("http://www.product-home.example/Home/Purchase");
+                Process.Start(new ProcessStartInfo("http://www.product-home.example/Home/Purchase") { UseShellExecute = true });
             }
             catch (Exception)
             {
