@@ -64,6 +64,12 @@ namespace SollaTra.Tests
         }
 
         [Fact]
+        public async Task ATypedSpaceFindsEveryNonBreakingSpace()
+        {
+            Assert.Equal("X and X", await replaceInDocx("a\u00A0b and a\u00A0b", Engine.Find("a b", "X")));
+        }
+
+        [Fact]
         public async Task RemovingTextRemovesNeighbouringOccurrencesToo()
         {
             Assert.Equal("ab", await replaceInDocx("a--b", Engine.Find("-", "")));

@@ -125,26 +125,38 @@ namespace SollaTra.Tests
         }
 
         [Fact]
-        public async Task RemovesAnImageFromTheDocumentAndThePackage()
+        public async Task RemovesAnImageAndReplacesAnotherWithText()
         {
             using (var folder = new TestFolder())
             {
+                string drawing = "<w:r><w:drawing><a:graphic><a:graphicData><a:blip r:embed=\"{0}\"/></a:graphicData></a:graphic></w:drawing></w:r>";
                 string input = Engine.Package(Path.Combine(folder.Sub("in"), "pictures.docx"),
-                    "word/_rels/document.xml.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId5\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/image\" Target=\"media/image1.png\"/></Relationships>",
-                    "word/document.xml", "<w:document " + W + " " + R + " xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\"><w:body><w:p><w:r><w:t>before</w:t></w:r><w:r><w:drawing><a:graphic><a:graphicData><a:blip r:embed=\"rId5\"/></a:graphicData></a:graphic></w:drawing></w:r></w:p></w:body></w:document>",
-                    "word/media/image1.png", "not really a png");
+                    "word/_rels/document.xml.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId5\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/image\" Target=\"media/image1.png\"/>"
+                        + "<Relationship Id=\"rId6\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/image\" Target=\"media/image2.png\"/></Relationships>",
+                    "word/document.xml", "<w:document " + W + " " + R + " xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\"><w:body><w:p><w:r><w:t>before </w:t></w:r>"
+                        + string.Format(drawing, "rId5") + string.Format(drawing, "rId6") + "</w:p></w:body></w:document>",
+                    "word/media/image1.png", "not really a png",
+                    "word/media/image2.png", "not really a png either");
                 try
                 {
-                    Util.Images = new List<ImageClass>() { new ImageClass() { ImageUniqueId = "img1", changed = true, RemoveImage = true, Extension = ".png", newImageExtension = ".png",
-                        ImageSource = { input }, ImageFileNameInSource = { "word/media/image1.png" }, contentTypeTarget = { "media/image1.png" } } };
-                    Util.RelationXrefs = new List<ImageRelatioshipXref>() { new ImageRelatioshipXref() { ImageSource = input, OfficeId = "rId5", EntryName = "word/_rels/document.xml.rels", ImageUniqueId = "img1", ImageFileNameInSource = "word/media/image1.png" } };
+                    Util.Images = new List<ImageClass>() {
+                        new ImageClass() { ImageUniqueId = "img1", changed = true, RemoveImage = true, Extension = ".png", newImageExtension = ".png",
+                            ImageSource = { input }, ImageFileNameInSource = { "word/media/image1.png" }, contentTypeTarget = { "media/image1.png" } },
+                        new ImageClass() { ImageUniqueId = "img2", changedText = true, replaceWithText = "Logo & name", TargetFont = "Arial", TargetFontSize = "12", Extension = ".png", newImageExtension = ".png",
+                            ImageSource = { input }, ImageFileNameInSource = { "word/media/image2.png" }, contentTypeTarget = { "media/image2.png" } } };
+                    Util.RelationXrefs = new List<ImageRelatioshipXref>() {
+                        new ImageRelatioshipXref() { ImageSource = input, OfficeId = "rId5", EntryName = "word/_rels/document.xml.rels", ImageUniqueId = "img1" },
+                        new ImageRelatioshipXref() { ImageSource = input, OfficeId = "rId6", EntryName = "word/_rels/document.xml.rels", ImageUniqueId = "img2" } };
                     Util.OfficeDocsWithImageChanges = new List<string>() { input };
                     ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")));
-                    Assert.True(reader.numberOfImageSubstitutions > 0);
+                    Assert.Equal(3, reader.numberOfImageSubstitutions);
                     string output = Path.Combine(folder.Root, "out", "pictures.docx");
-                    Assert.DoesNotContain("w:drawing", entry(output, "word/document.xml"));
+                    string document = entry(output, "word/document.xml");
+                    Assert.DoesNotContain("w:drawing", document);
+                    Assert.Contains("<w:r><w:rPr><w:rFonts w:ascii=\"Arial\" w:hAnsi=\"Arial\" w:cs=\"Arial\" /><w:sz w:val=\"24\" /><w:szCs w:val=\"24\" /></w:rPr><w:t xml:space=\"preserve\">Logo &amp; name</w:t></w:r>", document);
                     Assert.Null(entry(output, "word/media/image1.png"));
-                    Assert.Equal("before", Engine.Text(output, "word/document"));
+                    Assert.Equal("before Logo & name", Engine.Text(output, "word/document"));
+                    Assert.DoesNotContain(System.Xml.Linq.XElement.Parse(document).Descendants(), e => e.Name.LocalName == "r" && e.Parent.Name.LocalName == "r");
                 }
                 finally
                 {

@@ -150,7 +150,7 @@ namespace SollaTra.Common
                     }
                     else
                     {
-                        thisLocation = beforeReplacement.IndexOf(parm.TextToFind, thisLocation + 1, (parm.caseInsensitive) ? StringComparison.CurrentCultureIgnoreCase : StringComparison.CurrentCulture);
+                        thisLocation = beforeReplacement.Replace((char)160, ' ').IndexOf(parm.TextToFind, thisLocation + 1, (parm.caseInsensitive) ? StringComparison.CurrentCultureIgnoreCase : StringComparison.CurrentCulture);
                     }
                 }
             }

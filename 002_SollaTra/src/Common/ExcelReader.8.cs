@@ -39,6 +39,14 @@ namespace SollaTra.Common
             try
             {
                 XElement root = XElement.Parse(string.Format("{0}{1}{2}", vmlTextBoxXmlParagraphs, block, vmlTextBoxInnerXmlText), LoadOptions.PreserveWhitespace);
+                // A picture replaced with a text run leaves that run inside the picture's run;
+                // it is moved out behind it.
+                foreach (XElement inner in root.Descendants().Where(r => r.Name.LocalName == "r" && r.Parent != null && r.Parent.Name == r.Name).ToList())
+                {
+                    XElement outer = inner.Parent;
+                    inner.Remove();
+                    outer.AddAfterSelf(inner);
+                }
                 foreach (XElement paragraph in root.Elements().ToList())
                 {
                     if (_isThisExcel && paragraph.Name.LocalName == "si")
