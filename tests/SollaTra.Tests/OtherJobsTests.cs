@@ -45,11 +45,16 @@ namespace SollaTra.Tests
             using (var folder = new TestFolder())
             {
                 string input = Engine.Package(Path.Combine(folder.Sub("in"), "links.docx"),
-                    "word/_rels/document.xml.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId9\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/hyperlink\" Target=\"http://example.com/old/page\" TargetMode=\"External\"/></Relationships>",
+                    "word/_rels/document.xml.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId9\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/hyperlink\" Target=\"http://example.com/old/page\" TargetMode=\"External\"/>"
+                        + "<Relationship Id=\"rId10\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/hyperlink\" Target=\"My%20Docs/old.docx\" TargetMode=\"External\"/></Relationships>",
                     "word/document.xml", "<w:document " + W + " " + R + "><w:body><w:p><w:hyperlink r:id=\"rId9\"><w:r><w:t>a link</w:t></w:r></w:hyperlink></w:p></w:body></w:document>");
-                ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")), Engine.Find("old", "new"));
-                Assert.Equal(1, reader.numberOfSubstitutions);
-                Assert.Contains("Target=\"http://example.com/new/page\"", entry(Path.Combine(folder.Root, "out", "links.docx"), "word/_rels/document.xml.rels"));
+                parameters p = Engine.Find("o(l)d", "new");
+                p.RegExpFind = true;
+                ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")), p);
+                Assert.Equal(2, reader.numberOfSubstitutions);
+                string rels = entry(Path.Combine(folder.Root, "out", "links.docx"), "word/_rels/document.xml.rels");
+                Assert.Contains("Target=\"http://example.com/new/page\"", rels);
+                Assert.Contains("Target=\"My%20Docs\\new.docx\"", rels);
             }
         }
 

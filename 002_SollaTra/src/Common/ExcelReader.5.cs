@@ -276,9 +276,10 @@ namespace SollaTra.Common
                 else
                 {
                     int replaceNumber = 1;
-                    // The matches are taken from inVal, which still holds the text before any
-                    // replacement. Positions are adjusted with thisChange on each edit.
-                    foreach (Match match in Regex.Matches(inVal, regExFind, (parm.caseInsensitive) ? RegexOptions.IgnoreCase : RegexOptions.None))
+                    // The matches are taken from the text before any replacement: inVal, or for a
+                    // hyperlink its de-escaped form, which the edits below are made in. Positions
+                    // are adjusted with thisChange on each edit.
+                    foreach (Match match in Regex.Matches(hyperlink ? beforeReplacement.Replace((char)160, ' ') : inVal, regExFind, (parm.caseInsensitive) ? RegexOptions.IgnoreCase : RegexOptions.None))
                     {
                         // Zero-length matches, for example from "a*", are skipped, so nothing is
                         // inserted between characters.
