@@ -64,6 +64,20 @@ namespace SollaTra.Tests
         }
 
         [Fact]
+        public async Task EquivalentsFindEveryListedVariant()
+        {
+            using (var folder = new TestFolder())
+            {
+                string input = Engine.Docx(Path.Combine(folder.Sub("in"), "doc.docx"), "don\u2019t stop");
+                localSettings settings = Engine.Settings(folder.Sub("out"));
+                settings.ApplyEquiv = true;
+                settings.EquivList = "'|\u2019";
+                await Engine.Run(input, settings, Engine.Find("don't", "do not"));
+                Assert.Equal("do not stop", Engine.Text(Path.Combine(folder.Root, "out", "doc.docx"), "word/document"));
+            }
+        }
+
+        [Fact]
         public async Task ATypedSpaceFindsEveryNonBreakingSpace()
         {
             Assert.Equal("X and X", await replaceInDocx("a\u00A0b and a\u00A0b", Engine.Find("a b", "X")));
@@ -94,6 +108,14 @@ namespace SollaTra.Tests
                 {
                     Assert.Contains("<w:r><w:rPr><w:b /><w:i /></w:rPr><w:t>new</w:t></w:r>", r.ReadToEnd());
                 }
+
+                string slide = Engine.Package(Path.Combine(folder.Sub("slides"), "deck.pptx"),
+                    "ppt/slides/slide1.xml", "<p:sld xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\" xmlns:p=\"http://schemas.openxmlformats.org/presentationml/2006/main\"><p:cSld><p:spTree><p:sp><p:txBody><a:p><a:r><a:rPr lang=\"en-US\"/><a:t>plain old</a:t></a:r></a:p></p:txBody></p:sp></p:spTree></p:cSld></p:sld>");
+                parameters notHighlighted = Engine.Find("old", "new");
+                notHighlighted.HighlightColorPre = "N";
+                notHighlighted.HighlightColorIdPre = "#FFFFFF00";
+                await Engine.Run(slide, Engine.Settings(folder.Sub("slidesout")), notHighlighted);
+                Assert.Equal("plain new", Engine.Text(Path.Combine(folder.Root, "slidesout", "deck.pptx"), "ppt/slides"));
             }
         }
 

@@ -137,6 +137,20 @@ namespace SollaTra.Tests
         }
 
         [Fact]
+        public async Task APdfIsEditedThroughWordAndKeepsItsName()
+        {
+            using (var folder = new TestFolder())
+            {
+                string docx = Engine.Docx(Path.Combine(folder.Sub("make"), "my.report.docx"), "old text");
+                string input = Path.Combine(folder.Sub("in"), "my.report.pdf");
+                Assert.Equal("", new ConvertToPdf().convertToPdf(docx, input, new object(), false, null, null, null));
+                ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")), Engine.Find("old", "new"));
+                Assert.Equal(0, reader.numberOfErrors);
+                Assert.True(File.Exists(Path.Combine(folder.Root, "out", "my.report.pdf")));
+            }
+        }
+
+        [Fact]
         public async Task OutputIsAlsoConvertedToPdf()
         {
             using (var folder = new TestFolder())

@@ -82,6 +82,7 @@ namespace SollaTra.Tests
                 string input = Engine.Package(Path.Combine(folder.Sub("in"), "props.docx"),
                     "[Content_Types].xml", "<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"xml\" ContentType=\"application/xml\"/></Types>",
                     "_rels/.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument\" Target=\"word/document.xml\"/></Relationships>",
+                    "word/_rels/document.xml.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/styles\" Target=\"styles.xml\"/></Relationships>",
                     "docProps/core.xml", "<cp:coreProperties xmlns:cp=\"http://schemas.openxmlformats.org/package/2006/metadata/core-properties\" xmlns:dc=\"http://purl.org/dc/elements/1.1/\"><dc:creator>Old Author</dc:creator></cp:coreProperties>",
                     "word/document.xml", "<w:document " + W + "><w:body><w:p><w:r><w:t>text</w:t></w:r></w:p></w:body></w:document>");
                 List<xmlBySchemaCategory> schema = catalogue(folder);
@@ -101,6 +102,7 @@ namespace SollaTra.Tests
                 Assert.Contains("<dcterms:modified xsi:type=\"dcterms:W3CDTF\">2020-01-02T03:04:05Z</dcterms:modified>", core);
                 Assert.Contains("name=\"Project\"><vt:lpwstr>Apollo &amp; Co</vt:lpwstr>", entry(output, "docProps/custom.xml"));
                 Assert.Contains("docProps/custom.xml", entry(output, "_rels/.rels"));
+                Assert.DoesNotContain("custom.xml", entry(output, "word/_rels/document.xml.rels"));
                 Assert.Contains("/docProps/custom.xml", entry(output, "[Content_Types].xml"));
                 Assert.Equal(new DateTime(2020, 1, 2, 3, 4, 5, DateTimeKind.Utc), File.GetLastWriteTimeUtc(output));
                 Assert.Equal(1, reader.documentPropertyChanges);
@@ -126,6 +128,19 @@ namespace SollaTra.Tests
                 Assert.Contains("<w:rFonts w:ascii=\"Arial\" w:hAnsi=\"Arial\"", styles);
                 Assert.Contains("<w:sz w:val=\"24\"", styles);
                 Assert.Contains("<w:rFonts w:ascii=\"Georgia\" w:hAnsi=\"Cambria\"", styles);
+
+                string book = Engine.Package(Path.Combine(folder.Sub("book"), "book.xlsx"),
+                    "xl/styles.xml", "<styleSheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><fonts count=\"2\"><font><sz val=\"11\"/><name val=\"Calibri\"/></font><font><b/><sz val=\"11\"/><name val=\"Calibri\"/></font></fonts>"
+                        + "<cellXfs count=\"1\"><xf numFmtId=\"0\" fontId=\"0\"/></cellXfs></styleSheet>",
+                    "xl/theme/theme1.xml", "<a:theme xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\"><a:themeElements><a:fontScheme name=\"Office\"><a:majorFont><a:latin typeface=\"Calibri Light\"/></a:majorFont>"
+                        + "<a:minorFont><a:latin typeface=\"Calibri\"/></a:minorFont></a:fontScheme></a:themeElements></a:theme>");
+                await Engine.Run(book, settings, new List<parameters>(), new List<parameters>(), new List<xmlBySchemaCategory>(), new List<parameters>(), new List<parameters>());
+                string excelStyles = entry(Path.Combine(folder.Root, "out", "book.xlsx"), "xl/styles.xml");
+                Assert.Contains("<font> <sz val=\"12\" /><color theme=\"1\" /><name val=\"Arial\" /></font></fonts>", excelStyles);
+                Assert.Contains("<xf numFmtId=\"0\" fontId=\"2\" fillId=\"0\" borderId=\"0\" xfId=\"0\" applyFont=\"1\"/></cellXfs>", excelStyles);
+                string theme = entry(Path.Combine(folder.Root, "out", "book.xlsx"), "xl/theme/theme1.xml");
+                Assert.Contains("<a:majorFont><a:latin typeface=\"Calibri Light\"", theme);
+                Assert.Contains("<a:minorFont><a:latin typeface=\"Arial\"", theme);
             }
         }
 

@@ -1123,7 +1123,7 @@ namespace SollaTra.Common
                                                         findFontHeading = false;
                                                     }
                                                 }
-                                                else if (findFontHeadingMajor)
+                                                else if (findFontHeadingMajor && !string.IsNullOrEmpty(_localSettings.GlobalFontNameHeadingMajor))
                                                 {
                                                     if (lastElement == "a:latin" && reader.Name == "typeface")
                                                     {
@@ -1755,7 +1755,7 @@ namespace SollaTra.Common
                                                 // the font appended at the end of fonts. That holds
                                                 // when each existing font contributed exactly one
                                                 // name val.
-                                                writemyxml(xmlWriter, $"<xf numFmtId=\"0\" fontId=\"{_excelFontNames.Count}\" fillId=\"0\" borderId=\"0\" xfId=\"0\" applyFont=\"{_excelFontNames.Count}\"/>");
+                                                writemyxml(xmlWriter, $"<xf numFmtId=\"0\" fontId=\"{_excelFontNames.Count}\" fillId=\"0\" borderId=\"0\" xfId=\"0\" applyFont=\"1\"/>");
                                             }
                                             styleCellXfs = false;
                                         }

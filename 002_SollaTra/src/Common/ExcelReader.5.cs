@@ -637,7 +637,7 @@ namespace SollaTra.Common
                     {
                         if (parameter.HighlightColorPre == "Y" && (!(parameter.HighlightColorIdPre.EndsWith(textFormat.highlightId)))) return false;
                         if (parameter.HighlightColorPre == "Y" && (String.IsNullOrEmpty(textFormat.highlightId))) return false;
-                        if (parameter.HighlightColorPre == "N" && ((parameter.HighlightColorIdPre.EndsWith(textFormat.highlightId)))) return false;
+                        if (parameter.HighlightColorPre == "N" && !String.IsNullOrEmpty(textFormat.highlightId) && ((parameter.HighlightColorIdPre.EndsWith(textFormat.highlightId)))) return false;
                     }
                     else
                     {

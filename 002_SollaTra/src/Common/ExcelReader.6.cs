@@ -452,8 +452,8 @@ namespace SollaTra.Common
                         }
                         else
                         {
-                            outputPdfFilename = String.Format("{0}\\{1}.pdf", GofrIo.GetDirectoryName(sourceFilenameToUse), System.IO.Path.GetFileNameWithoutExtension(newFilenamePrefix));
-                            outputRtfFilename = String.Format("{0}\\{1}.rtf", GofrIo.GetDirectoryName(sourceFilenameToUse), System.IO.Path.GetFileNameWithoutExtension(newFilenamePrefix));
+                            outputPdfFilename = String.Format("{0}\\{1}.pdf", GofrIo.GetDirectoryName(sourceFilenameToUse), newFilenamePrefix);
+                            outputRtfFilename = String.Format("{0}\\{1}.rtf", GofrIo.GetDirectoryName(sourceFilenameToUse), newFilenamePrefix);
                         }
                         if (convertPdf == null)
                             convertPdf = new ConvertToPdf();

@@ -1102,7 +1102,8 @@ namespace SollaTra.Common
                                            
                                             if ((!doesCustomXmlDocumentPropertyExists))
                                              {
-                                                if (DoesCustomXmlDocumentPropertyEntryNeedToBeCreated())
+                                                // Only the package's own relationships point at the document properties.
+                                                if (entry.FullName == "_rels/.rels" && DoesCustomXmlDocumentPropertyEntryNeedToBeCreated())
                                                 {
                                                     XElement relationshipcustomprops = new XElement(DEFAULT_NS + "Relationship");
                                                     XAttribute attribrcp1 = new XAttribute("Id", string.Format("rId{0}", ++counterRels));

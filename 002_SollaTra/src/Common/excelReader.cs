@@ -336,10 +336,10 @@ namespace SollaTra.Common
 							if (!currentParameter.WildCardsFind && !currentParameter.RegExpFind && equivList.Any(s => currentParameter.TextToFind.Contains(s)))
 							{
 								//wildcards cannot be compared or converted
-								for (int i = 0; i < equivList.Count - 1; i++)
+								for (int i = 0; i < equivList.Count; i++)
 								{
 									var element = equivList[i];
-									for (int j = 0; j < equivList.Count - 1; j++)
+									for (int j = 0; j < equivList.Count; j++)
 									{
 										if ((j != i))
 										{
