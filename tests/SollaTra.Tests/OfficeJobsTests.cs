@@ -61,13 +61,23 @@ namespace SollaTra.Tests
             using (var folder = new TestFolder())
             {
                 string source = Engine.Docx(Path.Combine(folder.Sub("src"), "letterhead.docx"), "x", "Company letterhead");
+                using (WordprocessingDocument doc = WordprocessingDocument.Open(source, true))
+                using (StreamWriter layout = new StreamWriter(doc.MainDocumentPart.HeaderParts.First().AddNewPart<DiagramLayoutDefinitionPart>().GetStream(FileMode.Create)))
+                {
+                    layout.Write("<dgm:layoutDef xmlns:dgm=\"http://schemas.openxmlformats.org/drawingml/2006/diagram\"/>");
+                }
                 string input = Engine.Docx(Path.Combine(folder.Sub("in"), "letter.docx"), "Dear reader", "old header");
                 localSettings settings = Engine.Settings(folder.Sub("out"));
                 settings.ReplaceHeader = true;
                 settings.ReplaceHeaderSourceFile = source;
                 ExcelReader reader = await Engine.Run(input, settings);
                 Assert.Equal(0, reader.numberOfErrors);
-                Assert.Equal("Company letterhead", Engine.Text(Path.Combine(folder.Root, "out", "letter.docx"), "word/header"));
+                string output = Path.Combine(folder.Root, "out", "letter.docx");
+                Assert.Equal("Company letterhead", Engine.Text(output, "word/header"));
+                using (WordprocessingDocument doc = WordprocessingDocument.Open(output, false))
+                {
+                    Assert.Single(doc.MainDocumentPart.HeaderParts.Single().GetPartsOfType<DiagramLayoutDefinitionPart>());
+                }
             }
         }
 

@@ -761,8 +761,8 @@ namespace SollaTra.Common
                 }
                 else if (sourcePart is DiagramLayoutDefinitionPart)
                 {
-                    targetFooterPart.AddNewPart<DiagramStylePart>(idPair.RelationshipId);
-                    imageParts.Add(new KeyValuePair<Type, Stream>(typeof(DiagramStylePart), sourcePart.GetStream()));
+                    targetFooterPart.AddNewPart<DiagramLayoutDefinitionPart>(idPair.RelationshipId);
+                    imageParts.Add(new KeyValuePair<Type, Stream>(typeof(DiagramLayoutDefinitionPart), sourcePart.GetStream()));
                 }
                 else if (sourcePart is DiagramPersistLayoutPart)
                 {
@@ -831,8 +831,8 @@ namespace SollaTra.Common
                 }
                 else if (sourcePart is DiagramLayoutDefinitionPart)
                 {
-                    targetHeaderPart.AddNewPart<DiagramStylePart>(idPair.RelationshipId);
-                    imageParts.Add(new KeyValuePair<Type, Stream>(typeof(DiagramStylePart), sourcePart.GetStream()));
+                    targetHeaderPart.AddNewPart<DiagramLayoutDefinitionPart>(idPair.RelationshipId);
+                    imageParts.Add(new KeyValuePair<Type, Stream>(typeof(DiagramLayoutDefinitionPart), sourcePart.GetStream()));
                 }
                 else if (sourcePart is DiagramPersistLayoutPart)
                 {
