@@ -521,6 +521,7 @@ namespace LorsaNex.Common {
                         case "HighlightColorIdPost": rtn.HighlightColorIdPost = getStringFromValue(thesevalues.Value); break;
 
                         case "VerticalAlignSuperscriptPost": rtn.VerticalAlignSuperscriptPost = getStringFromValue(thesevalues.Value); break;
+                        case "VerticalAlignSuperscriptPre": rtn.VerticalAlignSuperscriptPre = getStringFromValue(thesevalues.Value); break;
 
 
                         // "Id" is read but deliberately not copied, so the result's id always
@@ -578,6 +579,10 @@ namespace LorsaNex.Common {
                         case ("PreserveBinaryExtension"): rtn.PreserveBinaryExtension = getTrueFalseFromValue(thesevalues.Value); break;
                         case ("includeParentFolder"): rtn.includeParentFolder = getTrueFalseFromValue(thesevalues.Value); break;
                         case ("MergeFields"): rtn.MergeFields = getTrueFalseFromValue(thesevalues.Value); break;
+                        case ("OCRappendImageWithText"): rtn.OCRappendImageWithText = getTrueFalseFromValue(thesevalues.Value); break;
+                        case ("OCRreplaceImageWithText"): rtn.OCRreplaceImageWithText = getTrueFalseFromValue(thesevalues.Value); break;
+                        case ("ReplaceVB"): rtn.ReplaceVB = getTrueFalseFromValue(thesevalues.Value); break;
+                        case ("ReplaceVBsourceFile"): rtn.ReplaceVBsourceFile = getStringFromValue(thesevalues.Value); break;
 
                         case ("CBpdf"): rtn.CBpdf = getTrueFalseFromValue(thesevalues.Value); break;
                         case ("ConvertToWord"): rtn.ConvertToWord = getTrueFalseFromValue(thesevalues.Value); break;

@@ -49,9 +49,11 @@ namespace SollaTra.Tests
                 settings.CBword = true;
                 settings.GlobalFontSize = 12;
                 settings._PDFWatermarkFontSize = 40;
+                settings.ReplaceVBsourceFile = "/macros.xlsm";
                 parameters p = LorsaNexUtil.createDefaultParameter("text", true);
                 p.TextToFind = "old";
                 p.TextToReplace = "new";
+                p.VerticalAlignSuperscriptPre = "Y";
                 db._context.parameters.Add(p);
                 db.saveSettings();
                 db._context.Dispose();
@@ -64,9 +66,11 @@ namespace SollaTra.Tests
                 Assert.True(settings.CBword);
                 Assert.Equal(12, settings.GlobalFontSize);
                 Assert.Equal(40, settings.PDFWatermarkFontSize);
+                Assert.Equal("/macros.xlsm", settings.ReplaceVBsourceFile);
                 parameters carried = db.loadParameters().Single();
                 Assert.Equal("old", carried.TextToFind);
                 Assert.True(carried.Body);
+                Assert.Equal("Y", carried.VerticalAlignSuperscriptPre);
                 db._context.Dispose();
             }
         }
