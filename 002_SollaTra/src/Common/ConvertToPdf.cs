@@ -79,7 +79,7 @@ namespace SollaTra.Common
                         return string.Format("No conversion for {0} files.", extension);
                     }
                 }
-                setFileDates(to, preserveOldFileDates, created, accessed, written);
+                GofrIo.setFileDates(to, preserveOldFileDates, created, accessed, written);
                 return "";
             }
             catch (Exception e)
@@ -152,7 +152,7 @@ namespace SollaTra.Common
                         return string.Format("No PDF conversion for {0} files.", extension);
                     }
                 }
-                setFileDates(to, preserveOldFileDates, created, accessed, written);
+                GofrIo.setFileDates(to, preserveOldFileDates, created, accessed, written);
                 return "";
             }
             catch (Exception e)
@@ -312,14 +312,6 @@ namespace SollaTra.Common
                     _localSettings.PDFWatermarkItalic ? Office.MsoTriState.msoTrue : Office.MsoTriState.msoFalse, 0, 0);
                 shape.Rotation = _localSettings.PDFWatermarkAngle;
             }
-        }
-
-        private void setFileDates(string file, bool preserveOldFileDates, DateTime? created, DateTime? accessed, DateTime? written)
-        {
-            if (!preserveOldFileDates) return;
-            if (created.HasValue) File.SetCreationTime(file, created.Value);
-            if (written.HasValue) File.SetLastWriteTime(file, written.Value);
-            if (accessed.HasValue) File.SetLastAccessTime(file, accessed.Value);
         }
     }
 }

@@ -68,14 +68,20 @@ namespace SollaTra.Common
         /// </summary>
         public static void Copy(string from, string to, bool overwrite, bool preserveOldFileDates, DateTime? created, DateTime? accessed, DateTime? written)
         {
-            string target = localPath(to);
-            File.Copy(localPath(from), target, overwrite);
-            if (preserveOldFileDates)
-            {
-                if (created.HasValue) File.SetCreationTime(target, created.Value);
-                if (written.HasValue) File.SetLastWriteTime(target, written.Value);
-                if (accessed.HasValue) File.SetLastAccessTime(target, accessed.Value);
-            }
+            File.Copy(localPath(from), localPath(to), overwrite);
+            setFileDates(to, preserveOldFileDates, created, accessed, written);
+        }
+
+        /// <summary>
+        /// When preserveOldFileDates is set, gives the file the times that are not null.
+        /// </summary>
+        public static void setFileDates(string path, bool preserveOldFileDates, DateTime? created, DateTime? accessed, DateTime? written)
+        {
+            if (!preserveOldFileDates) return;
+            string target = localPath(path);
+            if (created.HasValue) File.SetCreationTime(target, created.Value);
+            if (written.HasValue) File.SetLastWriteTime(target, written.Value);
+            if (accessed.HasValue) File.SetLastAccessTime(target, accessed.Value);
         }
 
         /// <summary>
