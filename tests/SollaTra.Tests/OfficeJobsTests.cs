@@ -67,6 +67,10 @@ namespace SollaTra.Tests
                     layout.Write("<dgm:layoutDef xmlns:dgm=\"http://schemas.openxmlformats.org/drawingml/2006/diagram\"/>");
                 }
                 string input = Engine.Docx(Path.Combine(folder.Sub("in"), "letter.docx"), "Dear reader", "old header");
+                using (WordprocessingDocument doc = WordprocessingDocument.Open(input, true))
+                {
+                    doc.MainDocumentPart.Document.Body.GetFirstChild<W.SectionProperties>().Append(new W.PageSize() { Width = 12240, Height = 15840 });
+                }
                 localSettings settings = Engine.Settings(folder.Sub("out"));
                 settings.ReplaceHeader = true;
                 settings.ReplaceHeaderSourceFile = source;
@@ -77,6 +81,7 @@ namespace SollaTra.Tests
                 using (WordprocessingDocument doc = WordprocessingDocument.Open(output, false))
                 {
                     Assert.Single(doc.MainDocumentPart.HeaderParts.Single().GetPartsOfType<DiagramLayoutDefinitionPart>());
+                    Assert.IsType<W.HeaderReference>(doc.MainDocumentPart.Document.Body.GetFirstChild<W.SectionProperties>().FirstChild);
                 }
             }
         }

@@ -577,7 +577,8 @@ namespace SollaTra.Common
                     // Without a Type the reference is written without one, and only the first
                     // section properties found receives it; other sections get no header.
                     var header = new HeaderReference() { Id = newHeaderPartId };                   
-                    sectionProperties.Append(header);
+                    // References come first in the section properties.
+                    sectionProperties.PrependChild(header);
                 }
             }
         }
@@ -712,7 +713,8 @@ namespace SollaTra.Common
                     // Without a Type the reference is written without one, and only the first
                     // section properties found receives it; other sections get no footer.
                     var footer = new FooterReference() { Id = newFooterPartId };                    
-                    sectionProperties.Append(footer);
+                    // References come first in the section properties.
+                    sectionProperties.PrependChild(footer);
                 }
             }
         }
