@@ -132,12 +132,14 @@ namespace SollaTra.Tests
                 string book = Engine.Package(Path.Combine(folder.Sub("book"), "book.xlsx"),
                     "xl/styles.xml", "<styleSheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><fonts count=\"2\"><font><sz val=\"11\"/><name val=\"Calibri\"/></font><font><b/><sz val=\"11\"/><name val=\"Calibri\"/></font></fonts>"
                         + "<cellXfs count=\"1\"><xf numFmtId=\"0\" fontId=\"0\"/></cellXfs></styleSheet>",
+                    "xl/worksheets/sheet1.xml", "<worksheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><sheetData><row r=\"1\"><c r=\"A1\"><v>1</v></c></row></sheetData></worksheet>",
                     "xl/theme/theme1.xml", "<a:theme xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\"><a:themeElements><a:fontScheme name=\"Office\"><a:majorFont><a:latin typeface=\"Calibri Light\"/></a:majorFont>"
                         + "<a:minorFont><a:latin typeface=\"Calibri\"/></a:minorFont></a:fontScheme></a:themeElements></a:theme>");
                 await Engine.Run(book, settings, new List<parameters>(), new List<parameters>(), new List<xmlBySchemaCategory>(), new List<parameters>(), new List<parameters>());
                 string excelStyles = entry(Path.Combine(folder.Root, "out", "book.xlsx"), "xl/styles.xml");
                 Assert.Contains("<font> <sz val=\"12\" /><color theme=\"1\" /><name val=\"Arial\" /></font></fonts>", excelStyles);
                 Assert.Contains("<xf numFmtId=\"0\" fontId=\"2\" fillId=\"0\" borderId=\"0\" xfId=\"0\" applyFont=\"1\"/></cellXfs>", excelStyles);
+                Assert.Contains("<cols> <col max=\"16384\" min=\"1\" width=\"8.7265625\" style=\"1\" /></cols><sheetData><row r=\"1\"><c r=\"A1\" s=\"1\"", entry(Path.Combine(folder.Root, "out", "book.xlsx"), "xl/worksheets/sheet1.xml"));
                 string theme = entry(Path.Combine(folder.Root, "out", "book.xlsx"), "xl/theme/theme1.xml");
                 Assert.Contains("<a:majorFont><a:latin typeface=\"Calibri Light\"", theme);
                 Assert.Contains("<a:minorFont><a:latin typeface=\"Arial\"", theme);

@@ -1100,6 +1100,8 @@ namespace SollaTra.Common
                                                         {
                                                             cellXfsCount++;
                                                             thisXml = thisXml.Replace(string.Format("count=\"{0}\"", reader.Value), string.Format("count=\"{0}\"", cellXfsCount));
+                                                            // The override columns use the appended xf.
+                                                            if (lastElement == "cellXfs") _excelStyleCount = cellXfsCount - 1;
                                                         }
                                                     }
                                                     if (lastElement == "c" && reader.Name == "s")
