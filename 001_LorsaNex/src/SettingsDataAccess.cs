@@ -94,7 +94,7 @@ namespace LorsaNex
         {
             lock (_context)
             {
-                track(parameter);
+                track(_context.parameters, parameter, parameter.id);
                 save();
             }
             return Task.CompletedTask;
@@ -104,7 +104,7 @@ namespace LorsaNex
         {
             lock (_context)
             {
-                parameters stored = _context.parameters.Local.FirstOrDefault(p => p.id == parameter.id) ?? _context.parameters.Find(parameter.id);
+                parameters stored = _context.parameters.Find(parameter.id);
                 if (stored != null)
                 {
                     _context.parameters.Remove(stored);
@@ -131,7 +131,7 @@ namespace LorsaNex
         {
             lock (_context)
             {
-                List<parameters> kept = list.Select(p => track(p)).ToList();
+                List<parameters> kept = list.Select(p => track(_context.parameters, p, p.id)).ToList();
                 _context.parameters.RemoveRange(_context.parameters.Where(p => p.type == type).ToList().Where(p => !kept.Contains(p)));
                 save();
             }
@@ -195,7 +195,7 @@ namespace LorsaNex
             {
                 foreach (specificFilesSelected file in list.ToList())
                 {
-                    trackFile(file);
+                    track(_context.specificFilesSelected, file, file.Id);
                 }
                 save();
             }
@@ -208,7 +208,7 @@ namespace LorsaNex
         {
             lock (_context)
             {
-                List<specificFilesSelected> kept = list.ToList().Select(f => trackFile(f)).ToList();
+                List<specificFilesSelected> kept = list.ToList().Select(f => track(_context.specificFilesSelected, f, f.Id)).ToList();
                 _context.specificFilesSelected.RemoveRange(_context.specificFilesSelected.ToList().Where(f => !kept.Contains(f)));
                 save();
             }
@@ -241,32 +241,19 @@ namespace LorsaNex
         }
 
         /// <summary>
-        /// The tracked row for the parameter: the parameter itself, added when it is new, or the
-        /// stored row with its values.
+        /// The tracked row for the entity: the entity itself, added when it is new, or the stored
+        /// row with its key, given the entity's values. Find looks at the tracked rows first.
         /// </summary>
-        private parameters track(parameters parameter)
+        private T track<T>(DbSet<T> set, T entity, int id) where T : class
         {
-            if (_context.Entry(parameter).State != EntityState.Detached) return parameter;
-            parameters stored = parameter.id == 0 ? null : (_context.parameters.Local.FirstOrDefault(p => p.id == parameter.id) ?? _context.parameters.Find(parameter.id));
+            if (_context.Entry(entity).State != EntityState.Detached) return entity;
+            T stored = id == 0 ? null : set.Find(id);
             if (stored == null)
             {
-                _context.parameters.Add(parameter);
-                return parameter;
+                set.Add(entity);
+                return entity;
             }
-            _context.Entry(stored).CurrentValues.SetValues(parameter);
-            return stored;
-        }
-
-        private specificFilesSelected trackFile(specificFilesSelected file)
-        {
-            if (_context.Entry(file).State != EntityState.Detached) return file;
-            specificFilesSelected stored = file.Id == 0 ? null : (_context.specificFilesSelected.Local.FirstOrDefault(f => f.Id == file.Id) ?? _context.specificFilesSelected.Find(file.Id));
-            if (stored == null)
-            {
-                _context.specificFilesSelected.Add(file);
-                return file;
-            }
-            _context.Entry(stored).CurrentValues.SetValues(file);
+            _context.Entry(stored).CurrentValues.SetValues(entity);
             return stored;
         }
 
