@@ -1,10 +1,12 @@
 // Stand-in for Excel's object model (see LibreOffice.cs). Charts are not read: a sheet has no
 // chart objects here.
+using Microsoft.Office.Core;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Xml.Linq;
 using Microsoft.Vbe.Interop;
 
 namespace Microsoft.Office.Interop.Excel
@@ -71,7 +73,33 @@ namespace Microsoft.Office.Interop.Excel
         /// </summary>
         public VBProject VBProject { get; } = new VBProject();
 
-        public IEnumerable Worksheets { get { return new List<Worksheet>(); } }
+        private List<Worksheet> _worksheets;
+
+        /// <summary>
+        /// The sheets named in a package's workbook part; a binary workbook lists none.
+        /// </summary>
+        public IEnumerable Worksheets
+        {
+            get
+            {
+                if (_worksheets == null)
+                {
+                    _worksheets = new List<Worksheet>();
+                    try
+                    {
+                        using (ZipArchive zip = ZipFile.OpenRead(_fileName))
+                        using (Stream workbook = zip.GetEntry("xl/workbook.xml").Open())
+                        {
+                            _worksheets.AddRange(XDocument.Load(workbook).Descendants().Where(e => e.Name.LocalName == "sheet").Select(e => new Worksheet() { Name = (string)e.Attribute("name") }));
+                        }
+                    }
+                    catch (InvalidDataException)
+                    {
+                    }
+                }
+                return _worksheets;
+            }
+        }
 
         public void Save()
         {
@@ -82,9 +110,12 @@ namespace Microsoft.Office.Interop.Excel
             LibreOffice.Convert(_fileName, (string)Filename);
         }
 
+        /// <summary>
+        /// A WordArt watermark added to a sheet is drawn on every page of the PDF.
+        /// </summary>
         public void ExportAsFixedFormat(XlFixedFormatType Type, object Filename)
         {
-            LibreOffice.Convert(_fileName, (string)Filename);
+            LibreOffice.Convert(_fileName, (string)Filename, LibreOffice.PdfExport("calc_pdf_Export", _worksheets?.Select(s => s.Shapes.Added).FirstOrDefault(a => a != null)));
         }
 
         public void Close(object SaveChanges, object Filename = null, object RouteWorkbook = null)
@@ -95,6 +126,7 @@ namespace Microsoft.Office.Interop.Excel
     public class Worksheet
     {
         public string Name { get; set; }
+        public Shapes Shapes { get; } = new Shapes();
 
         public object ChartObjects()
         {

@@ -34,14 +34,24 @@ namespace Microsoft.Office.Interop.PowerPoint
             _fileName = fileName;
         }
 
+        public Master SlideMaster { get; } = new Master();
+
+        /// <summary>
+        /// As a PDF, a WordArt watermark added to the slide master is drawn on every slide.
+        /// </summary>
         public void SaveAs(string FileName, PpSaveAsFileType FileFormat)
         {
-            LibreOffice.Convert(_fileName, FileName);
+            LibreOffice.Convert(_fileName, FileName, FileFormat == PpSaveAsFileType.ppSaveAsPDF ? LibreOffice.PdfExport("impress_pdf_Export", SlideMaster.Shapes.Added) : null);
         }
 
         public void Close()
         {
         }
+    }
+
+    public class Master
+    {
+        public Shapes Shapes { get; } = new Shapes();
     }
 }
 

@@ -2,7 +2,6 @@
 using Microsoft.Office.Core;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 
 namespace Microsoft.Office.Interop.Word
@@ -54,15 +53,7 @@ namespace Microsoft.Office.Interop.Word
         /// </summary>
         public void ExportAsFixedFormat(string OutputFileName, WdExportFormat ExportFormat)
         {
-            Shape watermark = _section.Headers[WdHeaderFooterIndex.wdHeaderFooterPrimary].Shapes.Added;
-            string filter = null;
-            if (watermark != null)
-            {
-                filter = string.Format(CultureInfo.InvariantCulture,
-                    "pdf:writer_pdf_Export:{{\"Watermark\":{{\"type\":\"string\",\"value\":\"{0}\"}},\"WatermarkFontName\":{{\"type\":\"string\",\"value\":\"{1}\"}},\"WatermarkFontHeight\":{{\"type\":\"long\",\"value\":\"{2}\"}},\"WatermarkRotateAngle\":{{\"type\":\"long\",\"value\":\"{3}\"}}}}",
-                    watermark.Text.Replace("\\", "\\\\").Replace("\"", "\\\""), watermark.FontName, (int)watermark.FontSize, (int)(((360 - watermark.Rotation) % 360) * 10));
-            }
-            LibreOffice.Convert(_fileName, OutputFileName, filter);
+            LibreOffice.Convert(_fileName, OutputFileName, LibreOffice.PdfExport("writer_pdf_Export", _section.Headers[WdHeaderFooterIndex.wdHeaderFooterPrimary].Shapes.Added));
         }
 
         public void Close(object SaveChanges = null)
@@ -80,25 +71,5 @@ namespace Microsoft.Office.Interop.Word
     public class HeaderFooter
     {
         public Shapes Shapes { get; } = new Shapes();
-    }
-
-    public class Shapes
-    {
-        internal Shape Added { get; private set; }
-
-        public Shape AddTextEffect(MsoPresetTextEffect PresetTextEffect, string Text, string FontName, float FontSize, MsoTriState FontBold, MsoTriState FontItalic, float Left, float Top)
-        {
-            Added = new Shape() { Text = Text, FontName = FontName, FontSize = FontSize };
-            return Added;
-        }
-    }
-
-    public class Shape
-    {
-        internal string Text;
-        internal string FontName;
-        internal float FontSize;
-
-        public float Rotation { get; set; }
     }
 }

@@ -52,6 +52,32 @@ namespace SollaTra.Tests
             p.RegExpFind = true;
             p.RegExpReplace = true;
             Assert.Equal("Order 12 pieces and 7 pieces", await replaceInDocx("Order 12 units and 7 units", p));
+            p.caseInsensitive = true;
+            Assert.Equal("Order 12 pieces and 7 pieces", await replaceInDocx("Order 12 units and 7 UNITS", p));
+        }
+
+        [Fact]
+        public async Task TextAndCustomTypesAreKnownByUpperCaseExtensionsToo()
+        {
+            using (var folder = new TestFolder())
+            {
+                try
+                {
+                    Util._customDocsInput = "log";
+                    foreach (string name in new[] { "NOTES.TXT", "EVENTS.LOG" })
+                    {
+                        string input = Path.Combine(folder.Sub("in"), name);
+                        File.WriteAllText(input, "old entry");
+                        ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")), Engine.Find("old", "new"));
+                        Assert.Equal(0, reader.numberOfErrors);
+                        Assert.Equal("new entry", File.ReadAllText(Path.Combine(folder.Root, "out", name)).TrimEnd());
+                    }
+                }
+                finally
+                {
+                    Util._customDocsInput = "";
+                }
+            }
         }
 
         [Fact]

@@ -56,7 +56,7 @@ namespace SollaTra.Tests
         }
 
         [Fact]
-        public async Task HeadersAreReplacedFromASourceDocument()
+        public async Task HeadersAndFootersAreReplacedFromSourceDocuments()
         {
             using (var folder = new TestFolder())
             {
@@ -74,14 +74,20 @@ namespace SollaTra.Tests
                 localSettings settings = Engine.Settings(folder.Sub("out"));
                 settings.ReplaceHeader = true;
                 settings.ReplaceHeaderSourceFile = source;
+                settings.ReplaceFooter = true;
+                settings.ReplaceFooterSourceFile = docxWithFooter(Path.Combine(folder.Sub("src"), "footer.docx"), "x", "Company footer");
                 ExcelReader reader = await Engine.Run(input, settings);
                 Assert.Equal(0, reader.numberOfErrors);
                 string output = Path.Combine(folder.Root, "out", "letter.docx");
                 Assert.Equal("Company letterhead", Engine.Text(output, "word/header"));
+                Assert.Equal("Company footer", Engine.Text(output, "word/footer"));
                 using (WordprocessingDocument doc = WordprocessingDocument.Open(output, false))
                 {
                     Assert.Single(doc.MainDocumentPart.HeaderParts.Single().GetPartsOfType<DiagramLayoutDefinitionPart>());
-                    Assert.IsType<W.HeaderReference>(doc.MainDocumentPart.Document.Body.GetFirstChild<W.SectionProperties>().FirstChild);
+                    W.SectionProperties section = doc.MainDocumentPart.Document.Body.GetFirstChild<W.SectionProperties>();
+                    Assert.All(section.ChildElements.Take(2), e => Assert.True(e is W.HeaderReference || e is W.FooterReference));
+                    Assert.Equal(W.HeaderFooterValues.Default, section.GetFirstChild<W.HeaderReference>().Type.Value);
+                    Assert.Equal(W.HeaderFooterValues.Default, section.GetFirstChild<W.FooterReference>().Type.Value);
                 }
             }
         }
@@ -166,19 +172,36 @@ namespace SollaTra.Tests
         }
 
         [Fact]
-        public async Task OutputIsAlsoConvertedToPdf()
+        public async Task OutputIsAlsoConvertedToPdfWithTheWatermark()
         {
             using (var folder = new TestFolder())
             {
-                string input = Engine.Docx(Path.Combine(folder.Sub("in"), "report.docx"), "old text");
+                string make = folder.Sub("make"), input = folder.Sub("in");
+                Engine.Docx(Path.Combine(input, "report.docx"), "old text");
+                File.WriteAllText(Path.Combine(input, "notes.rtf"), @"{\rtf1\ansi old notes\par}");
+                File.WriteAllText(Path.Combine(make, "sheet.csv"), "old cell");
+                File.WriteAllText(Path.Combine(make, "slides.fodp"), "<?xml version=\"1.0\"?><office:document xmlns:office=\"urn:oasis:names:tc:opendocument:xmlns:office:1.0\" xmlns:draw=\"urn:oasis:names:tc:opendocument:xmlns:drawing:1.0\" "
+                    + "xmlns:text=\"urn:oasis:names:tc:opendocument:xmlns:text:1.0\" xmlns:svg=\"urn:oasis:names:tc:opendocument:xmlns:svg-compatible:1.0\" office:version=\"1.2\" office:mimetype=\"application/vnd.oasis.opendocument.presentation\">"
+                    + "<office:body><office:presentation><draw:page draw:name=\"p1\"><draw:frame svg:x=\"2cm\" svg:y=\"2cm\" svg:width=\"10cm\" svg:height=\"3cm\"><draw:text-box><text:p>old slide</text:p></draw:text-box></draw:frame></draw:page></office:presentation></office:body></office:document>");
+                ConvertToPdf office = new ConvertToPdf();
+                Assert.Equal("", office.convertBinaryToXml(Engine.Docx(Path.Combine(make, "letter.docx"), "old letter"), Path.Combine(input, "letter.doc"), new object(), false, false, false, null, null, null));
+                Assert.Equal("", office.convertBinaryToXml(Path.Combine(make, "sheet.csv"), Path.Combine(input, "sheet.xlsx"), new object(), false, false, false, null, null, null));
+                Assert.Equal("", office.convertBinaryToXml(Path.Combine(make, "slides.fodp"), Path.Combine(input, "slides.pptx"), new object(), false, false, false, null, null, null));
                 localSettings settings = Engine.Settings(folder.Sub("out"));
                 settings.ConvertToPdf = true;
+                settings.PreserveBinaryExtension = true;
                 settings.PDFWatermark = "DRAFT";
-                ExcelReader reader = await Engine.Run(input, settings, Engine.Find("old", "new"));
-                Assert.Equal(0, reader.numberOfErrors);
-                string pdf = Path.Combine(folder.Root, "out", "report.pdf");
-                Assert.StartsWith("%PDF", File.ReadAllText(pdf).Substring(0, 4));
-                Assert.Contains("Converted to pdf", File.ReadAllText(Path.Combine(folder.Root, "in", "log.csv")));
+                foreach (string name in new[] { "report", "notes", "letter", "sheet", "slides" })
+                {
+                    string file = Directory.GetFiles(input, name + ".*").Single();
+                    ExcelReader reader = await Engine.Run(file, settings, Engine.Find("old", "new"));
+                    Assert.Equal(0, reader.numberOfErrors);
+                    string pdf = Path.Combine(folder.Root, "out", name + ".pdf"), docx = Path.Combine(make, name + "-pdf.docx");
+                    Assert.Equal("", office.convertFromPdfToWord(docx, pdf, new object()));
+                    Assert.Contains("DRAFT", Engine.Text(docx, "word/document"));
+                    Assert.Contains("new", Engine.Text(docx, "word/document"));
+                }
+                Assert.Equal(5, File.ReadAllLines(Path.Combine(input, "log.csv")).Count(l => l.Contains("Converted to pdf")));
             }
         }
     }

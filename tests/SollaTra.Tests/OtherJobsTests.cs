@@ -110,6 +110,34 @@ namespace SollaTra.Tests
         }
 
         [Fact]
+        public async Task AnExistingCustomPropertyIsChangedOnceAndTheDateGoesOnTheWrittenFile()
+        {
+            using (var folder = new TestFolder())
+            {
+                string input = Engine.Package(Path.Combine(folder.Sub(Path.Combine("in", "sub")), "props.docx"),
+                    "docProps/custom.xml", "<Properties xmlns=\"http://schemas.openxmlformats.org/officeDocument/2006/custom-properties\" xmlns:vt=\"http://schemas.openxmlformats.org/officeDocument/2006/docPropsVTypes\"><property fmtid=\"{D5CDD505-2E9C-101B-9397-08002B2CF9AE}\" pid=\"2\" name=\"Project\"><vt:lpwstr>Hermes</vt:lpwstr></property></Properties>",
+                    "word/document.xml", "<w:document " + W + "><w:body><w:p><w:r><w:t>text</w:t></w:r></w:p></w:body></w:document>");
+                List<xmlBySchemaCategory> schema = catalogue(folder);
+                schema.Add(new xmlBySchemaCategory() { Id = 900, xmlPartName = "custom.xml", element = "Project", Attribute = "", ContainerProperty = "Properties", schema = "custom-properties", type = "custom.xml", nameSpace = "", elementValue = "", category = "documentproperties" });
+                parameters project = Engine.Find("", "Zeus"), modified = Engine.Find(".*", "2020-01-02T03:04:05Z");
+                project.XmlSchemaId = 900;
+                modified.XmlSchemaId = 7;
+                modified.entireCellMustMatch = true;
+                List<Folders> folders = new List<Folders>() { new Folders() { Id = 1, folder = Path.Combine(folder.Root, "in") } };
+                DateTime date = new DateTime(2020, 1, 2, 3, 4, 5, DateTimeKind.Utc);
+                await Engine.Run(input, Engine.Settings(folder.Sub("out")), new List<parameters>(), new List<parameters>() { project, modified }, schema, new List<parameters>(), new List<parameters>(), false, folders, 1);
+                string output = Path.Combine(folder.Root, "out", "sub", "props.docx");
+                Assert.Single(System.Xml.Linq.XElement.Parse(entry(output, "docProps/custom.xml")).Elements(), p => (string)p.Attribute("name") == "Project" && p.Value == "Zeus");
+                Assert.Equal(date, File.GetLastWriteTimeUtc(output));
+
+                localSettings settings = Engine.Settings("");
+                settings.BackupInTheSameFolder = true;
+                await Engine.Run(input, settings, new List<parameters>(), new List<parameters>() { project, modified }, schema, new List<parameters>(), new List<parameters>(), true, folders, 1);
+                Assert.Equal(date, File.GetLastWriteTimeUtc(input));
+            }
+        }
+
+        [Fact]
         public async Task SetsTheGlobalFontAndReplacesAStyleFont()
         {
             using (var folder = new TestFolder())

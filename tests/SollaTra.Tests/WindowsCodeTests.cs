@@ -61,7 +61,7 @@ namespace SollaTra.Tests
         }
 
         [Fact]
-        public void FontsAreReadWithTheStyleTheyBelongTo()
+        public async Task FontsAreReadInPointsWithTheStyleTheyBelongToAndMatchInTheRun()
         {
             using (var folder = new TestFolder())
             {
@@ -72,8 +72,19 @@ namespace SollaTra.Tests
                         + "<w:style w:styleId=\"Heading1\"><w:rPr><w:rFonts w:ascii=\"Cambria\"/></w:rPr></w:style></w:styles>");
                 List<DocumentPropertyChanges> fonts = new List<DocumentPropertyChanges>();
                 Util.readOfficeFonts(new specificFilesSelected() { path = path }, fonts, "fonts", catalogue, new AsyncObservableCollection<UniquePropertyList>(), db, false).Wait();
-                Assert.Equal(new[] { "70 Cambria Heading1", "70 Calibri " + Util.setDefaultStyleName("word/styles.xml"), "72 22 " + Util.setDefaultStyleName("word/styles.xml") }.OrderBy(s => s),
+                Assert.Equal(new[] { "70 Cambria Heading1", "70 Calibri " + Util.setDefaultStyleName("word/styles.xml"), "72 11 " + Util.setDefaultStyleName("word/styles.xml") }.OrderBy(s => s),
                     fonts.Select(f => $"{f.XmlSchemaId} {f.OldValue} {f.ContainerElement}").OrderBy(s => s));
+                // A size row made from the value read (in points) matches in the run.
+                DocumentPropertyChanges size = fonts.Single(f => f.XmlSchemaId == 72);
+                parameters row = Engine.Find(size.OldValue, "14");
+                row.XmlSchemaId = 72;
+                row.ContainerElement = size.ContainerElement;
+                await Engine.Run(path, Engine.Settings(folder.Sub("out")), new List<parameters>(), new List<parameters>(), catalogue, new List<parameters>(), new List<parameters>() { row });
+                using (ZipArchive zip = ZipFile.OpenRead(Path.Combine(folder.Root, "out", "styles.docx")))
+                using (StreamReader styles = new StreamReader(zip.GetEntry("word/styles.xml").Open()))
+                {
+                    Assert.Contains("<w:sz w:val=\"28\"", styles.ReadToEnd());
+                }
                 db._context.Dispose();
             }
         }

@@ -106,7 +106,10 @@ namespace SollaTra.Common
                         try
                         {
                             Word.Document document = word.Documents.Open(from, false, true);
-                            addWatermark(document);
+                            foreach (Word.Section section in document.Sections)
+                            {
+                                addWatermark(section.Headers[Word.WdHeaderFooterIndex.wdHeaderFooterPrimary].Shapes);
+                            }
                             document.ExportAsFixedFormat(to, Word.WdExportFormat.wdExportFormatPDF);
                             document.Close(false);
                         }
@@ -121,6 +124,10 @@ namespace SollaTra.Common
                         try
                         {
                             Excel.Workbook workbook = excel.Workbooks.Open(from);
+                            foreach (Excel.Worksheet sheet in workbook.Worksheets)
+                            {
+                                addWatermark(sheet.Shapes);
+                            }
                             workbook.ExportAsFixedFormat(Excel.XlFixedFormatType.xlTypePDF, to);
                             workbook.Close(false);
                         }
@@ -289,6 +296,7 @@ namespace SollaTra.Common
             try
             {
                 PowerPoint.Presentation presentation = powerPoint.Presentations.Open(from, Office.MsoTriState.msoTrue, Office.MsoTriState.msoFalse, Office.MsoTriState.msoFalse);
+                if (format == PowerPoint.PpSaveAsFileType.ppSaveAsPDF) addWatermark(presentation.SlideMaster.Shapes);
                 presentation.SaveAs(to, format);
                 presentation.Close();
             }
@@ -299,19 +307,17 @@ namespace SollaTra.Common
         }
 
         /// <summary>
-        /// The settings' watermark as WordArt in the primary header of every section.
+        /// The settings' watermark as WordArt in shapes: a Word section's primary header, an Excel
+        /// sheet or a PowerPoint slide master (each application has its own Shapes type).
         /// </summary>
-        private void addWatermark(Word.Document document)
+        private void addWatermark(dynamic shapes)
         {
             if (_localSettings == null || string.IsNullOrEmpty(_localSettings.PDFWatermark)) return;
-            foreach (Word.Section section in document.Sections)
-            {
-                Word.Shape shape = section.Headers[Word.WdHeaderFooterIndex.wdHeaderFooterPrimary].Shapes.AddTextEffect(
-                    Office.MsoPresetTextEffect.msoTextEffect1, _localSettings.PDFWatermark, _localSettings.PDFWatermarkFont, _localSettings.PDFWatermarkFontSize,
-                    _localSettings.PDFWatermarkBold ? Office.MsoTriState.msoTrue : Office.MsoTriState.msoFalse,
-                    _localSettings.PDFWatermarkItalic ? Office.MsoTriState.msoTrue : Office.MsoTriState.msoFalse, 0, 0);
-                shape.Rotation = _localSettings.PDFWatermarkAngle;
-            }
+            dynamic shape = shapes.AddTextEffect(
+                Office.MsoPresetTextEffect.msoTextEffect1, _localSettings.PDFWatermark, _localSettings.PDFWatermarkFont, _localSettings.PDFWatermarkFontSize,
+                _localSettings.PDFWatermarkBold ? Office.MsoTriState.msoTrue : Office.MsoTriState.msoFalse,
+                _localSettings.PDFWatermarkItalic ? Office.MsoTriState.msoTrue : Office.MsoTriState.msoFalse, 0, 0);
+            shape.Rotation = _localSettings.PDFWatermarkAngle;
         }
     }
 }

@@ -861,6 +861,7 @@ namespace SollaTra.Common
                                                 {
                                                     customPropertyFound = true;
                                                     customPropertyName = reader.Value;
+                                                    XmlElementCollection.Add(reader.Value.ToLower());
                                                 }
                                                 // The highest pid in custom.xml is tracked so that
                                                 // properties added at the container's end get the

@@ -303,10 +303,10 @@ namespace SollaTra.Common
                         }
                         else
                         {
-                            Regex finalRegEx = new Regex(regExFind);
+                            Regex finalRegEx = new Regex(regExFind, (parm.caseInsensitive) ? RegexOptions.IgnoreCase : RegexOptions.None);
                             // The match is searched again with the pattern, replacing only its
                             // first occurrence (replaceNumber is 1), so group references in
-                            // regExReplace resolve against the match. This call uses no case
+                            // regExReplace resolve against the match, with the search's case
                             // option.
                             result = finalRegEx.Replace(match.Value, regExReplace, replaceNumber);
                         }

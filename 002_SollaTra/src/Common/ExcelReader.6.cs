@@ -308,12 +308,14 @@ namespace SollaTra.Common
             {
                 if (!_isThisPdf && !_isThisRtf)
                 {
+                    string writtenFileName = sourceFilenameToUse;
                     if (_overwriteOriginalFile)
                     {
                         try
                         {
                             bool status_backup = false;
                             string outputExcelFileNotConvertedToPdf = String.Format("{0}\\{1}{2}", GofrIo.GetDirectoryName(_inputFile.path), newFilenamePrefix, System.IO.Path.GetExtension(_outputFileStream.Name));
+                            writtenFileName = _oldOfficeDocument && !_localSettings.PreserveBinaryExtension ? outputExcelFileNotConvertedToPdf : newinputFilePath;
                             status_backup = createBackup();
                             if (status_backup)
                             {
@@ -415,12 +417,12 @@ namespace SollaTra.Common
                             {
                                 if (parameter.XmlSchemaId == (int)globalOfficeApp.DocumentPropertyFile.CreateDate)
                                 {
-                                    File.SetCreationTime(sourceFilenameToUse, dt);
+                                    File.SetCreationTime(GofrIo.localPath(writtenFileName), dt);
                                 }
                                 else if (parameter.XmlSchemaId == (int)globalOfficeApp.DocumentPropertyFile.ModifiedDate)
                                 {
-                                    File.SetLastAccessTime(sourceFilenameToUse, dt);
-                                    File.SetLastWriteTime(sourceFilenameToUse, dt);
+                                    File.SetLastAccessTime(GofrIo.localPath(writtenFileName), dt);
+                                    File.SetLastWriteTime(GofrIo.localPath(writtenFileName), dt);
                                 }
                             }
                         }
@@ -530,8 +532,10 @@ namespace SollaTra.Common
                 {
                     outputpdfFilename = String.Format("{0}\\{1}.pdf", GofrIo.GetDirectoryName(sourceFilenameToUse), newFilenamePrefix);
                 }
-                if (convertPdf == null)
-                    convertPdf = new ConvertToPdf(_localSettings);
+                // An RTF input was written as the .rtf beside the PDF, not at the .docx stage.
+                if (_isThisRtf && shouldWrite)
+                    outputfilename = Path.ChangeExtension(outputpdfFilename, ".rtf");
+                convertPdf = new ConvertToPdf(_localSettings);
                 string statusPdf = "";
                 statusPdf = convertPdf.convertToPdf(outputfilename, outputpdfFilename, _lockObject, false, null, null, null);
                 if (String.IsNullOrEmpty(statusPdf))

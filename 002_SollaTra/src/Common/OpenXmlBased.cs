@@ -574,9 +574,10 @@ namespace SollaTra.Common
                 SectionProperties sectionProperties = targetDocument.MainDocumentPart.Document.Body.Descendants<SectionProperties>().FirstOrDefault();
                 if (sectionProperties != null)
                 {
-                    // Without a Type the reference is written without one, and only the first
-                    // section properties found receives it; other sections get no header.
-                    var header = new HeaderReference() { Id = newHeaderPartId };                   
+                    // The references removed were default ones, or there were none: the new one is
+                    // the default. Only the first section properties found receives it; other
+                    // sections get no header.
+                    var header = new HeaderReference() { Id = newHeaderPartId, Type = HeaderFooterValues.Default };                   
                     // References come first in the section properties.
                     sectionProperties.PrependChild(header);
                 }
@@ -710,9 +711,10 @@ namespace SollaTra.Common
                 SectionProperties sectionProperties = targetDocument.MainDocumentPart.Document.Body.Descendants<SectionProperties>().FirstOrDefault();
                 if (sectionProperties != null)
                 {
-                    // Without a Type the reference is written without one, and only the first
-                    // section properties found receives it; other sections get no footer.
-                    var footer = new FooterReference() { Id = newFooterPartId };                    
+                    // The references removed were default ones, or there were none: the new one is
+                    // the default. Only the first section properties found receives it; other
+                    // sections get no footer.
+                    var footer = new FooterReference() { Id = newFooterPartId, Type = HeaderFooterValues.Default };                    
                     // References come first in the section properties.
                     sectionProperties.PrependChild(footer);
                 }

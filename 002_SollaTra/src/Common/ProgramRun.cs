@@ -42,7 +42,7 @@ namespace SollaTra.Common
             if (settings.CBpdf) types.AddRange(Util._pdfdocs);
             if (settings.CBrtf) types.AddRange(Util._rtfdocs);
             if (settings.CBtext) types.AddRange(Util._textDocs);
-            if (settings.CBcustom) types.AddRange(Util._customDocs.Select(t => t.ToLower()));
+            if (settings.CBcustom) types.AddRange(Util._customDocs);
             return types.Distinct().ToList();
         }
 

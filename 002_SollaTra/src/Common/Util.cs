@@ -53,7 +53,7 @@ namespace SollaTra.Common
             {
                 _customDocsText = value ?? "";
                 _customDocs = _customDocsText.Split(new char[] { ',', ';', ' ', '|' }, StringSplitOptions.RemoveEmptyEntries)
-                    .Select(p => p.StartsWith(".") ? p : "." + p).ToList();
+                    .Select(p => (p.StartsWith(".") ? p : "." + p).ToLower()).ToList();
             }
         }
         public static List<string> _customDocs = new List<string>();
@@ -256,6 +256,9 @@ namespace SollaTra.Common
                                     XAttribute attribute = element.Attributes().FirstOrDefault(a => string.Compare(qualifiedName(element, a.Name), row.Attribute, true) == 0);
                                     if (attribute != null) value = attribute.Value;
                                 }
+                                // Font sizes are shown in points, the unit the run compares in.
+                                int fontSize;
+                                if ((row.type == "03" || row.type == "04" || row.type == "05" || row.type == "06") && int.TryParse(value, out fontSize)) value = LorsaNexUtil.FormatIntegerFontSize(fontSize, row.type);
                                 if (value != null) found.Add(new DocumentPropertyChanges() { category = category, XmlSchemaId = row.Id, OldValue = value, NewValue = "", fileName = file.path, ContainerElement = withStyles ? style : "" });
                             }
                         }

@@ -405,8 +405,7 @@ namespace SollaTra.Common
 
 			this._customXmlExists = false;
 
-			// The extension is lower-cased for the Word, Excel, PowerPoint, PDF, Visio and RTF
-			// checks. The custom, text and VB checks use it exactly as given.
+			// The extension is lower-cased for every type check.
 			if (Util._AllwordDocs.Contains(_docType.Trim().ToLower())) _isThisWord = true;
 			if (Util._AllexcelDocs.Contains(_docType.Trim().ToLower())) _isThisExcel = true;
 			if (Util._AllpptDocs.Contains(_docType.Trim().ToLower())) _isThisPowerPoint = true;
@@ -415,11 +414,11 @@ namespace SollaTra.Common
 			if (Util._AllvisioDocs.Contains(_docType.Trim().ToLower())) _isThisVisio = true;
 
 			if (Util._rtfdocs.Contains(_docType.Trim().ToLower())) _isThisRtf = true;
-			if (Util._customDocs.Contains(_docType.Trim())) _isThisCustom = true;
-			if (Util._textDocs.Contains(_docType.Trim())) _isThisText = true;
+			if (Util._customDocs.Contains(_docType.Trim().ToLower())) _isThisCustom = true;
+			if (Util._textDocs.Contains(_docType.Trim().ToLower())) _isThisText = true;
 			// A file counts as VB only when VB replacement is on and no ReplaceVB source file is
 			// set.
-			if (Util._AllVBexcelDocs.Contains(_docType.Trim()) && _localSettings.ReplaceVB && string.IsNullOrEmpty(_localSettings.ReplaceVBsourceFile)) _isThisAVB = true;
+			if (Util._AllVBexcelDocs.Contains(_docType.Trim().ToLower()) && _localSettings.ReplaceVB && string.IsNullOrEmpty(_localSettings.ReplaceVBsourceFile)) _isThisAVB = true;
 			// "A" is the value meaning no requirement. Any other Pre value on any parameter marks
 			// formatting that has to be matched when finding.
 			_AreThereAnyTextFormatsToFind = _multipleParameters.Any(p => p.BoldPre != "A" || p.ItalicsPre != "A" || p.StrikePre != "A" || p.UnderlinePre != "A" || p.FontColorPre != "A" || p.StylePre != "A" || p.HighlightColorPre != "A" || p.VerticalAlignSuperscriptPre != "A");
