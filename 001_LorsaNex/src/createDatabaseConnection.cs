@@ -182,6 +182,8 @@ namespace LorsaNex
 
                                 // handle folders
                                 lFolders = ret.Folders.SqlQuery("SELECT * from Folders").ToList();
+                                // The folders get new ids in the template; the carried files follow them.
+                                Dictionary<int, Folders> foldersByOldId = lFolders.ToDictionary(f => f.Id);
                                 if (lFolders != null && lFolders.Count > 0)
                                 {
                                     ret.Database.ExecuteSqlCommand("SET IDENTITY_INSERT Folders ON", new object[0]);
@@ -194,6 +196,7 @@ namespace LorsaNex
                                 lFiles = ret.specificFilesSelected.SqlQuery("SELECT * from specificFilesSelected").ToList();
                                 if (lFiles != null && lFiles.Count > 0)
                                 {
+                                    foreach (specificFilesSelected file in lFiles.Where(f => foldersByOldId.ContainsKey(f.FolderId))) file.FolderId = foldersByOldId[file.FolderId].Id;
                                     ret.Database.ExecuteSqlCommand("SET IDENTITY_INSERT specificFilesSelected ON", new object[0]);
                                     context.specificFilesSelected.AddRange(lFiles);
                                     context.SaveChanges();

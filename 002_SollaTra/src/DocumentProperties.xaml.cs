@@ -45,7 +45,7 @@ namespace SollaTra
         {
             get
             {
-                return CollectionViewSource.GetDefaultView(_mainPage._documentSettings);
+                return CollectionViewSource.GetDefaultView(_docSettings);
             }
 
         }
@@ -55,7 +55,7 @@ namespace SollaTra
         /// </summary>
         public ObservableCollection<LorsaNex.parameters> _docSettings
         {
-            get { return _mainPage._documentSettings; }
+            get { return _inputCategory == MainPage.ConnectionStringsCategory ? _mainPage._connectionStringsParameters : _mainPage._documentSettings; }
             set
             {
                 _docSettings = value;
@@ -64,7 +64,12 @@ namespace SollaTra
 
         public List<LorsaNex.Common.UniquePropertyList> _localIniquePropertyList
         {
-            get { return _mainPage._uniquePropertyList; }
+            get { return _inputCategory == MainPage.ConnectionStringsCategory ? _mainPage._uniqueConnectionString : _mainPage._uniquePropertyList; }
+            set
+            {
+                if (_inputCategory == MainPage.ConnectionStringsCategory) _mainPage._uniqueConnectionString = value;
+                else _mainPage._uniquePropertyList = value;
+            }
         }
 
         public DocumentPropertiesQuickUpdate docpropquickupdate
@@ -185,6 +190,7 @@ namespace SollaTra
 
             _mainPage = mainPage;
             _inputCategory = inputCategory;
+            if (_inputCategory == MainPage.ConnectionStringsCategory) Title = "Connection Strings";
 
             _mainPage.localSettings.SpecificFileWasChanged = false;
 
@@ -384,6 +390,8 @@ namespace SollaTra
         /// </summary>
         private void  setUpQuickUpdateParameters()
         {
+            // The quick-update fields are document properties; connection strings have none.
+            if (_inputCategory != MainPage.DocumentPropertiesCategory) return;
             updateQuickParameter(3, QUcompany.Text);
             updateQuickParameter(13, QUAuthor.Text);
             updateQuickParameter(5, QUlastmodifiedby.Text);
@@ -466,7 +474,7 @@ namespace SollaTra
                 // that is what forces a fresh read.
                 if (_mainPage._documentPropertyOldValuesByFile.Where(p => p.category == _inputCategory).Count() == 0)
                 {
-                    _mainPage._uniquePropertyList = new List<LorsaNex.Common.UniquePropertyList>();
+                    _localIniquePropertyList = new List<LorsaNex.Common.UniquePropertyList>();
                     List<Task> processDocumentsTask = new List<Task>();
                     DateTime begin = DateTime.Now;
                     foreach (LorsaNex.specificFilesSelected sfs in _mainPage._listOfSpecificFilesSelected.Where(p => p.useFile == true))
@@ -543,7 +551,7 @@ namespace SollaTra
                                 LorsaNex.xmlBySchemaCategory xmlbyschema = _mainPage._xmlPropertyChangeList.FirstOrDefault(p => p.Id == dpc.XmlSchemaId);
                                 if (xmlbyschema != null)
                                 {
-                                    Util.createUniqueProperty(dpc.OldValue, xmlbyschema, _mainPage._uniquePropertyList, dpc.fileName, "");
+                                    Util.createUniqueProperty(dpc.OldValue, xmlbyschema, _localIniquePropertyList, dpc.fileName, "");
                                 }
                             }
                         }
@@ -630,7 +638,7 @@ namespace SollaTra
                 if (!Util._cancelAllThreads)
                 {
                     PBprogress.Minimum = 0;
-                    PBprogress.Maximum = _mainPage._uniquePropertyList.Where(p => p.category == _inputCategory).Count();
+                    PBprogress.Maximum = _localIniquePropertyList.Where(p => p.category == _inputCategory).Count();
                     PBprogress.Value = 0;
                 }
                 insertBlankRow();
@@ -662,7 +670,7 @@ namespace SollaTra
             RegisterControl<Grid>(_documentListForPropertyGrid.Name, _documentPropertiesGrid);
             Button bt = (Button)sender;
             int idForUniqueProperty = Convert.ToInt32(bt.Tag.ToString());
-            LorsaNex.Common.UniquePropertyList upl = _mainPage._uniquePropertyList.FirstOrDefault(p => p.id == idForUniqueProperty);
+            LorsaNex.Common.UniquePropertyList upl = _localIniquePropertyList.FirstOrDefault(p => p.id == idForUniqueProperty);
 
             CustomVisualControls.addColumnsToGrid(_documentListForPropertyGrid, 1, new List<GridLength> { new GridLength(950, GridUnitType.Pixel) });
 
@@ -827,7 +835,7 @@ namespace SollaTra
                 docpropquickupdate.SetDateCreatedAsFileDate = false;
                 docpropquickupdate.SetDateModifiedAsFileDate = false;
 
-                _mainPage._documentSettings.Clear();
+                _docSettings.Clear();
                 await Task.Delay(1);
                 await Task.Delay(1);
                 await _mainPage._mydb.deleteMultipleParametersbytype(_inputCategory);
@@ -887,7 +895,7 @@ namespace SollaTra
                 docpropquickupdate.SetDateCreatedAsFileDate = false;
 
 
-                _mainPage._documentSettings.Clear();
+                _docSettings.Clear();
                 _mainPage._documentPropertyOldValuesByFile.Clear();
                 await _mainPage._mydb.deleteMultipleParametersbytype(_inputCategory);
                 await _mainPage._mydb.DeleteDocumentPropertyChangesForCategory(_inputCategory);
@@ -939,11 +947,11 @@ namespace SollaTra
             try
             {
                 int id = Convert.ToInt32(btn.Tag.ToString());
-                LorsaNex.parameters par =  _mainPage._documentSettings.FirstOrDefault(p => p.id == id);
+                LorsaNex.parameters par =  _docSettings.FirstOrDefault(p => p.id == id);
                 if (par != null)
                 {
                     _mainPage._mydb.deleteMultipleParameter(par);
-                    _mainPage._documentSettings.Remove(par);
+                    _docSettings.Remove(par);
                     updateMessageToUser();
 
                     if (par.QuickUpdate == true)
@@ -1024,7 +1032,7 @@ namespace SollaTra
         /// </summary>
         public void insertBlankRow()
         {
-            if (_mainPage._documentSettings.Where(p => p.QuickUpdate != true).Count() == 0)
+            if (_docSettings.Where(p => p.QuickUpdate != true).Count() == 0)
             {
 
                 getNewParm(13, "",false, false);
@@ -1041,7 +1049,7 @@ namespace SollaTra
 
                 // Tag holds the row id. The selected property is stored on that row. Setting
                 // SelectedItem in CMBselectProperty_Loaded also fires this handler.
-                LorsaNex.parameters thisSelection = _mainPage._documentSettings.FirstOrDefault(p => p.id == Convert.ToInt32(cmb.Tag));
+                LorsaNex.parameters thisSelection = _docSettings.FirstOrDefault(p => p.id == Convert.ToInt32(cmb.Tag));
                 thisSelection.XmlSchemaId = thisxmlbycategory.Id;
             }
             catch(Exception panote)
@@ -1063,7 +1071,7 @@ namespace SollaTra
                 // and then DisplayLabel. The row's current property is preselected when it is
                 // found in the list.
                 cmb.ItemsSource = _mainPage._xmlPropertyChangeList.Where(x => x.category == _inputCategory).OrderBy(p=>p.EntryFullName).ThenBy(p=>p.DisplayLabel); ;
-                LorsaNex.parameters thisSelection = _mainPage._documentSettings.FirstOrDefault(p => p.id == Convert.ToInt32(cmb.Tag));
+                LorsaNex.parameters thisSelection = _docSettings.FirstOrDefault(p => p.id == Convert.ToInt32(cmb.Tag));
                 LorsaNex.xmlBySchemaCategory xmlbyschemacategorythis = _mainPage._xmlPropertyChangeList.FirstOrDefault(p => p.Id == thisSelection.XmlSchemaId);
                 if (xmlbyschemacategorythis != null)
                 {
@@ -1100,7 +1108,7 @@ namespace SollaTra
                 {
                     trimDocumentPropertyParameters();
                     setUpQuickUpdateParameters();
-                    await _mainPage._mydb.upsertMultipleParameters(_mainPage._documentSettings.ToList(), _inputCategory);
+                    await _mainPage._mydb.upsertMultipleParameters(_docSettings.ToList(), _inputCategory);
                 }
                 updateMessageToUser();
 
@@ -1124,12 +1132,12 @@ namespace SollaTra
         /// </summary>
         public void trimDocumentPropertyParameters()
         {
-            if (_mainPage._documentSettings.Count > 0)
+            if (_docSettings.Count > 0)
             {
-                while (_mainPage._documentSettings.Any(p => string.IsNullOrEmpty(p.TextToFind) && string.IsNullOrEmpty(p.TextToReplace)))
+                while (_docSettings.Any(p => string.IsNullOrEmpty(p.TextToFind) && string.IsNullOrEmpty(p.TextToReplace)))
                 {
-                    LorsaNex.parameters p = _mainPage._documentSettings.FirstOrDefault(x => string.IsNullOrEmpty(x.TextToFind) && string.IsNullOrEmpty(x.TextToReplace));
-                    _mainPage._documentSettings.Remove(p);
+                    LorsaNex.parameters p = _docSettings.FirstOrDefault(x => string.IsNullOrEmpty(x.TextToFind) && string.IsNullOrEmpty(x.TextToReplace));
+                    _docSettings.Remove(p);
                 }
             }
         }
@@ -1155,7 +1163,7 @@ namespace SollaTra
             try
             {
                 MenuItem mu = (MenuItem)sender;
-                LorsaNex.parameters thisSelection = _mainPage._documentSettings.FirstOrDefault(p => p.id == Convert.ToInt32(mu.Tag));
+                LorsaNex.parameters thisSelection = _docSettings.FirstOrDefault(p => p.id == Convert.ToInt32(mu.Tag));
 
                 switch (mu.Header.ToString())
                 {
@@ -1204,7 +1212,7 @@ namespace SollaTra
             try
             {
                 TextBox tb = (TextBox)sender;
-                LorsaNex.parameters thisSelection = _mainPage._documentSettings.FirstOrDefault(p => p.id == Convert.ToInt32(tb.Tag));
+                LorsaNex.parameters thisSelection = _docSettings.FirstOrDefault(p => p.id == Convert.ToInt32(tb.Tag));
                 CustomVisualControls.setTextBoxWatermarkBackground(tb, thisSelection);
             }
             catch (Exception zError)
@@ -1226,7 +1234,7 @@ namespace SollaTra
             TextBox tb = (TextBox)sender;
 
 
-            LorsaNex.parameters thisSelection = _mainPage._documentSettings.FirstOrDefault(p => p.id == Convert.ToInt32(tb.Tag));
+            LorsaNex.parameters thisSelection = _docSettings.FirstOrDefault(p => p.id == Convert.ToInt32(tb.Tag));
             CustomVisualControls.setTextBoxWatermarkBackground(tb, thisSelection);
         }
 
@@ -1242,7 +1250,7 @@ namespace SollaTra
         {
             await Task.Delay(0);
             TextBox tb = (TextBox)sender;
-            LorsaNex.parameters thisSelection = _mainPage._documentSettings.FirstOrDefault(p => p.id == Convert.ToInt32(tb.Tag));
+            LorsaNex.parameters thisSelection = _docSettings.FirstOrDefault(p => p.id == Convert.ToInt32(tb.Tag));
             CustomVisualControls.setTextBoxWatermarkBackground(tb, thisSelection);
         }
 
@@ -1250,7 +1258,7 @@ namespace SollaTra
         {
             await Task.Delay(0);
             TextBox tb = (TextBox)sender;
-            LorsaNex.parameters thisSelection = _mainPage._documentSettings.FirstOrDefault(p => p.id == Convert.ToInt32(tb.Tag));
+            LorsaNex.parameters thisSelection = _docSettings.FirstOrDefault(p => p.id == Convert.ToInt32(tb.Tag));
             CustomVisualControls.setTextBoxWatermarkBackground(tb, thisSelection);
         }
 
@@ -1277,7 +1285,7 @@ namespace SollaTra
 
         void scs_returnValue_replace(string parameterId, string value)
         {
-            LorsaNex.parameters thisSelection = _mainPage._documentSettings.FirstOrDefault(p => p.id == Convert.ToInt32(parameterId));
+            LorsaNex.parameters thisSelection = _docSettings.FirstOrDefault(p => p.id == Convert.ToInt32(parameterId));
             if (thisSelection != null) thisSelection.TextToReplace = thisSelection.TextToReplace + value;
 
         }
@@ -1301,7 +1309,7 @@ namespace SollaTra
 
         void scs_returnValue(string parameterId, string value)
         {
-            LorsaNex.parameters thisSelection = _mainPage._documentSettings.FirstOrDefault(p => p.id == Convert.ToInt32(parameterId));
+            LorsaNex.parameters thisSelection = _docSettings.FirstOrDefault(p => p.id == Convert.ToInt32(parameterId));
             if (thisSelection != null) thisSelection.TextToFind = thisSelection.TextToFind + value;
         }
 
@@ -1318,7 +1326,7 @@ namespace SollaTra
             {
 
                 MenuItem thisMU = (MenuItem)sender;
-                LorsaNex.parameters thisSelection = _mainPage._documentSettings.FirstOrDefault(p => p.id == Convert.ToInt32(thisMU.Tag));
+                LorsaNex.parameters thisSelection = _docSettings.FirstOrDefault(p => p.id == Convert.ToInt32(thisMU.Tag));
 
 
                 MenuItem func = (MenuItem)thisMU.Parent;
@@ -1388,7 +1396,7 @@ namespace SollaTra
             try
             {
                 MenuItem thisMU = (MenuItem)sender;
-                LorsaNex.parameters thisSelection = _mainPage._documentSettings.FirstOrDefault(p => p.id == Convert.ToInt32(thisMU.Tag));
+                LorsaNex.parameters thisSelection = _docSettings.FirstOrDefault(p => p.id == Convert.ToInt32(thisMU.Tag));
                 MenuItem func = (MenuItem)thisMU.Parent;
                 foreach (MenuItem mu in func.Items)
                 {
@@ -1478,7 +1486,7 @@ namespace SollaTra
             try
             {
                 MenuItem mu = (MenuItem)sender;
-                LorsaNex.parameters thisSelection = _mainPage._documentSettings.FirstOrDefault(p => p.id == Convert.ToInt32(mu.Tag));
+                LorsaNex.parameters thisSelection = _docSettings.FirstOrDefault(p => p.id == Convert.ToInt32(mu.Tag));
 
                 switch (mu.Header.ToString())
                 {
@@ -1593,7 +1601,7 @@ namespace SollaTra
             try
             {
                 Button thisUpdateButton = (Button)sender;
-                LorsaNex.Common.UniquePropertyList upl = _mainPage._uniquePropertyList.FirstOrDefault(p => p.id == Convert.ToInt32(thisUpdateButton.Tag.ToString()));
+                LorsaNex.Common.UniquePropertyList upl = _localIniquePropertyList.FirstOrDefault(p => p.id == Convert.ToInt32(thisUpdateButton.Tag.ToString()));
                 if (upl != null)
                 {
 
@@ -1639,12 +1647,12 @@ namespace SollaTra
             try
             {
                 await Task.Delay(1);
-                if ((SollaTra.Common.Registration._PGexisProduct == "GOFRL") && (_mainPage._documentSettings.Count()>4))
+                if ((SollaTra.Common.Registration._PGexisProduct == "GOFRL") && (_docSettings.Count()>4))
                 {
                     SollaTra.Common.Registration.showNotSupportedWarning("more than 5 document property substitutions at a time", false, this.Top, this.Left);
                     return;
                 }
-                if ((SollaTra.Common.Registration._PGregistrationid > 0) || (_mainPage._documentSettings.Count() < 2))
+                if ((SollaTra.Common.Registration._PGregistrationid > 0) || (_docSettings.Count() < 2))
                 {
                     // Blank rows are trimmed before the new row is added, unless the caller asks
                     // to keep them.
@@ -1659,7 +1667,7 @@ namespace SollaTra
                     // The row is written to the database before it is added to the bound
                     // collection.
                     await _mainPage._mydb.writeMultipleParameter(parm);
-                    _mainPage._documentSettings.Add(parm);
+                    _docSettings.Add(parm);
 
                     if (DGfindreplacesettings.Items.Count > 0) DGfindreplacesettings.ScrollIntoView(DGfindreplacesettings.Items[DGfindreplacesettings.Items.Count - 1]);
 
@@ -1716,7 +1724,7 @@ namespace SollaTra
             {
                 if (_mainPage._documentPropertyOldValuesByFile.Count > 0)
                 {
-                    messageText = string.Format("Completed. Total {0} files loaded. Number of substitutions entered: {1}.", numberOfFileSelected, _mainPage._documentSettings.Where(p => !string.IsNullOrEmpty(p.TextToFind)).Count());
+                    messageText = string.Format("Completed. Total {0} files loaded. Number of substitutions entered: {1}.", numberOfFileSelected, _docSettings.Where(p => !string.IsNullOrEmpty(p.TextToFind)).Count());
                 }
                 else
                     messageText = "";
@@ -1782,7 +1790,7 @@ namespace SollaTra
                         foreach (LorsaNex.xmlBySchemaCategory xm in _mainPage._xmlPropertyChangeList.Where(x=>x.category == _inputCategory))
                         {
                             i = 0;
-                            foreach (LorsaNex.parameters par in _mainPage._documentSettings.Where(p => p.type == _inputCategory && p.XmlSchemaId==xm.Id))
+                            foreach (LorsaNex.parameters par in _docSettings.Where(p => p.type == _inputCategory && p.XmlSchemaId==xm.Id))
                             {
                                 i++;
                                 await SollaTra.Common.Util.WriteTextAsync(outputFileStream, String.Format("\"{0}\",", xm.schema));
@@ -2063,11 +2071,11 @@ namespace SollaTra
                         await  _mainPage._mydb.deleteMultipleParametersbytype(_inputCategory);
                         await _mainPage._mydb.upsertMultipleParameters(tempParameterList.ToList(), _inputCategory);
 
-                        _mainPage._documentSettings.Clear();
+                        _docSettings.Clear();
 
                         foreach (LorsaNex.parameters p in tempParameterList)
                         {
-                            _mainPage._documentSettings.Add(p);
+                            _docSettings.Add(p);
                         }
 
                         submessage = string.Format("Loaded {0} records.", tempParameterList.Count());
@@ -2193,10 +2201,10 @@ namespace SollaTra
         /// </summary>
         public void completeCleanMetadata(ObservableCollection<LorsaNex.parameters> parms)
         {
-            _mainPage._documentSettings.Clear();
+            _docSettings.Clear();
             foreach (LorsaNex.parameters p in parms)
             {
-                _mainPage._documentSettings.Add(p);
+                _docSettings.Add(p);
             }
             if ((DGfindreplacesettings != null)&&(DGfindreplacesettings.Items != null) && (DGfindreplacesettings.Items.Count > 0)) DGfindreplacesettings.ScrollIntoView(DGfindreplacesettings.Items[DGfindreplacesettings.Items.Count-1]);
             TabItems.SelectedIndex = 2;

@@ -134,6 +134,8 @@ namespace SollaTra
 
         public void BTdocumentPropertiesClicked(object sender, RoutedEventArgs e) => open(new DocumentProperties(this, DocumentPropertiesCategory));
 
+        public void BTconnectionStringsClicked(object sender, RoutedEventArgs e) => open(new DocumentProperties(this, ConnectionStringsCategory));
+
         public void BTfontsClicked(object sender, RoutedEventArgs e) => open(new Fonts(this, FontsCategory));
 
         public void BTglobalFontsClicked(object sender, RoutedEventArgs e) => open(new FontAndSize(this));
@@ -142,7 +144,14 @@ namespace SollaTra
 
         public void BTocrClicked(object sender, RoutedEventArgs e) => open(new OCRoptions(this));
 
-        public void BTpdfClicked(object sender, RoutedEventArgs e) => open(new PDFWatermark(this));
+        /// <summary>
+        /// Ticking "Convert to PDF" asks for the watermark; PDFWatermark's Cancel unticks it.
+        /// </summary>
+        public void CBconvertToPdfClicked(object sender, RoutedEventArgs e)
+        {
+            if (localSettings.ConvertToPdf) open(new PDFWatermark(this));
+            setStep4visibility();
+        }
 
         public void BTexcelChartsClicked(object sender, RoutedEventArgs e) => open(new ExtractExcelImageGraphsSettings(this));
 

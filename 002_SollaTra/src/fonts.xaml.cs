@@ -389,7 +389,7 @@ namespace SollaTra
                 // call reads the files again.
                 if (_mainPage._DocumentPropertyFontChanges.Where(x => x.category == _inputCategory).Count() == 0)
                 {
-                    _mainPage._uniqueConnectionString = new List<UniquePropertyList>();
+                    _localUniquePropertyList.Clear();
                     List<Task> processDocumentsTask = new List<Task>();
                     DateTime begin = DateTime.Now;
                     Util._cancelAllThreads = false;

@@ -55,6 +55,11 @@ namespace SollaTra.Tests
                 p.TextToReplace = "new";
                 p.VerticalAlignSuperscriptPre = "Y";
                 db._context.parameters.Add(p);
+                Folders deleted = new Folders() { folder = "/deleted", useFolder = true }, docs = new Folders() { folder = "/docs", useFolder = true };
+                db.writeFolder(deleted);
+                db.writeFolder(docs);
+                db.deleteFolderById(deleted.Id);
+                db.writeSelectedFilesList(new System.Collections.ObjectModel.ObservableCollection<specificFilesSelected>() { new specificFilesSelected() { path = "/docs/a.docx", useFile = true, FolderId = docs.Id } });
                 db.saveSettings();
                 db._context.Dispose();
 
@@ -71,6 +76,7 @@ namespace SollaTra.Tests
                 Assert.Equal("old", carried.TextToFind);
                 Assert.True(carried.Body);
                 Assert.Equal("Y", carried.VerticalAlignSuperscriptPre);
+                Assert.Equal(db.loadFolders().Single().Id, db.loadSelectedFiles().Single().FolderId);
                 db._context.Dispose();
             }
         }

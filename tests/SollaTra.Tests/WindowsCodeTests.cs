@@ -7,6 +7,8 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Resources;
+using System.Text;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -173,6 +175,78 @@ namespace SollaTra.Tests
                 Assert.Equal("new one", Engine.Text(Path.Combine(folder.Root, "out", "one.docx"), "word/document"));
                 Assert.Equal("new two", Engine.Text(Path.Combine(folder.Root, "out", "sub", "two.docx"), "word/document"));
                 Assert.Equal(2, File.ReadAllLines(log).Count(l => l.Contains("Completed successfully")));
+
+                // A new scan drops what the chosen types and depth no longer take in.
+                settings.CBfolderDepth = false;
+                ProgramRun.scanFolders(settings, folders, files);
+                Assert.Equal(new[] { "one.docx" }, files.Select(f => f.displayName));
+                settings.CBword = false;
+                settings.CBtext = true;
+                ProgramRun.scanFolders(settings, folders, files);
+                Assert.Equal(new[] { "notes.txt" }, files.Select(f => f.displayName));
+            }
+        }
+
+        [Fact]
+        public async Task ConvertToPdfIsSwitchedOnInMainPageAndKeptForTheRun()
+        {
+            // MainPage's "Convert to PDF" check box is bound to the setting.
+            using (ResourceReader resources = new ResourceReader(typeof(ProgramRun).Assembly.GetManifestResourceStream("SollaTra.g.resources")))
+            {
+                resources.GetResourceData("src/mainpage.baml", out _, out byte[] baml);
+                Assert.Contains("localSettings.ConvertToPdf", Encoding.UTF8.GetString(baml));
+            }
+            using (var folder = new TestFolder())
+            {
+                SettingsDataAccess db = openDatabase(folder);
+                db.loadSettings().ConvertToPdf = true;
+                db.saveSettings();
+                db._context.Dispose();
+                db = openDatabase(folder);
+                localSettings settings = db.loadSettings();
+                db._context.Dispose();
+                settings.OutputFolder = folder.Sub("out");
+                string input = Engine.Docx(Path.Combine(folder.Sub("docs"), "memo.docx"), "old text");
+                ProgramRun run = new ProgramRun();
+                await run.run(settings, new List<parameters>() { Engine.Find("old", "new") }, new List<parameters>(), new List<xmlBySchemaCategory>(), new List<parameters>(), new List<parameters>(),
+                    new List<Folders>(), new[] { new specificFilesSelected() { path = input, displayName = "memo.docx", docType = ".docx", useFile = true } }, Path.Combine(folder.Root, "run.csv"));
+                Assert.True(File.Exists(Path.Combine(folder.Root, "out", "memo.pdf")));
+            }
+        }
+
+        [Fact]
+        public async Task AConnectionStringReadForTheWindowIsReplacedByTheRun()
+        {
+            using (var folder = new TestFolder())
+            {
+                SettingsDataAccess db = openDatabase(folder);
+                List<xmlBySchemaCategory> catalogue = db.getXmlBySchemaCategory();
+                string docs = folder.Sub("docs");
+                string book = Engine.Package(Path.Combine(docs, "data.xlsx"),
+                    "xl/connections.xml", "<connections xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><connection id=\"1\" name=\"sales\" type=\"1\"><dbPr connection=\"Data Source=oldserver\" command=\"select 1\"/></connection></connections>");
+                specificFilesSelected file = new specificFilesSelected() { path = book, displayName = "data.xlsx", docType = ".xlsx", useFile = true };
+                List<DocumentPropertyChanges> values = new List<DocumentPropertyChanges>();
+                Util.readOfficeDocProperties(file, values, MainPage.ConnectionStringsCategory, catalogue, db, false);
+                DocumentPropertyChanges connection = values.Single(v => v.OldValue == "Data Source=oldserver");
+                // The row as the window makes it for the value, with the replacement entered.
+                parameters row = LorsaNexUtil.createDefaultParameter(MainPage.ConnectionStringsCategory, true);
+                row.XmlSchemaId = connection.XmlSchemaId.Value;
+                row.TextToFind = connection.OldValue;
+                row.TextToReplace = "Data Source=newserver";
+                db.writeMultipleParameter(row);
+                db.upsertMultipleParameters(new List<parameters>() { row }, MainPage.ConnectionStringsCategory);
+                List<parameters> stored = db.loadParameters();
+                db._context.Dispose();
+
+                ProgramRun run = new ProgramRun();
+                await run.run(Engine.Settings(folder.Sub("out")), new List<parameters>(), stored.Where(p => p.type == MainPage.DocumentPropertiesCategory).ToList(), catalogue,
+                    stored.Where(p => p.type == MainPage.ConnectionStringsCategory).ToList(), new List<parameters>(), new List<Folders>(), new[] { file }, Path.Combine(folder.Root, "run.csv"));
+                Assert.Equal(1, run.connectionStringChanges);
+                using (ZipArchive zip = ZipFile.OpenRead(Path.Combine(folder.Root, "out", "data.xlsx")))
+                using (StreamReader connections = new StreamReader(zip.GetEntry("xl/connections.xml").Open()))
+                {
+                    Assert.Contains("connection=\"Data Source=newserver\"", connections.ReadToEnd());
+                }
             }
         }
     }

@@ -47,15 +47,18 @@ namespace SollaTra.Common
         }
 
         /// <summary>
-        /// Adds the files of the chosen types found in the folders in use (their subfolders too
-        /// when the settings say so) to the selected files.
+        /// Makes the selected files of each folder in use the files of the chosen types found in
+        /// it (in its subfolders too when the settings say so): the walk unmarks the entries it
+        /// finds, and those of the folder still marked after it are dropped.
         /// </summary>
         public static void scanFolders(localSettings settings, IEnumerable<Folders> folders, ObservableCollection<specificFilesSelected> files)
         {
             List<string> types = fileTypes(settings);
             foreach (Folders folder in folders.Where(f => f.useFolder).ToList())
             {
+                foreach (specificFilesSelected file in files.Where(f => f.FolderId == folder.Id)) file.removeFile = true;
                 new WalkDirectoryTreeDLL(folder.folder, settings.CBfolderDepth, types, files, settings.ignoreTemporaryFiles, folder.Id, 0).startReading();
+                foreach (specificFilesSelected file in files.Where(f => f.FolderId == folder.Id && f.removeFile).ToList()) files.Remove(file);
             }
         }
 
