@@ -140,6 +140,8 @@ namespace SollaTra
 
         public void BTglobalFontsClicked(object sender, RoutedEventArgs e) => open(new FontAndSize(this));
 
+        public void BTimagesClicked(object sender, RoutedEventArgs e) => open(new ImageChanges(this));
+
         public void BToptionsClicked(object sender, RoutedEventArgs e) => open(new Options(this));
 
         public void BTocrClicked(object sender, RoutedEventArgs e) => open(new OCRoptions(this));

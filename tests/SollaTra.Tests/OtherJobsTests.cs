@@ -175,31 +175,43 @@ namespace SollaTra.Tests
         }
 
         [Fact]
-        public async Task RemovesAnImageAndReplacesAnotherWithText()
+        public async Task TheImagePlanIsReadFromTheFilesAndTheRunRemovesOrReplacesWithText()
         {
             using (var folder = new TestFolder())
             {
                 string drawing = "<w:r><w:drawing><a:graphic><a:graphicData><a:blip r:embed=\"{0}\"/></a:graphicData></a:graphic></w:drawing></w:r>";
-                string input = Engine.Package(Path.Combine(folder.Sub("in"), "pictures.docx"),
-                    "word/_rels/document.xml.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId5\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/image\" Target=\"media/image1.png\"/>"
-                        + "<Relationship Id=\"rId6\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/image\" Target=\"media/image2.png\"/></Relationships>",
+                string picture = "<p:pic><p:blipFill><a:blip r:embed=\"{0}\"/></p:blipFill><p:spPr><a:xfrm><a:off x=\"1\" y=\"2\"/><a:ext cx=\"3\" cy=\"4\"/></a:xfrm></p:spPr></p:pic>";
+                string image = "<Relationship Id=\"{0}\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/image\" Target=\"{1}\"/>";
+                string relationships = "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\">{0}{1}</Relationships>";
+                string docx = Engine.Package(Path.Combine(folder.Sub("in"), "pictures.docx"),
+                    "word/_rels/document.xml.rels", string.Format(relationships, string.Format(image, "rId5", "media/image1.png"), string.Format(image, "rId6", "media/image2.png")),
                     "word/document.xml", "<w:document " + W + " " + R + " xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\"><w:body><w:p><w:r><w:t>before </w:t></w:r>"
                         + string.Format(drawing, "rId5") + string.Format(drawing, "rId6") + "</w:p></w:body></w:document>",
-                    "word/media/image1.png", "not really a png",
-                    "word/media/image2.png", "not really a png either");
+                    "word/media/image1.png", "the document's own picture",
+                    "word/media/image2.png", "the shared logo");
+                string pptx = Engine.Package(Path.Combine(folder.Sub("in"), "slides.pptx"),
+                    "ppt/slides/_rels/slide1.xml.rels", string.Format(relationships, string.Format(image, "rId2", "../media/image1.png"), string.Format(image, "rId3", "../media/image2.png")),
+                    "ppt/slides/slide1.xml", "<p:sld xmlns:p=\"http://schemas.openxmlformats.org/presentationml/2006/main\" xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\" " + R + "><p:cSld><p:spTree>"
+                        + string.Format(picture, "rId2") + string.Format(picture, "rId3") + "</p:spTree></p:cSld></p:sld>",
+                    "ppt/media/image1.png", "the shared logo",
+                    "ppt/media/image2.png", "the slide's own picture");
+                localSettings settings = Engine.Settings(folder.Sub("out"));
+                List<specificFilesSelected> files = new[] { docx, pptx }.Select(f => new specificFilesSelected() { path = f, displayName = Path.GetFileName(f), docType = Path.GetExtension(f), useFile = true }).ToList();
                 try
                 {
-                    Util.Images = new List<ImageClass>() {
-                        new ImageClass() { ImageUniqueId = "img1", changed = true, RemoveImage = true, Extension = ".png", newImageExtension = ".png",
-                            ImageSource = { input }, ImageFileNameInSource = { "word/media/image1.png" }, contentTypeTarget = { "media/image1.png" } },
-                        new ImageClass() { ImageUniqueId = "img2", changedText = true, replaceWithText = "Logo & name", TargetFont = "Arial", TargetFontSize = "12", Extension = ".png", newImageExtension = ".png",
-                            ImageSource = { input }, ImageFileNameInSource = { "word/media/image2.png" }, contentTypeTarget = { "media/image2.png" } } };
-                    Util.RelationXrefs = new List<ImageRelatioshipXref>() {
-                        new ImageRelatioshipXref() { ImageSource = input, OfficeId = "rId5", EntryName = "word/_rels/document.xml.rels", ImageUniqueId = "img1" },
-                        new ImageRelatioshipXref() { ImageSource = input, OfficeId = "rId6", EntryName = "word/_rels/document.xml.rels", ImageUniqueId = "img2" } };
-                    Util.OfficeDocsWithImageChanges = new List<string>() { input };
-                    ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")));
-                    Assert.Equal(3, reader.numberOfImageSubstitutions);
+                    Util.readOfficeImages(files, settings.ImageTypes);
+                    Assert.Equal(new[] { 1, 1, 2 }, Util.Images.Select(i => i.ImageSource.Count).OrderBy(n => n));
+                    // As the window marks them: the document's own picture removed, the shared logo replaced with text.
+                    Util.Images.Single(i => i.ImageFileNameInSource.Contains("word/media/image1.png")).RemoveImage = true;
+                    ImageClass logo = Util.Images.Single(i => i.ImageSource.Count == 2);
+                    logo.replaceWithText = "Logo & name";
+                    logo.TargetFont = "Arial";
+                    logo.TargetFontSize = "12";
+                    Util.setOfficeDocsWithImageChanges();
+                    ProgramRun run = new ProgramRun();
+                    await run.run(settings, new List<parameters>(), new List<parameters>(), new List<xmlBySchemaCategory>(), new List<parameters>(), new List<parameters>(), new List<Folders>(), files,
+                        Path.Combine(folder.Root, "run.csv"));
+                    Assert.Equal(0, run.numberOfErrors);
                     string output = Path.Combine(folder.Root, "out", "pictures.docx");
                     string document = entry(output, "word/document.xml");
                     Assert.DoesNotContain("w:drawing", document);
@@ -207,6 +219,9 @@ namespace SollaTra.Tests
                     Assert.Null(entry(output, "word/media/image1.png"));
                     Assert.Equal("before Logo & name", Engine.Text(output, "word/document"));
                     Assert.DoesNotContain(System.Xml.Linq.XElement.Parse(document).Descendants(), e => e.Name.LocalName == "r" && e.Parent.Name.LocalName == "r");
+                    string slides = Path.Combine(folder.Root, "out", "slides.pptx");
+                    Assert.Equal("Logo & name", Engine.Text(slides, "ppt/slides"));
+                    Assert.Single(System.Xml.Linq.XElement.Parse(entry(slides, "ppt/slides/slide1.xml")).Descendants(), e => e.Name.LocalName == "pic");
                 }
                 finally
                 {

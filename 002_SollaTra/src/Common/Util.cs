@@ -8,7 +8,9 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 
@@ -292,6 +294,79 @@ namespace SollaTra.Common
             {
                 if (converted != null && File.Exists(converted)) File.Delete(converted);
             }
+        }
+
+        /// <summary>
+        /// Builds the image plan from the selected Word, Excel and PowerPoint packages: every
+        /// entry that imageTypes matches and a relationship points at. The same bytes in several
+        /// places are one ImageClass holding each use; each relationship is one
+        /// ImageRelatioshipXref. A file that cannot be read is listed in the reading errors.
+        /// </summary>
+        public static void readOfficeImages(IEnumerable<specificFilesSelected> files, string imageTypes)
+        {
+            Images = new List<ImageClass>();
+            RelationXrefs = new List<ImageRelatioshipXref>();
+            OfficeDocsWithImageChanges = new List<string>();
+            Regex imageEntry = new Regex(imageTypes);
+            List<string> packages = _AllwordDocs.Concat(_AllexcelDocs).Concat(_AllpptDocs).Except(_oldOfficeDocs).ToList();
+            foreach (specificFilesSelected file in files.Where(f => f.useFile && packages.Contains(Path.GetExtension(f.path).ToLower())).ToList())
+            {
+                try
+                {
+                    using (ZipArchive zip = ZipFile.OpenRead(GofrIo.localPath(file.path)))
+                    {
+                        foreach (ZipArchiveEntry rels in zip.Entries.Where(e => e.FullName.EndsWith(".rels") && e.FullName.Contains("_rels/")).ToList())
+                        {
+                            XElement root;
+                            using (Stream stream = rels.Open()) root = XElement.Load(stream);
+                            // Targets are relative to the folder of the part the .rels belongs to.
+                            Uri partFolder = new Uri("http://package/" + rels.FullName.Substring(0, rels.FullName.IndexOf("_rels/")));
+                            foreach (XElement relationship in root.Elements().Where(e => e.Attribute("Target") != null && (string)e.Attribute("TargetMode") != "External"))
+                            {
+                                string target = relationship.Attribute("Target").Value;
+                                string entryName = Uri.UnescapeDataString(new Uri(partFolder, target).AbsolutePath).TrimStart('/');
+                                ZipArchiveEntry picture = zip.GetEntry(entryName);
+                                if (picture == null || !imageEntry.IsMatch(entryName)) continue;
+                                string id;
+                                using (Stream stream = picture.Open()) id = Convert.ToHexString(SHA256.HashData(stream));
+                                ImageClass image = Images.FirstOrDefault(i => i.ImageUniqueId == id);
+                                if (image == null)
+                                {
+                                    image = new ImageClass() { ImageUniqueId = id, Extension = Path.GetExtension(entryName).ToLower(), newImageExtension = Path.GetExtension(entryName).ToLower() };
+                                    Images.Add(image);
+                                }
+                                if (!Enumerable.Range(0, image.ImageSource.Count).Any(i => image.ImageSource[i] == file.path && image.ImageFileNameInSource[i] == entryName))
+                                {
+                                    image.ImageSource.Add(file.path);
+                                    image.ImageFileNameInSource.Add(entryName);
+                                    // The target from "media" on, as the engine matches it.
+                                    image.contentTypeTarget.Add(entryName.Contains("media") ? entryName.Substring(entryName.IndexOf("media")) : entryName);
+                                }
+                                RelationXrefs.Add(new ImageRelatioshipXref() { ImageSource = file.path, OfficeId = (string)relationship.Attribute("Id"), EntryName = rels.FullName, ImageUniqueId = id, ImageFileNameInSource = entryName });
+                            }
+                        }
+                    }
+                }
+                catch (Exception e)
+                {
+                    lock (OFDRerrors.fileReadingErrorList) OFDRerrors.fileReadingErrorList.Add(string.Format("Could not read {0}: {1}", file.path, e.Message));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sets what the run does with each picture of the plan: its part is changed when it is
+        /// removed or has a new image, and it is replaced with its replacement text when it has
+        /// one. The documents of those pictures are the ones the run changes images in.
+        /// </summary>
+        public static void setOfficeDocsWithImageChanges()
+        {
+            foreach (ImageClass image in Images)
+            {
+                image.changed = image.RemoveImage || image.newImageMemoryStream != null;
+                image.changedText = !string.IsNullOrEmpty(image.replaceWithText);
+            }
+            OfficeDocsWithImageChanges = Images.Where(i => i.changed || i.changedText || i.RemoveImage).SelectMany(i => i.ImageSource).Distinct().ToList();
         }
 
         /// <summary>
