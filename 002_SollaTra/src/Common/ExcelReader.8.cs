@@ -508,7 +508,7 @@ namespace SollaTra.Common
             string value = attributeValue ?? "";
             int fontSize;
             double factor = 0;
-            bool isFontSize = (schemaType == "03" || schemaType == "04" || schemaType == "05" || schemaType == "06") && int.TryParse(value, out fontSize);
+            bool isFontSize = Util.isFontSizeType(schemaType) && int.TryParse(value, out fontSize);
             if (isFontSize)
             {
                 factor = schemaType == "04" ? 200 : schemaType == "05" ? 100 : 2;

@@ -260,7 +260,7 @@ namespace SollaTra.Common
                                 }
                                 // Font sizes are shown in points, the unit the run compares in.
                                 int fontSize;
-                                if ((row.type == "03" || row.type == "04" || row.type == "05" || row.type == "06") && int.TryParse(value, out fontSize)) value = LorsaNexUtil.FormatIntegerFontSize(fontSize, row.type);
+                                if (isFontSizeType(row.type) && int.TryParse(value, out fontSize)) value = LorsaNexUtil.FormatIntegerFontSize(fontSize, row.type);
                                 if (value != null) found.Add(new DocumentPropertyChanges() { category = category, XmlSchemaId = row.Id, OldValue = value, NewValue = "", fileName = file.path, ContainerElement = withStyles ? style : "" });
                             }
                         }
@@ -366,7 +366,16 @@ namespace SollaTra.Common
                 image.changed = image.RemoveImage || image.newImageMemoryStream != null;
                 image.changedText = !string.IsNullOrEmpty(image.replaceWithText);
             }
-            OfficeDocsWithImageChanges = Images.Where(i => i.changed || i.changedText || i.RemoveImage).SelectMany(i => i.ImageSource).Distinct().ToList();
+            OfficeDocsWithImageChanges = Images.Where(i => i.changed || i.changedText).SelectMany(i => i.ImageSource).Distinct().ToList();
+        }
+
+        /// <summary>
+        /// The catalogue types of font sizes, whose values the documents hold in their own units
+        /// (LorsaNexUtil.FormatIntegerFontSize gives them in points).
+        /// </summary>
+        public static bool isFontSizeType(string type)
+        {
+            return type == "03" || type == "04" || type == "05" || type == "06";
         }
 
         /// <summary>
