@@ -76,9 +76,16 @@ namespace SollaTra
             ImageClass image = (ImageClass)((Button)sender).DataContext;
             Microsoft.Win32.OpenFileDialog dialog = new Microsoft.Win32.OpenFileDialog() { Filter = "Images|*.png;*.jpg;*.jpeg;*.gif;*.bmp;*.tif;*.tiff" };
             if (dialog.ShowDialog(this) != true) return;
-            image.newImageMemoryStream = new MemoryStream(File.ReadAllBytes(dialog.FileName));
+            byte[] bytes = File.ReadAllBytes(dialog.FileName);
+            image.newImageMemoryStream = new MemoryStream(bytes);
             image.NewImageFileName = dialog.FileName;
             image.newImageExtension = Path.GetExtension(dialog.FileName).ToLower();
+            // The sizes "W", "H" and "R" of the run are worked out from the new picture's pixels and resolution.
+            BitmapFrame frame = BitmapDecoder.Create(new MemoryStream(bytes), BitmapCreateOptions.None, BitmapCacheOption.OnLoad).Frames[0];
+            image.NewImagePixelWidth = frame.PixelWidth;
+            image.NewImagePixelHeight = frame.PixelHeight;
+            image.NewImageDpiX = (float)frame.DpiX;
+            image.NewImageDpiY = (float)frame.DpiY;
             DGimages.Items.Refresh();
         }
 

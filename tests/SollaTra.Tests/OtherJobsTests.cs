@@ -175,22 +175,26 @@ namespace SollaTra.Tests
         }
 
         [Fact]
-        public async Task TheImagePlanIsReadFromTheFilesAndTheRunRemovesOrReplacesWithText()
+        public async Task TheImagePlanIsReadFromTheFilesAndTheRunRemovesOrReplaces()
         {
             using (var folder = new TestFolder())
             {
                 string drawing = "<w:r><w:drawing><a:graphic><a:graphicData><a:blip r:embed=\"{0}\"/></a:graphicData></a:graphic></w:drawing></w:r>";
                 string picture = "<p:pic><p:blipFill><a:blip r:embed=\"{0}\"/></p:blipFill><p:spPr><a:xfrm><a:off x=\"1\" y=\"2\"/><a:ext cx=\"3\" cy=\"4\"/></a:xfrm></p:spPr></p:pic>";
                 string image = "<Relationship Id=\"{0}\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/image\" Target=\"{1}\"/>";
-                string relationships = "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\">{0}{1}</Relationships>";
+                string relationships = "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\">{0}{1}{2}</Relationships>";
+                string cropped = "<w:r><w:drawing><wp:inline><wp:extent cx=\"2000000\" cy=\"2000000\"/><a:graphic><a:graphicData><pic:pic><pic:blipFill><a:blip r:embed=\"rId7\"/><a:srcRect l=\"10000\" r=\"10000\"/></pic:blipFill>"
+                    + "<pic:spPr><a:xfrm><a:off x=\"0\" y=\"0\"/><a:ext cx=\"2000000\" cy=\"2000000\"/></a:xfrm></pic:spPr></pic:pic></a:graphicData></a:graphic></wp:inline></w:drawing></w:r>";
                 string docx = Engine.Package(Path.Combine(folder.Sub("in"), "pictures.docx"),
-                    "word/_rels/document.xml.rels", string.Format(relationships, string.Format(image, "rId5", "media/image1.png"), string.Format(image, "rId6", "media/image2.png")),
-                    "word/document.xml", "<w:document " + W + " " + R + " xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\"><w:body><w:p><w:r><w:t>before </w:t></w:r>"
-                        + string.Format(drawing, "rId5") + string.Format(drawing, "rId6") + "</w:p></w:body></w:document>",
+                    "word/_rels/document.xml.rels", string.Format(relationships, string.Format(image, "rId5", "media/image1.png"), string.Format(image, "rId6", "media/image2.png"), string.Format(image, "rId7", "media/image3.png")),
+                    "word/document.xml", "<w:document " + W + " " + R + " xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\" xmlns:wp=\"http://schemas.openxmlformats.org/drawingml/2006/wordprocessingDrawing\""
+                        + " xmlns:pic=\"http://schemas.openxmlformats.org/drawingml/2006/picture\"><w:body><w:p><w:r><w:t>before </w:t></w:r>"
+                        + string.Format(drawing, "rId5") + string.Format(drawing, "rId6") + "</w:p><w:p>" + cropped + "</w:p></w:body></w:document>",
                     "word/media/image1.png", "the document's own picture",
-                    "word/media/image2.png", "the shared logo");
+                    "word/media/image2.png", "the shared logo",
+                    "word/media/image3.png", "a square picture, cropped");
                 string pptx = Engine.Package(Path.Combine(folder.Sub("in"), "slides.pptx"),
-                    "ppt/slides/_rels/slide1.xml.rels", string.Format(relationships, string.Format(image, "rId2", "../media/image1.png"), string.Format(image, "rId3", "../media/image2.png")),
+                    "ppt/slides/_rels/slide1.xml.rels", string.Format(relationships, string.Format(image, "rId2", "../media/image1.png"), string.Format(image, "rId3", "../media/image2.png"), ""),
                     "ppt/slides/slide1.xml", "<p:sld xmlns:p=\"http://schemas.openxmlformats.org/presentationml/2006/main\" xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\" " + R + "><p:cSld><p:spTree>"
                         + string.Format(picture, "rId2") + string.Format(picture, "rId3") + "</p:spTree></p:cSld></p:sld>",
                     "ppt/media/image1.png", "the shared logo",
@@ -200,13 +204,25 @@ namespace SollaTra.Tests
                 try
                 {
                     Util.readOfficeImages(files, settings.ImageTypes);
-                    Assert.Equal(new[] { 1, 1, 2 }, Util.Images.Select(i => i.ImageSource.Count).OrderBy(n => n));
-                    // As the window marks them: the document's own picture removed, the shared logo replaced with text.
+                    Assert.Equal(new[] { 1, 1, 1, 2 }, Util.Images.Select(i => i.ImageSource.Count).OrderBy(n => n));
+                    // As the window marks them: the document's own picture removed, the shared logo replaced with text,
+                    // the cropped square replaced with a picture twice as wide as high, keeping its width, uncropped.
                     Util.Images.Single(i => i.ImageFileNameInSource.Contains("word/media/image1.png")).RemoveImage = true;
                     ImageClass logo = Util.Images.Single(i => i.ImageSource.Count == 2);
                     logo.replaceWithText = "Logo & name";
                     logo.TargetFont = "Arial";
                     logo.TargetFontSize = "12";
+                    ImageClass square = Util.Images.Single(i => i.ImageFileNameInSource.Contains("word/media/image3.png"));
+                    string wide = Path.Combine(folder.Root, "wide.png");
+                    File.WriteAllBytes(wide, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAABCAIAAAB7QOjdAAAADUlEQVR4nGP4z8AARAAI/gH/xp559wAAAABJRU5ErkJggg=="));
+                    square.newImageMemoryStream = new MemoryStream(File.ReadAllBytes(wide));
+                    square.NewImageFileName = wide;
+                    square.newImageExtension = ".png";
+                    square.NewImagePixelWidth = 2;
+                    square.NewImagePixelHeight = 1;
+                    square.NewImageDpiX = square.NewImageDpiY = 96;
+                    square.ImageConvertionOption = "W";
+                    square.removeCrop = true;
                     Util.setOfficeDocsWithImageChanges();
                     ProgramRun run = new ProgramRun();
                     await run.run(settings, new List<parameters>(), new List<parameters>(), new List<xmlBySchemaCategory>(), new List<parameters>(), new List<parameters>(), new List<Folders>(), files,
@@ -214,9 +230,12 @@ namespace SollaTra.Tests
                     Assert.Equal(0, run.numberOfErrors);
                     string output = Path.Combine(folder.Root, "out", "pictures.docx");
                     string document = entry(output, "word/document.xml");
-                    Assert.DoesNotContain("w:drawing", document);
+                    Assert.Single(System.Xml.Linq.XElement.Parse(document).Descendants(), e => e.Name.LocalName == "drawing");
+                    Assert.DoesNotContain("srcRect", document);
+                    Assert.Equal(2, System.Xml.Linq.XElement.Parse(document).Descendants().Count(e => e.Attribute("cx")?.Value == "2000000" && e.Attribute("cy")?.Value == "1000000"));
                     Assert.Contains("<w:r><w:rPr><w:rFonts w:ascii=\"Arial\" w:hAnsi=\"Arial\" w:cs=\"Arial\" /><w:sz w:val=\"24\" /><w:szCs w:val=\"24\" /></w:rPr><w:t xml:space=\"preserve\">Logo &amp; name</w:t></w:r>", document);
                     Assert.Null(entry(output, "word/media/image1.png"));
+                    Assert.StartsWith("\uFFFDPNG", entry(output, "word/media/image3.png"));
                     Assert.Equal("before Logo & name", Engine.Text(output, "word/document"));
                     Assert.DoesNotContain(System.Xml.Linq.XElement.Parse(document).Descendants(), e => e.Name.LocalName == "r" && e.Parent.Name.LocalName == "r");
                     string slides = Path.Combine(folder.Root, "out", "slides.pptx");
