@@ -86,16 +86,14 @@ namespace LorsaNex
                 {
                     if (File.Exists(configFilePath) & forceDBOverwrite)
                     {
-                        // The name uses hour, minute and millisecond without seconds, so two
-                        // renames in different seconds of the same minute can collide, and
-                        // File.Move throws if the target exists.
-                        string newDBFile = Path.Combine(userFilePath, string.Format("SeltevanExcelDB{0}{1}{2}", DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Millisecond));
+                        // The name uses hour, minute, second and millisecond, so a second
+                        // overwrite in the same minute does not meet the first backup.
+                        string newDBFile = Path.Combine(userFilePath, string.Format("SeltevanExcelDB{0}{1}{2}{3}", DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second, DateTime.Now.Millisecond));
                         File.Move(configFilePath, newDBFile);
                     }
                     try
                     {
-                        // A failed copy is only logged; the context below is still built against a
-                        // path that may hold no file.
+                        // A failed copy leaves no database to open, so no context is returned.
                         File.Copy(cleanDB, configFilePath, true);
                         Errorhandler(string.Format("Database overwritten: {0}", configFilePath), null, null);
                     }
@@ -103,6 +101,7 @@ namespace LorsaNex
                     {
                         Errorhandler(string.Format("Could not pverwrite settings db: {0}", ex.Message), ex, new StackTrace(true));
                         Errorhandler(string.Format("Settings database overwrite failed: {0}", configFilePath), null, null);
+                        return null;
                     }
                 }
 
@@ -155,16 +154,15 @@ namespace LorsaNex
                                 if (ls != null && ls.Count > 0)
                                 {
                                     newLocalSettings = LorsaNexUtil.UpdateLocalSettingsFromDictionary(ls[0]);
-                                    // Identity insert is switched on the old connection while rows
-                                    // are saved through the template context, so the two settings
-                                    // land on different connections.
-                                    ret.Database.ExecuteSqlCommand("SET IDENTITY_INSERT localSettings ON", new object[0]);
+                                    // Identity insert is switched on the template context, which
+                                    // saves the rows.
+                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT localSettings ON", new object[0]);
                                     context.localSettings.Add(newLocalSettings);
                                     // Each table is saved on its own, so a failure partway leaves
                                     // the earlier tables already written into the template copy.
                                     context.SaveChanges();
                                     Errorhandler("Local settings preserved successfully.", null, null);
-                                    ret.Database.ExecuteSqlCommand("SET IDENTITY_INSERT localSettings OFF", new object[0]);
+                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT localSettings OFF", new object[0]);
                                 }
                                 if (newParams != null && newParams.Count > 0)
                                 {
@@ -173,11 +171,11 @@ namespace LorsaNex
                                     {
                                         newParameters.Add(LorsaNexUtil.UpdateParametersFromDictionary(od));
                                     }
-                                    ret.Database.ExecuteSqlCommand("SET IDENTITY_INSERT parameters ON", new object[0]);
+                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT parameters ON", new object[0]);
                                     context.parameters.AddRange(newParameters);
                                     context.SaveChanges();
                                     Errorhandler("parameters preserved successfully.", null, null);
-                                    ret.Database.ExecuteSqlCommand("SET IDENTITY_INSERT parameters OFF", new object[0]);
+                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT parameters OFF", new object[0]);
                                 }
 
                                 // handle folders
@@ -186,33 +184,38 @@ namespace LorsaNex
                                 Dictionary<int, Folders> foldersByOldId = lFolders.ToDictionary(f => f.Id);
                                 if (lFolders != null && lFolders.Count > 0)
                                 {
-                                    ret.Database.ExecuteSqlCommand("SET IDENTITY_INSERT Folders ON", new object[0]);
+                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT Folders ON", new object[0]);
                                     context.Folders.AddRange(lFolders);
                                     context.SaveChanges();
                                     Errorhandler("Folders preserved successfully.", null, null);
-                                    ret.Database.ExecuteSqlCommand("SET IDENTITY_INSERT Folders OFF", new object[0]);
+                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT Folders OFF", new object[0]);
                                 }
 
                                 lFiles = ret.specificFilesSelected.SqlQuery("SELECT * from specificFilesSelected").ToList();
                                 if (lFiles != null && lFiles.Count > 0)
                                 {
                                     foreach (specificFilesSelected file in lFiles.Where(f => foldersByOldId.ContainsKey(f.FolderId))) file.FolderId = foldersByOldId[file.FolderId].Id;
-                                    ret.Database.ExecuteSqlCommand("SET IDENTITY_INSERT specificFilesSelected ON", new object[0]);
+                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT specificFilesSelected ON", new object[0]);
                                     context.specificFilesSelected.AddRange(lFiles);
                                     context.SaveChanges();
                                     Errorhandler("Files preserved successfully.", null, null);
-                                    ret.Database.ExecuteSqlCommand("SET IDENTITY_INSERT specificFilesSelected OFF", new object[0]);
+                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT specificFilesSelected OFF", new object[0]);
                                 }
                             }
                             catch (Exception ex)
                             {
                                 Errorhandler(string.Format("Could not preserve old settings db: {0}", ex.Message), ex, new StackTrace(true));
+                                // The old database keeps the user's rows; the template is not swapped in.
+                                context.Dispose();
+                                File.Delete(cleanDBUser);
+                                return ret;
                             }
                             // The old context must be released before its file can be moved below.
                             try
                             {
                                 ret.Dispose();
                                 ret = null;
+                                context.Dispose();
                             }
                             catch (Exception ex)
                             {
@@ -222,9 +225,9 @@ namespace LorsaNex
                             {
                                 try
                                 {
-                                    // Same hour-minute-millisecond naming as the forced overwrite
-                                    // above, with the same chance of colliding.
-                                    string newDBFile = Path.Combine(userFilePath, string.Format("SeltevanExcelDB{0}{1}{2}", DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Millisecond));
+                                    // Same hour-minute-second-millisecond naming as the forced
+                                    // overwrite above.
+                                    string newDBFile = Path.Combine(userFilePath, string.Format("SeltevanExcelDB{0}{1}{2}{3}", DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second, DateTime.Now.Millisecond));
                                     File.Move(configFilePath, newDBFile);
                                 }
                                 catch (Exception ex)
@@ -256,8 +259,9 @@ namespace LorsaNex
                         }
                         try
                         {
-                            // The template copy is removed on every first-call path, whether or
-                            // not a swap happened.
+                            // The template copy is released and removed on every first-call
+                            // path, whether or not a swap happened.
+                            context.Dispose();
                             File.Delete(cleanDBUser);
                         }
                         catch (Exception e1)

@@ -20,14 +20,14 @@ namespace SollaTra.Tests
             return startup;
         }
 
-        private static void setTemplateVersion(string startup, string version)
+        private static void setTemplateVersion(string startup, string version, string alsoRun = "")
         {
             using (var connection = new SQLiteConnection(string.Format("Data Source={0};Pooling=False", Path.Combine(startup, "CleanDB.sdf"))))
             {
                 connection.Open();
                 using (var command = connection.CreateCommand())
                 {
-                    command.CommandText = "UPDATE dbVersion SET version = @version";
+                    command.CommandText = "UPDATE dbVersion SET version = @version;" + alsoRun;
                     command.Parameters.AddWithValue("@version", version);
                     command.ExecuteNonQuery();
                 }
@@ -77,6 +77,13 @@ namespace SollaTra.Tests
                 Assert.True(carried.Body);
                 Assert.Equal("Y", carried.VerticalAlignSuperscriptPre);
                 Assert.Equal(db.loadFolders().Single().Id, db.loadSelectedFiles().Single().FolderId);
+                db._context.Dispose();
+
+                // A template that cannot take the carried rows leaves the user's database as it was.
+                setTemplateVersion(startup, "3", "DROP TABLE specificFilesSelected;");
+                db = SettingsDataAccess.open(startup, OFDRerrors.error_handler);
+                Assert.Equal("2", db._context.dbVersion.Single().version);
+                Assert.Equal("/docs/a.docx", db.loadSelectedFiles().Single().path);
                 db._context.Dispose();
             }
         }
