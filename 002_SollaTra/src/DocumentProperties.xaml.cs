@@ -592,9 +592,11 @@ namespace SollaTra
 
         /// <summary>
         /// Column 0 holds the Show Metadata buttons and column 1 the paths. Row 0 is the header.
+        /// Each call starts a new grid.
         /// </summary>
         private void initializeFileSelectorGrid()
         {
+            _fileSelectorGrid = new Grid();
             _fileSelectorGrid.Name = "GfileSelectorGrid";
             RegisterControl<Grid>(_fileSelectorGrid.Name, _fileSelectorGrid);
 
@@ -1573,7 +1575,7 @@ namespace SollaTra
             try
             {
                 Button thisUpdateButton = (Button)sender;
-                LorsaNex.DocumentPropertyChanges dp = _mainPage._documentPropertyOldValuesByFile.FirstOrDefault(p => p.Id == Convert.ToInt32(thisUpdateButton.Tag.ToString()));
+                LorsaNex.DocumentPropertyChanges dp = _mainPage._documentPropertyOldValuesByFile.FirstOrDefault(p => p.Id == Convert.ToInt32(thisUpdateButton.Tag.ToString()) && p.category == _inputCategory);
                 if (dp != null)
                 {
 

@@ -242,6 +242,7 @@ namespace SollaTra
                     this.selectedFontSizeInt = (int)Math.Truncate(selectedFontSizeDec * 2);
                     this.SelectedFontSizeString = this.selectedFontSizeInt.ToString();
                     _mainWindow.localSettings.GlobalFontSize = this.selectedFontSizeInt;
+                    _mainWindow._mydb.saveSettings();
                 }
                 else
                 {

@@ -407,10 +407,10 @@ public partial class SelectSpecificFiles2 : Window, INotifyPropertyChanged
                     try
                     {
 
-                        // Removing items from collections bound to the grids is queued to the
-                        // dispatcher. Files go before their folder, and the table is written last
-                        // from what remains.
-                        Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                        // Removing items from collections bound to the grids runs on the
+                        // dispatcher, whose errors come back here. Files go before their folder,
+                        // and the table is written last from what remains.
+                        Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
                         {
                             //remove files
                             _mainPage._listOfSpecificFilesSelected.RemoveAll(x => x.FolderId == it);

@@ -301,6 +301,11 @@ namespace SollaTra
                             _fontPicker = null;
 
                         }
+                        if (_fontSizePicker != null)
+                        {
+                            _fontSizePicker.Close();
+                            _fontSizePicker = null;
+                        }
 
                         if ( !upl.displayLabel.ToLower().Contains("size"))
                         {
@@ -315,8 +320,8 @@ namespace SollaTra
                         {
                             _fontSizePicker = new SizePicker(_currentFontParameter.TextToReplace);
                             // Size rows reuse the font callback. That callback reads
-                            // _currentFontParameter and _updateFontTagId when it fires, so it
-                            // applies to whichever row was clicked last.
+                            // _currentFontParameter and _updateFontTagId when it fires; a picker
+                            // still open for another row is closed above.
                             _fontSizePicker.returnValue += new Action<string>(fontPicker_returnValue);
                             _fontSizePicker.Show();
 
@@ -343,11 +348,9 @@ namespace SollaTra
                 {
                     upl.newValue = returnVal;
 
-                    // The change is matched on XmlSchemaId alone, and the first match gets the new
-                    // value.
-                    DocumentPropertyChanges dpc = _mainPage._DocumentPropertyFontChanges.FirstOrDefault(p => p.XmlSchemaId == upl.XmlSchemaId);
-
-                    if (dpc != null)
+                    // Every document value of this row (schema id, old value and style) gets the
+                    // new value.
+                    foreach (DocumentPropertyChanges dpc in _mainPage._DocumentPropertyFontChanges.Where(p => p.XmlSchemaId == upl.XmlSchemaId && p.OldValue == upl.OldValue && p.ContainerElement == upl.ContainerElement))
                     {
                         dpc.NewValue = returnVal;
                     }
@@ -656,8 +659,6 @@ namespace SollaTra
                         trimFontParameters();
                         _mainPage._mydb.upsertMultipleParameters(_mainPage._fontParameters.ToList(),_inputCategory);
                         _mainPage._mydb.saveSettings();
-                        // The flag is cleared only after the upsert and the settings save both
-                        // return without throwing. If either throws, the flag stays set.
                         _amIdirty = false;
                     }
                 }
@@ -665,6 +666,9 @@ namespace SollaTra
                 catch (Exception ex)
                 {
                     _mainPage._errorHandler(ex.Message, ex, new System.Diagnostics.StackTrace(true));
+                    // A failed save is reported and the window still closes, rather than saving
+                    // again on every close.
+                    _amIdirty = false;
                 }
 
             }).ContinueWith(ret =>

@@ -2,8 +2,10 @@ using LorsaNex;
 using OpenMcdf;
 using SollaTra.Common;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace SollaTra.Tests
 {
@@ -134,6 +136,12 @@ namespace SollaTra.Tests
                 {
                     Assert.Contains("<w:r><w:rPr><w:b /><w:i /></w:rPr><w:t>new</w:t></w:r>", r.ReadToEnd());
                 }
+                parameters ignoringCase = Engine.Find("O.D", "new");
+                ignoringCase.RegExpFind = true;
+                ignoringCase.caseInsensitive = true;
+                ignoringCase.ItalicsPre = "Y";
+                await Engine.Run(input, Engine.Settings(folder.Sub("regexout")), ignoringCase);
+                Assert.Equal("plain old, italic new", Engine.Text(Path.Combine(folder.Root, "regexout", "doc.docx"), "word/document"));
 
                 string slide = Engine.Package(Path.Combine(folder.Sub("slides"), "deck.pptx"),
                     "ppt/slides/slide1.xml", "<p:sld xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\" xmlns:p=\"http://schemas.openxmlformats.org/presentationml/2006/main\"><p:cSld><p:spTree><p:sp><p:txBody><a:p><a:r><a:rPr lang=\"en-US\"/><a:t>plain old</a:t></a:r></a:p></p:txBody></p:sp></p:spTree></p:cSld></p:sld>");
@@ -146,16 +154,46 @@ namespace SollaTra.Tests
         }
 
         [Fact]
+        public async Task AParagraphMarkInTheReplacementSplitsTheParagraphAndKeepsItsLink()
+        {
+            using (var folder = new TestFolder())
+            {
+                string input = Engine.Docx(Path.Combine(folder.Sub("in"), "doc.docx"), "one old ");
+                using (DocumentFormat.OpenXml.Packaging.WordprocessingDocument doc = DocumentFormat.OpenXml.Packaging.WordprocessingDocument.Open(input, true))
+                {
+                    doc.MainDocumentPart.Document.Body.GetFirstChild<W.Paragraph>().Append(new W.Hyperlink(new W.Run(new W.Text("link"))) { Anchor = "top" });
+                }
+                await Engine.Run(input, Engine.Settings(folder.Sub("out")), Engine.Find("old", "two{{/p}}three"));
+                using (System.IO.Compression.ZipArchive zip = System.IO.Compression.ZipFile.OpenRead(Path.Combine(folder.Root, "out", "doc.docx")))
+                using (StreamReader r = new StreamReader(zip.GetEntry("word/document.xml").Open()))
+                {
+                    System.Xml.Linq.XElement body = System.Xml.Linq.XElement.Parse(r.ReadToEnd());
+                    Assert.Equal(new[] { "one two", "three link" }, body.Descendants().Where(e => e.Name.LocalName == "p").Select(e => e.Value));
+                    Assert.Equal("link", body.Descendants().Single(e => e.Name.LocalName == "hyperlink").Value);
+                }
+            }
+        }
+
+        [Fact]
         public async Task ReplacesAnExcelSharedString()
         {
             using (var folder = new TestFolder())
             {
                 string input = Engine.Package(Path.Combine(folder.Sub("in"), "book.xlsx"),
                     "xl/sharedStrings.xml", "<sst xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\" count=\"2\" uniqueCount=\"2\"><si><t>old value</t></si><si><r><t>keep</t></r><r><rPr><b/></rPr><t> old</t></r></si></sst>",
-                    "xl/worksheets/sheet1.xml", "<worksheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>0</v></c><c r=\"B1\" t=\"s\"><v>1</v></c></row></sheetData></worksheet>");
-                ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")), Engine.Find("old", "new"));
-                Assert.Equal(2, reader.numberOfSubstitutions);
+                    "xl/worksheets/sheet1.xml", "<worksheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>0</v></c><c r=\"B1\" t=\"s\"><v>1</v></c>"
+                        + "<c r=\"C1\"><f>Table1[old]&amp;\"say \"\"old\"\"\"&amp;\"[\"&amp;A1</f></c></row></sheetData></worksheet>");
+                parameters p = Engine.Find("old", "new");
+                p.ExcelFormula = true;
+                ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")), p);
+                Assert.Equal(4, reader.numberOfSubstitutions);
                 Assert.Equal("new valuekeep new", Engine.Text(Path.Combine(folder.Root, "out", "book.xlsx"), "xl/sharedStrings"));
+                // In a formula, quoted literals keep their doubled quotes and a bracket inside a literal loses no text.
+                using (System.IO.Compression.ZipArchive zip = System.IO.Compression.ZipFile.OpenRead(Path.Combine(folder.Root, "out", "book.xlsx")))
+                using (StreamReader r = new StreamReader(zip.GetEntry("xl/worksheets/sheet1.xml").Open()))
+                {
+                    Assert.Contains("<f>Table1[new]&amp;\"say \"\"new\"\"\"&amp;\"[\"&amp;A1</f>", r.ReadToEnd());
+                }
             }
         }
 

@@ -36,8 +36,13 @@ namespace SollaTra.Tests
             {
                 WorkbookPart workbook = doc.AddWorkbookPart();
                 WorksheetPart sheet = workbook.AddNewPart<WorksheetPart>();
-                sheet.Worksheet = new S.Worksheet(new S.SheetData());
+                sheet.Worksheet = new S.Worksheet(new S.SheetData(new S.Row(new S.Cell() { DataType = S.CellValues.SharedString, CellValue = new S.CellValue("0") })));
+                using (StreamWriter w = new StreamWriter(workbook.AddNewPart<SharedStringTablePart>().GetStream(FileMode.Create)))
+                {
+                    w.Write("<sst xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><si><t>old</t></si></sst>");
+                }
                 workbook.Workbook = new S.Workbook(new S.Sheets(new S.Sheet() { Id = workbook.GetIdOfPart(sheet), SheetId = 1, Name = "Sheet1" }));
+                if (vba != null)
                 using (Stream s = workbook.AddNewPart<VbaProjectPart>().GetStream(FileMode.Create))
                 {
                     s.Write(Encoding.ASCII.GetBytes(vba));
@@ -89,6 +94,16 @@ namespace SollaTra.Tests
                     Assert.Equal(W.HeaderFooterValues.Default, section.GetFirstChild<W.HeaderReference>().Type.Value);
                     Assert.Equal(W.HeaderFooterValues.Default, section.GetFirstChild<W.FooterReference>().Type.Value);
                 }
+
+                // A source without a header or footer is an error, and the document keeps its own.
+                settings.ReplaceHeaderSourceFile = settings.ReplaceFooterSourceFile;
+                settings.ReplaceFooterSourceFile = source;
+                File.Delete(source);
+                Engine.Docx(source, "x");
+                reader = await Engine.Run(input, settings, Engine.Find("Dear", "Hello"));
+                Assert.Equal(2, reader.numberOfErrors);
+                Assert.Equal("Hello reader", Engine.Text(output, "word/document"));
+                Assert.Equal("old header", Engine.Text(output, "word/header"));
             }
         }
 
@@ -124,6 +139,11 @@ namespace SollaTra.Tests
                 ExcelReader reader = await Engine.Run(input, settings);
                 Assert.Equal(0, reader.numberOfErrors);
                 Assert.Equal("SOURCE VBA", vba(Path.Combine(folder.Root, "out", "book.xlsm")));
+                // A source without VBA code leaves the workbook's own.
+                settings.ReplaceVBsourceFile = xlsm(Path.Combine(folder.Root, "src", "plain.xlsm"), null);
+                reader = await Engine.Run(input, settings, Engine.Find("old", "new"));
+                Assert.Equal((1, 1), (reader.numberOfErrors, reader.numberOfSubstitutions));
+                Assert.Equal("OLD VBA", vba(Path.Combine(folder.Root, "out", "book.xlsm")));
 
                 settings.ReplaceVBsourceFile = "";
                 reader = await Engine.Run(input, settings, Engine.Find("Sheet1", "Data"));

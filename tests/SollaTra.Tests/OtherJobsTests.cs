@@ -81,7 +81,7 @@ namespace SollaTra.Tests
             {
                 string input = Engine.Package(Path.Combine(folder.Sub("in"), "props.docx"),
                     "[Content_Types].xml", "<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"xml\" ContentType=\"application/xml\"/></Types>",
-                    "_rels/.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument\" Target=\"word/document.xml\"/></Relationships>",
+                    "_rels/.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId2\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument\" Target=\"word/document.xml\"/></Relationships>",
                     "word/_rels/document.xml.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/styles\" Target=\"styles.xml\"/></Relationships>",
                     "docProps/core.xml", "<cp:coreProperties xmlns:cp=\"http://schemas.openxmlformats.org/package/2006/metadata/core-properties\" xmlns:dc=\"http://purl.org/dc/elements/1.1/\"><dc:creator>Old Author</dc:creator></cp:coreProperties>",
                     "word/document.xml", "<w:document " + W + "><w:body><w:p><w:r><w:t>text</w:t></w:r></w:p></w:body></w:document>");
@@ -101,7 +101,8 @@ namespace SollaTra.Tests
                 Assert.Contains(">New Title</dc:title>", core);
                 Assert.Contains("<dcterms:modified xsi:type=\"dcterms:W3CDTF\">2020-01-02T03:04:05Z</dcterms:modified>", core);
                 Assert.Contains("name=\"Project\"><vt:lpwstr>Apollo &amp; Co</vt:lpwstr>", entry(output, "docProps/custom.xml"));
-                Assert.Contains("docProps/custom.xml", entry(output, "_rels/.rels"));
+                // The new relationship takes an id that no other one has.
+                Assert.Contains("<Relationship Id=\"rId3\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/custom-properties\" Target=\"docProps/custom.xml\"", entry(output, "_rels/.rels"));
                 Assert.DoesNotContain("custom.xml", entry(output, "word/_rels/document.xml.rels"));
                 Assert.Contains("/docProps/custom.xml", entry(output, "[Content_Types].xml"));
                 Assert.Equal(new DateTime(2020, 1, 2, 3, 4, 5, DateTimeKind.Utc), File.GetLastWriteTimeUtc(output));
@@ -183,16 +184,22 @@ namespace SollaTra.Tests
                 string picture = "<p:pic><p:blipFill><a:blip r:embed=\"{0}\"/></p:blipFill><p:spPr><a:xfrm><a:off x=\"1\" y=\"2\"/><a:ext cx=\"3\" cy=\"4\"/></a:xfrm></p:spPr></p:pic>";
                 string image = "<Relationship Id=\"{0}\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/image\" Target=\"{1}\"/>";
                 string relationships = "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\">{0}{1}{2}</Relationships>";
+                string header = "<Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/header\" Target=\"header1.xml\"/>";
+                string shape = "<w:r><w:pict><v:shape style=\"{0}\"><v:imagedata r:id=\"rId9\"/></v:shape></w:pict></w:r>";
                 string cropped = "<w:r><w:drawing><wp:inline><wp:extent cx=\"2000000\" cy=\"2000000\"/><a:graphic><a:graphicData><pic:pic><pic:blipFill><a:blip r:embed=\"rId7\"/><a:srcRect l=\"10000\" r=\"10000\"/></pic:blipFill>"
                     + "<pic:spPr><a:xfrm><a:off x=\"0\" y=\"0\"/><a:ext cx=\"2000000\" cy=\"2000000\"/></a:xfrm></pic:spPr></pic:pic></a:graphicData></a:graphic></wp:inline></w:drawing></w:r>";
                 string docx = Engine.Package(Path.Combine(folder.Sub("in"), "pictures.docx"),
-                    "word/_rels/document.xml.rels", string.Format(relationships, string.Format(image, "rId5", "media/image1.png"), string.Format(image, "rId6", "media/image2.png"), string.Format(image, "rId7", "media/image3.png")),
+                    "word/_rels/document.xml.rels", string.Format(relationships, header + string.Format(image, "rId5", "media/image1.png"), string.Format(image, "rId6", "media/image2.png"),
+                        string.Format(image, "rId7", "media/image3.png") + string.Format(image, "rId8", "media/image3.png") + string.Format(image, "rId9", "media/image4.png")),
                     "word/document.xml", "<w:document " + W + " " + R + " xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\" xmlns:wp=\"http://schemas.openxmlformats.org/drawingml/2006/wordprocessingDrawing\""
-                        + " xmlns:pic=\"http://schemas.openxmlformats.org/drawingml/2006/picture\"><w:body><w:p><w:r><w:t>before </w:t></w:r>"
-                        + string.Format(drawing, "rId5") + string.Format(drawing, "rId6") + "</w:p><w:p>" + cropped + "</w:p></w:body></w:document>",
+                        + " xmlns:pic=\"http://schemas.openxmlformats.org/drawingml/2006/picture\" xmlns:v=\"urn:schemas-microsoft-com:vml\"><w:body><w:p><w:r><w:t>before </w:t></w:r>"
+                        + string.Format(drawing, "rId5") + string.Format(drawing, "rId6") + "</w:p><w:p>" + cropped + cropped.Replace("rId7", "rId8") + "</w:p><w:p>"
+                        + string.Format(shape, "width:100pt;height:50.5pt;mso-width-relative:margin") + string.Format(shape, "width:80pt") + "</w:p></w:body></w:document>",
+                    "word/header1.xml", "<w:hdr " + W + "><w:p><w:r><w:t>a header</w:t></w:r></w:p></w:hdr>",
                     "word/media/image1.png", "the document's own picture",
                     "word/media/image2.png", "the shared logo",
-                    "word/media/image3.png", "a square picture, cropped");
+                    "word/media/image3.png", "a square picture, cropped",
+                    "word/media/image4.png", "a picture drawn in VML");
                 string pptx = Engine.Package(Path.Combine(folder.Sub("in"), "slides.pptx"),
                     "ppt/slides/_rels/slide1.xml.rels", string.Format(relationships, string.Format(image, "rId2", "../media/image1.png"), string.Format(image, "rId3", "../media/image2.png"), ""),
                     "ppt/slides/slide1.xml", "<p:sld xmlns:p=\"http://schemas.openxmlformats.org/presentationml/2006/main\" xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\" " + R + "><p:cSld><p:spTree>"
@@ -200,13 +207,15 @@ namespace SollaTra.Tests
                     "ppt/media/image1.png", "the shared logo",
                     "ppt/media/image2.png", "the slide's own picture");
                 localSettings settings = Engine.Settings(folder.Sub("out"));
+                settings.RemoveHeader = true;
                 List<specificFilesSelected> files = new[] { docx, pptx }.Select(f => new specificFilesSelected() { path = f, displayName = Path.GetFileName(f), docType = Path.GetExtension(f), useFile = true }).ToList();
                 try
                 {
                     Util.readOfficeImages(files, settings.ImageTypes);
-                    Assert.Equal(new[] { 1, 1, 1, 2 }, Util.Images.Select(i => i.ImageSource.Count).OrderBy(n => n));
+                    Assert.Equal(new[] { 1, 1, 1, 1, 2 }, Util.Images.Select(i => i.ImageSource.Count).OrderBy(n => n));
                     // As the window marks them: the document's own picture removed, the shared logo replaced with text,
-                    // the cropped square replaced with a picture twice as wide as high, keeping its width, uncropped.
+                    // the cropped square replaced with a picture twice as wide as high, keeping its width, uncropped,
+                    // and the VML picture replaced with it keeping its height, read in any culture.
                     Util.Images.Single(i => i.ImageFileNameInSource.Contains("word/media/image1.png")).RemoveImage = true;
                     ImageClass logo = Util.Images.Single(i => i.ImageSource.Count == 2);
                     logo.replaceWithText = "Logo & name";
@@ -216,25 +225,44 @@ namespace SollaTra.Tests
                     string wide = Path.Combine(folder.Root, "wide.png");
                     byte[] png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAABCAIAAAB7QOjdAAAADUlEQVR4nGP4z8AARAAI/gH/xp559wAAAABJRU5ErkJggg==");
                     File.WriteAllBytes(wide, png);
-                    square.newImageMemoryStream = new MemoryStream(png);
-                    square.NewImageFileName = wide;
-                    square.newImageExtension = ".png";
-                    square.NewImagePixelWidth = 2;
-                    square.NewImagePixelHeight = 1;
-                    square.NewImageDpiX = square.NewImageDpiY = 96;
+                    ImageClass drawn = Util.Images.Single(i => i.ImageFileNameInSource.Contains("word/media/image4.png"));
+                    foreach (ImageClass replaced in new[] { square, drawn })
+                    {
+                        replaced.newImageMemoryStream = new MemoryStream(png);
+                        replaced.NewImageFileName = wide;
+                        replaced.newImageExtension = ".png";
+                        replaced.NewImagePixelWidth = 2;
+                        replaced.NewImagePixelHeight = 1;
+                        replaced.NewImageDpiX = replaced.NewImageDpiY = 96;
+                    }
                     square.ImageConvertionOption = "W";
                     square.removeCrop = true;
+                    drawn.ImageConvertionOption = "H";
                     Util.setOfficeDocsWithImageChanges();
                     ProgramRun run = new ProgramRun();
-                    await run.run(settings, new List<parameters>(), new List<parameters>(), new List<xmlBySchemaCategory>(), new List<parameters>(), new List<parameters>(), new List<Folders>(), files,
-                        Path.Combine(folder.Root, "run.csv"));
+                    System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+                    System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                    try
+                    {
+                        await run.run(settings, new List<parameters>(), new List<parameters>(), new List<xmlBySchemaCategory>(), new List<parameters>(), new List<parameters>(), new List<Folders>(), files,
+                            Path.Combine(folder.Root, "run.csv"));
+                    }
+                    finally
+                    {
+                        System.Globalization.CultureInfo.CurrentCulture = culture;
+                    }
                     Assert.Equal(0, run.numberOfErrors);
                     string output = Path.Combine(folder.Root, "out", "pictures.docx");
                     string document = entry(output, "word/document.xml");
                     List<System.Xml.Linq.XElement> elements = System.Xml.Linq.XElement.Parse(document).Descendants().ToList();
-                    Assert.Single(elements, e => e.Name.LocalName == "drawing");
+                    Assert.Equal(2, elements.Count(e => e.Name.LocalName == "drawing"));
                     Assert.DoesNotContain("srcRect", document);
-                    Assert.Equal(2, elements.Count(e => e.Attribute("cx")?.Value == "2000000" && e.Attribute("cy")?.Value == "1000000"));
+                    Assert.Equal(4, elements.Count(e => e.Attribute("cx")?.Value == "2000000" && e.Attribute("cy")?.Value == "1000000"));
+                    Assert.Equal(new[] { "width:101.0pt;height:50.5pt;mso-width-relative:margin", "width:80pt" }, elements.Where(e => e.Name.LocalName == "shape").Select(e => e.Attribute("style").Value));
+                    // Every relationship left points at a part of the package; the header's went with it.
+                    System.Xml.Linq.XElement rels = System.Xml.Linq.XElement.Parse(entry(output, "word/_rels/document.xml.rels"));
+                    Assert.All(rels.Elements(), r => Assert.NotNull(entry(output, "word/" + r.Attribute("Target").Value)));
+                    Assert.Equal(new[] { "rId6", "rId7", "rId8", "rId9" }, rels.Elements().Select(r => r.Attribute("Id").Value));
                     Assert.Contains("<w:r><w:rPr><w:rFonts w:ascii=\"Arial\" w:hAnsi=\"Arial\" w:cs=\"Arial\" /><w:sz w:val=\"24\" /><w:szCs w:val=\"24\" /></w:rPr><w:t xml:space=\"preserve\">Logo &amp; name</w:t></w:r>", document);
                     Assert.Null(entry(output, "word/media/image1.png"));
                     Assert.StartsWith("\uFFFDPNG", entry(output, "word/media/image3.png"));
@@ -297,6 +325,13 @@ namespace SollaTra.Tests
                 new WalkDirectoryTree4(root, true, new List<string>() { ".docx" }, list, true, 2).startReading();
                 Assert.Equal(new[] { "a.docx" }, list.Select(s => s.displayName));
                 Assert.Equal(1, list[0].Id);
+
+                // Without subfolders the root's own files are read, whatever the case of their extension.
+                File.WriteAllText(Path.Combine(root, "C.DOCX"), "x");
+                File.WriteAllText(Path.Combine(root, "sub", "d.docx"), "x");
+                list = new List<specificFilesSelected>();
+                new WalkDirectoryTree4(root, false, new List<string>() { ".docx" }, list, true, 2).startReading();
+                Assert.Equal(new[] { "a.docx", "C.DOCX" }, list.Select(s => s.displayName).OrderBy(n => n));
             }
         }
 

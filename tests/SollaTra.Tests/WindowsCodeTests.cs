@@ -184,6 +184,13 @@ namespace SollaTra.Tests
                 settings.CBtext = true;
                 ProgramRun.scanFolders(settings, folders, files);
                 Assert.Equal(new[] { "notes.txt" }, files.Select(f => f.displayName));
+
+                // A folder that cannot be read keeps its files, and the error is logged.
+                Directory.Move(docs, docs + "-away");
+                OFDRerrors.clear_errors();
+                ProgramRun.scanFolders(settings, folders, files);
+                Assert.Equal(new[] { "notes.txt" }, files.Select(f => f.displayName));
+                Assert.Contains(OFDRerrors.errorlist, e => e.Contains("Error reading folder"));
             }
         }
 

@@ -200,9 +200,8 @@ namespace SollaTra.Common
             if (bypassImageProcessing)
             {
 
-                // imageColOffset is tested twice and mipColOffset is not tested, so a missing "to"
-                // colOff (-1) still passes into the arithmetic.
-                if (imageColumn > -1 && imageRow > -1 && imageColOffset > -1 && imageRowOffset > -1 && mipColumn > -1 && mipRow > -1 && imageColOffset > -1 && mipRowOffset > -1)
+                // A missing coordinate (-1) skips the arithmetic.
+                if (imageColumn > -1 && imageRow > -1 && imageColOffset > -1 && imageRowOffset > -1 && mipColumn > -1 && mipRow > -1 && mipColOffset > -1 && mipRowOffset > -1)
                 {
                     try
                     {
@@ -239,13 +238,14 @@ namespace SollaTra.Common
                                 {
                                     // The new span in rows is the new height divided by the
                                     // average row size, rounded. The remainder becomes the offset
-                                    // into the final row. If that remainder is negative, one row
-                                    // fewer is used for the offset.
+                                    // into the final row. If that remainder is negative, the image
+                                    // ends one row earlier.
                                     newMipRow = (int)Math.Round(cy / newdimY);
                                     newMipRowOffset = cy - (newdimY - imageRowOffset) - ((newMipRow - 1) * newdimY); //(y2-(newdimy-y1))
                                     if (newMipRowOffset < 0)
                                     {
-                                        newMipRowOffset = Math.Min(cy - (newdimY - imageRowOffset) - ((newMipRow - 2) * newdimY), 0);
+                                        newMipRowOffset = cy - (newdimY - imageRowOffset) - ((newMipRow - 2) * newdimY);
+                                        newMipRow--;
                                     }
 
                                     // Math.Max keeps the "to" row from ever landing before the
@@ -270,6 +270,7 @@ namespace SollaTra.Common
                                     if (newMipColOffset < 0)
                                     {
                                         newMipColOffset = cx - (newdimX - imageColOffset) - ((newMipColumn - 2) * newdimX);
+                                        newMipColumn--;
                                     }
                                     newMipColumn = Math.Max(newMipColumn + imageColumn, imageColumn);
                                 }
@@ -291,7 +292,8 @@ namespace SollaTra.Common
                                     newMipRowOffset = cy - (newdimY - imageRowOffset) - ((newMipRow - 1) * newdimY); //(y2-(newdimy-y1))
                                     if (newMipRowOffset < 0)
                                     {
-                                        newMipRowOffset = Math.Min(cy - (newdimY - imageRowOffset) - ((newMipRow - 2) * newdimY), 0);
+                                        newMipRowOffset = cy - (newdimY - imageRowOffset) - ((newMipRow - 2) * newdimY);
+                                        newMipRow--;
                                     }
                                     newMipRow = Math.Max(newMipRow + imageRow, imageRow);
                                 }
@@ -307,6 +309,7 @@ namespace SollaTra.Common
                                     if (newMipColOffset < 0)
                                     {
                                         newMipColOffset = cx - (newdimX - imageColOffset) - ((newMipColumn - 2) * newdimX);
+                                        newMipColumn--;
                                     }
                                     newMipColumn = Math.Max(newMipColumn + imageColumn, imageColumn);
                                 }
@@ -494,10 +497,10 @@ namespace SollaTra.Common
 
                     for (int i = 0; i < styleArray.Length; i++)
                     {
-                        // Contains() also matches keys such as "max-width". The last matching
-                        // entry wins.
-                        if (styleArray[i].Contains("width")) widthidx = i;
-                        if (styleArray[i].Contains("height")) heightidx = i;
+                        // Only the "width" and "height" keys count, not keys such as
+                        // "mso-width-relative".
+                        if (styleArray[i].Split(':')[0].Trim() == "width") widthidx = i;
+                        if (styleArray[i].Split(':')[0].Trim() == "height") heightidx = i;
                     }
                     if (widthidx > -1)
                     {
@@ -510,10 +513,10 @@ namespace SollaTra.Common
                             string x = OFDRerrors.error_handler_long($"{_inputFile.path} {strWidth}", new ApplicationException($"error parseforreplacedimage decimal width: {strWidth}"));
                             return pict.ToString();
                         }
-                        // The height is read here with heightidx, so a style that has a width but
-                        // no height throws on index -1.
-                        strHeight = new string(styleArray[heightidx].ToCharArray().Where(c => Char.IsDigit(c) || c == '.').ToArray());
-                        if (!decimal.TryParse(strHeight, System.Globalization.NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out decHeight))
+                        // A style that has a width but no height leaves the height at 0, so
+                        // nothing is resized.
+                        if (heightidx > -1) strHeight = new string(styleArray[heightidx].ToCharArray().Where(c => Char.IsDigit(c) || c == '.').ToArray());
+                        if (heightidx > -1 && !decimal.TryParse(strHeight, System.Globalization.NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out decHeight))
                         {
                             string x = OFDRerrors.error_handler_long($"{_inputFile.path} {strHeight}", new ApplicationException($"error parseforreplacedimage decimal height: {strHeight}"));
                             return pict.ToString();
@@ -535,9 +538,8 @@ namespace SollaTra.Common
                     if (heightidx > -1)
                     {
                         strHeight = new string(styleArray[heightidx].ToCharArray().Where(c => Char.IsDigit(c) || c == '.').ToArray());
-                        // Convert.ToDecimal uses the current culture, unlike the invariant parse
-                        // used for the width.
-                        if (!string.IsNullOrEmpty(strHeight)) decHeight = Convert.ToDecimal(strHeight);
+                        // Read with the invariant culture, like the width.
+                        if (!string.IsNullOrEmpty(strHeight)) decHeight = Convert.ToDecimal(strHeight, CultureInfo.InvariantCulture);
                         if (strHeight.Contains(".")) thisIsDecimal = true;
                         strHeightType = styleArray[heightidx].Substring(styleArray[heightidx].IndexOf(strHeight) + strHeight.Length);
                         if (strHeightType.ToLower() == "in")

@@ -840,10 +840,13 @@ namespace SollaTra.Common
                 {
                     myText = applyRegExToText(sb.ToString(), parm, isThisAHyperlink, documentProperty,false,false);
                 }
-                // This Replace swaps a quote for a quote, so the text is left unchanged.
-                sbquotes.Append(myText.Replace("\"", "\"")); // odd numbered quotes don't need to repeatblank the quote.
+                // Quotes inside the section are doubled again, as in the loop.
+                sbquotes.Append(myText.Replace("\"", "\"\""));
                 sbquotes.Append("\"");
             }
+            // A quote that is never closed keeps the text after it as it was.
+            if (quoteCount % 2 != 0)
+                sbquotes.Append(sb.ToString());
             return sbquotes.ToString();
         }
 
@@ -892,7 +895,9 @@ namespace SollaTra.Common
                    
                 
             }
-            
+            // A bracket that is never closed keeps the text after it as it was.
+            if (withinBrackets)
+                sbBracketed.Append(sb.ToString());
                 return sbBracketed.ToString();
 
         }

@@ -180,7 +180,7 @@ namespace SollaTra.Common
 
                     if (replceregexandformattingcombineparagraphs)
                     {
-                        Regex rgx = new Regex(regExFind);
+                        Regex rgx = new Regex(regExFind, (parm.caseInsensitive) ? RegexOptions.IgnoreCase : RegexOptions.None);
                         string newValue = "";
                         int updateXMLcounter = 0;
                         int thisStartingPoint = -1; //helps to substitute letters only for original location
@@ -202,6 +202,8 @@ namespace SollaTra.Common
                                 bool hasMoreItems = listOfXmlTrace.Any(p => ((listOfXmlTrace.IndexOf(p) > currentIndex) && !String.IsNullOrEmpty(p.value) && TextToFindformattingPasses(parm, p.textFormat)));
                                 if (hasMoreItems)
                                     continue;
+                                // The last run is in the block, which the flush after the loop replaces.
+                                break;
                             }
                             // This runs when a gap between qualifying runs occurs or no more runs
                             // follow. The accumulated text is replaced as a block starting at the
@@ -244,7 +246,7 @@ namespace SollaTra.Common
                     }
                     else
                     {
-                        Regex rgx = new Regex(regExFind);
+                        Regex rgx = new Regex(regExFind, (parm.caseInsensitive) ? RegexOptions.IgnoreCase : RegexOptions.None);
                         //loop through all Xml items that contain a value and pass the text Formatting test
                         foreach (var pair in listOfXmlTrace.Where(p => (!String.IsNullOrEmpty(p.value) && TextToFindformattingPasses(parm, p.textFormat))))
                         {

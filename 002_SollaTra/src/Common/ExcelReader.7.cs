@@ -959,9 +959,9 @@ namespace SollaTra.Common
 
                                                                     // The first time a target is seen in this .rels
                                                                     // file, it keeps its base name with the new
-                                                                    // extension. A repeat gets a running number
-                                                                    // appended, so that two relationships do not point
-                                                                    // at the same new entry name.
+                                                                    // extension. A repeat is recorded with a running
+                                                                    // number but points at the first one's entry, the
+                                                                    // only one the image pass writes.
                                                                     if (dupImageItem == null)
                                                                     {
                                                                         this.dupImageChecker.Add(new DuplicateImageChecker()
@@ -982,7 +982,7 @@ namespace SollaTra.Common
                                                                             source = entry.FullName
                                                                         });
 
-                                                                        newImageName = checkNewImageName;
+                                                                        newImageName = dupImageItem.newImage;
                                                                         checkNewImageName = null;
                                                                     }
 
@@ -993,12 +993,11 @@ namespace SollaTra.Common
                                                                 }
                                                                 else
                                                                 {
-                                                                    // The list of ids to remove is cleared whenever a
-                                                                    // different .rels file name starts collecting. The
-                                                                    // list is local to this entry anyway.
+                                                                    // The .rels file name is kept for the drawing lookup;
+                                                                    // the list of ids to remove is local to this entry,
+                                                                    // so the ids it already holds stay.
                                                                     if (ExcelDrawingIdsToRemoveEntryName != entry.Name)
                                                                     {
-                                                                        removeIdList.Clear();
                                                                         ExcelDrawingIdsToRemoveEntryName = entry.Name;
                                                                     }
 
@@ -1090,8 +1089,8 @@ namespace SollaTra.Common
                                         defaultElements = xmldoc.Root.Elements(DEFAULT_NS + "Relationship");
 
                                        // The new custom-properties id is the remaining count plus
-                                       // one. For example, 3 relationships give "rId4". This can
-                                       // collide when the existing ids are not numbered 1 to n.
+                                       // one, or the next number that no relationship uses. For
+                                       // example, 3 relationships give "rId4".
                                        int counterRels = defaultElements.Count();
 
                                         // A .rels file left with no relationships is written empty
@@ -1106,6 +1105,7 @@ namespace SollaTra.Common
                                                 if (entry.FullName == "_rels/.rels" && DoesCustomXmlDocumentPropertyEntryNeedToBeCreated())
                                                 {
                                                     XElement relationshipcustomprops = new XElement(DEFAULT_NS + "Relationship");
+                                                    while (defaultElements.Any(p => (string)p.Attribute("Id") == string.Format("rId{0}", counterRels + 1))) counterRels++;
                                                     XAttribute attribrcp1 = new XAttribute("Id", string.Format("rId{0}", ++counterRels));
 
                                                     XAttribute attribrcp2 = new XAttribute("Type", customPropertiesRelStr);

@@ -34,13 +34,13 @@ namespace SollaTra.Common
             // Where the system has no COM class for Excel, Excel's own type is created.
             Excel.Application excelApp = (Excel.Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")) ?? typeof(Excel.Application));
             excelApp.Visible = false;
-            // Opened read-write with update-links off and without adding to the recently used
-            // list; a password-protected workbook fails here, outside the try, so the process is
-            // not cleaned up.
-            Excel.Workbook wb = excelApp.Workbooks.Open(input, 0, false, Type.Missing, "", "", true, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, false, Type.Missing, Type.Missing);
+            Excel.Workbook wb = null;
 
             try
             {
+                // Opened read-write with update-links off and without adding to the recently used
+                // list; a workbook that cannot be opened still reaches the finally block.
+                wb = excelApp.Workbooks.Open(input, 0, false, Type.Missing, "", "", true, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, false, Type.Missing, Type.Missing);
                 Vbide.VBProject project = wb.VBProject;
                 // Reading VBProject requires programmatic access to the VBA project model to be
                 // trusted in Excel; otherwise an exception is caught and its message returned.
@@ -186,6 +186,9 @@ namespace SollaTra.Common
         {
             try
             {
+                // A source without VBA code leaves the target's macros as they are.
+                using (SpreadsheetDocument sourceDoc = SpreadsheetDocument.Open(sourceFilePath, false))
+                    if (sourceDoc.WorkbookPart.VbaProjectPart == null) return "No VBA code found in source xlsm file";
                 // First, remove any existing VBA code from the target file
                 string removeResult = RemoveVBACode(targetFilePath);
                 if (!string.IsNullOrEmpty(removeResult))
@@ -218,8 +221,6 @@ namespace SollaTra.Common
                     }
                     else
                     {
-                        // The target's macros are already removed by this point even though
-                        // nothing is copied.
                         return "No VBA code found in source xlsm file";                       
                     }
                 }
@@ -324,12 +325,10 @@ namespace SollaTra.Common
             // Remove all footer parts
             mainPart.DeleteParts(mainPart.FooterParts);
 
-            // Remove references to footers in section properties
-            IEnumerable<SectionProperties> sectionProperties = mainPart.Document.Body.Elements<SectionProperties>();
+            // Remove references to footers in section properties, those inside paragraphs too
+            IEnumerable<SectionProperties> sectionProperties = mainPart.Document.Body.Descendants<SectionProperties>().ToList();
             foreach (SectionProperties sectionProperty in sectionProperties)
             {
-                // Only section properties directly under the body are cleaned; those inside
-                // paragraphs keep references to parts that no longer exist.
                 sectionProperty.RemoveAllChildren<FooterReference>();
             }
 
@@ -344,12 +343,10 @@ namespace SollaTra.Common
             // Remove all header parts
             mainPart.DeleteParts(mainPart.HeaderParts);
 
-            // Remove references to headers in section properties
-            IEnumerable<SectionProperties> sectionProperties = mainPart.Document.Body.Elements<SectionProperties>();
+            // Remove references to headers in section properties, those inside paragraphs too
+            IEnumerable<SectionProperties> sectionProperties = mainPart.Document.Body.Descendants<SectionProperties>().ToList();
             foreach (SectionProperties sectionProperty in sectionProperties)
             {
-                // Only section properties directly under the body are cleaned; those inside
-                // paragraphs keep references to parts that no longer exist.
                 sectionProperty.RemoveAllChildren<HeaderReference>();
             }
 
@@ -387,31 +384,24 @@ namespace SollaTra.Common
                             splittedPara = new Paragraph(new ParagraphProperties(paragraph.GetFirstChild<ParagraphProperties>().CloneNode(true)));
                         }
 
-                        // Only direct child runs are read; runs inside a hyperlink element are not
-                        // children of the paragraph, so in the split path they are dropped from
-                        // the rebuilt paragraph.
-                        foreach (Run run in paragraph.Elements<Run>().ToList())
+                        // Every child but the paragraph properties is read, so hyperlinks,
+                        // bookmarks and other content stay in the rebuilt paragraphs.
+                        foreach (OpenXmlElement run in paragraph.ChildElements.Where(c => !(c is ParagraphProperties)).ToList())
                         {
 
-                            bool isLink = run.Ancestors<Hyperlink>().Any();
+                            bool isLink = run is Hyperlink;
 
-                            // The marker is matched with IndexOf as plain text but then used as a
-                            // regular expression, so a marker with regex metacharacters can match
-                            // here and split differently below.
+                            // The marker is matched as plain text, here and in the escaped
+                            // expressions below.
                             if (run.InnerText.IndexOf(paraStr, StringComparison.OrdinalIgnoreCase) > -1)
                             {
 
                                 if (isLink)
                                 {
-                                    // A run inside a hyperlink keeps its place: the marker is only
-                                    // removed from its text, never split, so the link stays
-                                    // intact.
-                                    Run ls = new Run(new Text(Regex.Replace(run.InnerText, paraStr, "", RegexOptions.IgnoreCase)));
-
-                                    if (run.GetFirstChild<RunProperties>() != null)
-                                    { ls.PrependChild(run.GetFirstChild<RunProperties>().CloneNode(true)); }
-                                    run.Parent.InsertBefore(ls, run);
-                                    run.Remove();
+                                    // A hyperlink keeps its place: the marker is only removed from
+                                    // its text, never split, so the link stays intact.
+                                    foreach (Text text in run.Descendants<Text>()) text.Text = Regex.Replace(text.Text, Regex.Escape(paraStr), "", RegexOptions.IgnoreCase);
+                                    splittedPara.AppendChild(run.CloneNode(true));
                                 }
                                 else
                                 {
@@ -419,7 +409,7 @@ namespace SollaTra.Common
                                     // Example: marker "##" and text "a##b##" give "a", "b", "" —
                                     // two breaks, three pieces; empty pieces add no run but still
                                     // close a paragraph.
-                                    string[] paras = Regex.Split(run.InnerText, paraStr, RegexOptions.IgnoreCase);
+                                    string[] paras = Regex.Split(run.InnerText, Regex.Escape(paraStr), RegexOptions.IgnoreCase);
                                     RunProperties rpr = run.GetFirstChild<RunProperties>();
 
                                     for (int i = 0; i < paras.Length; i++)
@@ -461,9 +451,8 @@ namespace SollaTra.Common
                             }
 
                         }
-                        // A paragraph with no split is left untouched, so its original runs,
-                        // bookmarks and other children are kept; only split paragraphs are rebuilt
-                        // from runs alone.
+                        // A paragraph with no split is left untouched; split paragraphs are
+                        // rebuilt from its children.
                         if (splitted)
                         {
                             splittedParagraphs.Add(splittedPara);
@@ -502,6 +491,16 @@ namespace SollaTra.Common
 
             bool remainingHeaderPresent = false;
 
+            // Get the header part from the source document
+            HeaderPart sourceHeaderPart =getNonEmptyHeader(sourceDocument.MainDocumentPart.HeaderParts);
+
+            if (sourceHeaderPart == null)
+            {
+                // A source with no header parts at all ends here, before the target's headers are
+                // deleted; ReplaceHeaders turns this into a returned message.
+                throw new ApplicationException("No header to copy");
+            }
+
             // All existing headers are removed before copying, whatever their type.
             if (newMainPart.HeaderParts.Count() > 0)
             {
@@ -517,17 +516,6 @@ namespace SollaTra.Common
                         headeref.Remove();
                      }
                 
-            }
-
-            // Get the header part from the source document
-            HeaderPart sourceHeaderPart =getNonEmptyHeader(sourceDocument.MainDocumentPart.HeaderParts);
-
-            if (sourceHeaderPart == null)
-            {
-                // A source with no header parts at all ends here after the target's headers were
-                // already deleted; ReplaceHeaders turns this into a returned message, and because
-                // the exception skips Save, the target file keeps its old headers.
-                throw new ApplicationException("No header to copy");
             }
 
             // Create a new header part in the target document
@@ -653,6 +641,16 @@ namespace SollaTra.Common
 
             MainDocumentPart newMainPart = targetDocument.MainDocumentPart;
 
+            // Get the footer part from the source document
+            FooterPart sourceFooterPart =getNonEmptyFooter( sourceDocument.MainDocumentPart.FooterParts);
+
+            if (sourceFooterPart == null)
+            {
+                // A source with no footer parts at all ends here, before the target's footers are
+                // deleted; ReplaceFooters turns this into a returned message.
+                throw new ApplicationException("No Footer to copy");
+            }
+
             // All existing footers are removed before copying, whatever their type.
             if (newMainPart.FooterParts.Count() > 0)
             {
@@ -667,18 +665,6 @@ namespace SollaTra.Common
                     if (footerRef.Type != HeaderFooterValues.Default) remainingFooterPresent = true;
                     footerRef.Remove();
                 }
-            }
-
-           
-            // Get the footer part from the source document
-            FooterPart sourceFooterPart =getNonEmptyFooter( sourceDocument.MainDocumentPart.FooterParts);
-
-            if (sourceFooterPart == null)
-            {
-                // A source with no footer parts at all ends here after the target's footers were
-                // already deleted; ReplaceFooters turns this into a returned message, and because
-                // the exception skips Save, the target file keeps its old footers.
-                throw new ApplicationException("No Footer to copy");
             }
 
             // Create a new footer part in the target document

@@ -49,7 +49,8 @@ namespace SollaTra.Common
         /// <summary>
         /// Makes the selected files of each folder in use the files of the chosen types found in
         /// it (in its subfolders too when the settings say so): the walk unmarks the entries it
-        /// finds, and those of the folder still marked after it are dropped.
+        /// finds, and those of the folder still marked after it are dropped. A folder whose walk
+        /// fails keeps its entries, and the errors are logged.
         /// </summary>
         public static void scanFolders(localSettings settings, IEnumerable<Folders> folders, ObservableCollection<specificFilesSelected> files)
         {
@@ -57,8 +58,10 @@ namespace SollaTra.Common
             foreach (Folders folder in folders.Where(f => f.useFolder).ToList())
             {
                 foreach (specificFilesSelected file in files.Where(f => f.FolderId == folder.Id)) file.removeFile = true;
-                new WalkDirectoryTreeDLL(folder.folder, settings.CBfolderDepth, types, files, settings.ignoreTemporaryFiles, folder.Id, 0).startReading();
-                foreach (specificFilesSelected file in files.Where(f => f.FolderId == folder.Id && f.removeFile).ToList()) files.Remove(file);
+                WalkDirectoryTreeDLL walk = new WalkDirectoryTreeDLL(folder.folder, settings.CBfolderDepth, types, files, settings.ignoreTemporaryFiles, folder.Id, 0);
+                walk.startReading();
+                walk._errors.ForEach(error => OFDRerrors.error_handler(error));
+                foreach (specificFilesSelected file in files.Where(f => f.FolderId == folder.Id && f.removeFile && walk._errors.Count == 0).ToList()) files.Remove(file);
             }
         }
 

@@ -133,18 +133,18 @@ namespace SollaTra.Common
             });
 
             // CompleteAdding must come only after the whole tree walk has returned, otherwise Take
-            // would fault on paths still being added. TaskA is not waited on, so _errors may still
-            // be filling when this method returns.
+            // would fault on paths still being added. Both consumers are waited on, so _errors is
+            // complete when this method returns.
             TaskC.Wait();
             bcs.CompleteAdding();
             bcerrors.CompleteAdding();
             TaskB.Wait();
+            TaskA.Wait();
         }
 
         /// <summary>
-        /// Recursive walk. Without subdirectory search nothing is read, not even files in root.
-        /// Each level starts its file read and one task per child folder, then waits for all of
-        /// them.
+        /// Recursive walk. Without subdirectory search only the files in root are read. Each level
+        /// starts its file read and one task per child folder, then waits for all of them.
         /// </summary>
         public void ReadDirectoryTree(String root)
         {
@@ -185,6 +185,7 @@ namespace SollaTra.Common
                     });
                     Task.WaitAll(tasks.ToArray());
                 }
+                else readFilesInDirectory(root);
             }
             catch (UnauthorizedAccessException ex)
             {
@@ -201,8 +202,8 @@ namespace SollaTra.Common
         }
 
         /// <summary>
-        /// Queues every file directly in root whose extension exactly matches a filter entry; the
-        /// comparison is case-sensitive here.
+        /// Queues every file directly in root whose lower-cased extension matches a filter entry,
+        /// as the consumer lower-cases it.
         /// </summary>
         private void readFilesInDirectory(String root)
         {
@@ -215,7 +216,7 @@ namespace SollaTra.Common
             try
             {
                 IEnumerable<String> files = Directory.EnumerateFiles(root, "*", SearchOption.TopDirectoryOnly)
-                    .Where(s => _fileTypeFilter.Any(ext => ext == Path.GetExtension(s)));
+                    .Where(s => _fileTypeFilter.Any(ext => ext == Path.GetExtension(s).ToLower()));
                 IEnumerable<String> file = files.Select(dir => dir);
 
                 Parallel.ForEach(file, fi =>

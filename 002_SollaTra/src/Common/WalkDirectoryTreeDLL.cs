@@ -52,8 +52,8 @@ namespace SollaTra.Common
         List<Task> tasks = new List<Task>();
 
         /// <summary>
-        /// async void with no await: runs to completion synchronously. Any failure of the native
-        /// listing leaves an empty result instead of an error.
+        /// async void with no await: runs to completion synchronously. A failure of the native
+        /// listing leaves an empty result and its error in _errors.
         /// </summary>
         public async void startReading()
         {
@@ -85,6 +85,7 @@ namespace SollaTra.Common
             catch (Exception ex)
             {
                 allFilesArr = new List<string>();
+                _errorHandler(String.Format("Error reading folder: {0}", ex.Message));
             }
 
             if (_listOfSpecificFilesSelected.Count > 0)
@@ -147,7 +148,7 @@ namespace SollaTra.Common
                         sfs.removeFile = false;
                     }
                 }
-                catch(Exception ex) { }
+                catch(Exception ex) { _errorHandler(String.Format("Error reading file {0}: {1}", fi, ex.Message)); }
             }
         }
 
