@@ -107,6 +107,7 @@ namespace SollaTra
 
             InstalledFontCollection installedFontCollection = new InstalledFontCollection();
            System.Drawing.FontFamily[] families = installedFontCollection.Families;
+            installedFontCollection.Dispose();
 
             // Both lists share one array, but each ListBox keeps its own selection.
             this.LBfonts.ItemsSource = families;

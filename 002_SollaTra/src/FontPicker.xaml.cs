@@ -27,6 +27,7 @@ namespace SollaTra
             // them to WPF by name only.
             System.Drawing.Text.InstalledFontCollection installedFontCollection = new System.Drawing.Text.InstalledFontCollection();
             families = installedFontCollection.Families;
+            installedFontCollection.Dispose();
             this.LBfonts.ItemsSource = families;
 
             if (!String.IsNullOrEmpty(_targetFont))

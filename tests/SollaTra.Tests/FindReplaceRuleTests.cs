@@ -123,14 +123,15 @@ namespace SollaTra.Tests
             using (var folder = new TestFolder())
             {
                 string input = Engine.Package(Path.Combine(folder.Sub("in"), "doc.docx"),
-                    "word/document.xml", "<w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body><w:p><w:r><w:t xml:space=\"preserve\">plain old, </w:t></w:r><w:r><w:rPr><w:i/></w:rPr><w:t>italic old</w:t></w:r></w:p></w:body></w:document>");
+                    "word/document.xml", "<w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body><w:p><w:r><w:t xml:space=\"preserve\">plain old, </w:t></w:r><w:r><w:rPr><w:i/></w:rPr><w:t>italic old</w:t></w:r>"
+                        + "<w:r><w:rPr><w:i w:val=\"0\"/></w:rPr><w:t xml:space=\"preserve\"> upright old</w:t></w:r><w:r><w:rPr><w:vertAlign w:val=\"superscript\"/><w:lang w:val=\"en-US\"/></w:rPr><w:t xml:space=\"preserve\"> sup old</w:t></w:r></w:p></w:body></w:document>");
                 parameters p = Engine.Find("old", "new");
                 p.ItalicsPre = "Y";
                 p.BoldPost = "Y";
                 ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")), p);
                 Assert.Equal(1, reader.numberOfSubstitutions);
                 string output = Path.Combine(folder.Root, "out", "doc.docx");
-                Assert.Equal("plain old, italic new", Engine.Text(output, "word/document"));
+                Assert.Equal("plain old, italic new upright old sup old", Engine.Text(output, "word/document"));
                 using (System.IO.Compression.ZipArchive zip = System.IO.Compression.ZipFile.OpenRead(output))
                 using (StreamReader r = new StreamReader(zip.GetEntry("word/document.xml").Open()))
                 {
@@ -141,7 +142,11 @@ namespace SollaTra.Tests
                 ignoringCase.caseInsensitive = true;
                 ignoringCase.ItalicsPre = "Y";
                 await Engine.Run(input, Engine.Settings(folder.Sub("regexout")), ignoringCase);
-                Assert.Equal("plain old, italic new", Engine.Text(Path.Combine(folder.Root, "regexout", "doc.docx"), "word/document"));
+                Assert.Equal("plain old, italic new upright old sup old", Engine.Text(Path.Combine(folder.Root, "regexout", "doc.docx"), "word/document"));
+                parameters superscript = Engine.Find("old", "new");
+                superscript.VerticalAlignSuperscriptPre = "Y";
+                await Engine.Run(input, Engine.Settings(folder.Sub("supout")), superscript);
+                Assert.Equal("plain old, italic old upright old sup new", Engine.Text(Path.Combine(folder.Root, "supout", "doc.docx"), "word/document"));
 
                 string slide = Engine.Package(Path.Combine(folder.Sub("slides"), "deck.pptx"),
                     "ppt/slides/slide1.xml", "<p:sld xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\" xmlns:p=\"http://schemas.openxmlformats.org/presentationml/2006/main\"><p:cSld><p:spTree><p:sp><p:txBody><a:p><a:r><a:rPr lang=\"en-US\"/><a:t>plain old</a:t></a:r></a:p></p:txBody></p:sp></p:spTree></p:cSld></p:sld>");
@@ -216,10 +221,26 @@ namespace SollaTra.Tests
             using (var folder = new TestFolder())
             {
                 string input = Engine.Package(Path.Combine(folder.Sub("in"), "plan.vsdx"),
-                    "visio/pages/page1.xml", "<PageContents xmlns=\"http://schemas.microsoft.com/office/visio/2012/main\"><Shapes><Shape ID=\"1\" Type=\"Shape\"><Text>old shape</Text></Shape></Shapes></PageContents>");
-                ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")), Engine.Find("old", "new"));
-                Assert.Equal(1, reader.numberOfSubstitutions);
-                Assert.Equal("new shape", Engine.Text(Path.Combine(folder.Root, "out", "plan.vsdx"), "visio/pages"));
+                    "visio/pages/page1.xml", "<PageContents xmlns=\"http://schemas.microsoft.com/office/visio/2012/main\"><Shapes><Shape ID=\"1\" Type=\"Shape\"><Text>old shape</Text></Shape>"
+                        + "<Shape ID=\"2\" Type=\"Group\"><Section N=\"Character\"><Row IX=\"0\"><Cell N=\"Font\" V=\"4\" F=\"Inh\"/><Cell N=\"Color\" V=\"#ff0000\"/></Row></Section>"
+                        + "<Text><cp IX=\"0\"/>old one <cp IX=\"0\"/>old two</Text><Shapes><Shape ID=\"3\" Type=\"Shape\"><Text>old three</Text></Shape></Shapes></Shape></Shapes></PageContents>");
+                localSettings settings = Engine.Settings(folder.Sub("out"));
+                settings.GlobalFontNameHeadingMajor = "Arial";
+                ExcelReader reader = await Engine.Run(input, settings, Engine.Find("old", "new"));
+                Assert.Equal(4, reader.numberOfSubstitutions);
+                Assert.Equal("new shapenew one new twonew three", Engine.Text(Path.Combine(folder.Root, "out", "plan.vsdx"), "visio/pages"));
+                using (System.IO.Compression.ZipArchive zip = System.IO.Compression.ZipFile.OpenRead(Path.Combine(folder.Root, "out", "plan.vsdx")))
+                using (StreamReader r = new StreamReader(zip.GetEntry("visio/pages/page1.xml").Open()))
+                {
+                    Assert.Contains("<Cell N=\"Color\" V=\"#ff0000\"", r.ReadToEnd());
+                }
+                // A colour filter passes over the formatted text of another colour or none.
+                parameters blue = Engine.Find("old", "new");
+                blue.FontColorPre = "Y";
+                blue.FontColorIdPre = "#0000FF";
+                reader = await Engine.Run(input, Engine.Settings(folder.Sub("blueout")), blue);
+                Assert.Equal(0, reader.numberOfErrors);
+                Assert.Equal("new shapeold one old twoold three", Engine.Text(Path.Combine(folder.Root, "blueout", "plan.vsdx"), "visio/pages"));
             }
         }
 

@@ -196,6 +196,9 @@ namespace SollaTra.Tests
                         + string.Format(drawing, "rId5") + string.Format(drawing, "rId6") + "</w:p><w:p>" + cropped + cropped.Replace("rId7", "rId8") + "</w:p><w:p>"
                         + string.Format(shape, "width:100pt;height:50.5pt;mso-width-relative:margin") + string.Format(shape, "width:80pt") + "</w:p></w:body></w:document>",
                     "word/header1.xml", "<w:hdr " + W + "><w:p><w:r><w:t>a header</w:t></w:r></w:p></w:hdr>",
+                    "word/_rels/numbering.xml.rels", string.Format(relationships, string.Format(image, "rId1", "media/image1.png"), "", ""),
+                    "word/numbering.xml", "<w:numbering " + W + " " + R + " xmlns:v=\"urn:schemas-microsoft-com:vml\"><w:numPicBullet w:numPicBulletId=\"0\"><w:pict><v:shape><v:imagedata r:id=\"rId1\"/></v:shape></w:pict></w:numPicBullet>"
+                        + "<w:abstractNum w:abstractNumId=\"0\"><w:lvl w:ilvl=\"0\"><w:lvlPicBulletId w:val=\"0\"/></w:lvl></w:abstractNum></w:numbering>",
                     "word/media/image1.png", "the document's own picture",
                     "word/media/image2.png", "the shared logo",
                     "word/media/image3.png", "a square picture, cropped",
@@ -265,6 +268,10 @@ namespace SollaTra.Tests
                     Assert.Equal(new[] { "rId6", "rId7", "rId8", "rId9" }, rels.Elements().Select(r => r.Attribute("Id").Value));
                     Assert.Contains("<w:r><w:rPr><w:rFonts w:ascii=\"Arial\" w:hAnsi=\"Arial\" w:cs=\"Arial\" /><w:sz w:val=\"24\" /><w:szCs w:val=\"24\" /></w:rPr><w:t xml:space=\"preserve\">Logo &amp; name</w:t></w:r>", document);
                     Assert.Null(entry(output, "word/media/image1.png"));
+                    // The removed picture was also a list bullet: the bullet and the list level's reference to it are gone.
+                    System.Xml.Linq.XElement numbering = System.Xml.Linq.XElement.Parse(entry(output, "word/numbering.xml"));
+                    Assert.Equal(new[] { "numbering", "abstractNum", "lvl" }, numbering.DescendantsAndSelf().Select(e => e.Name.LocalName));
+                    Assert.Empty(numbering.Value);
                     Assert.StartsWith("\uFFFDPNG", entry(output, "word/media/image3.png"));
                     Assert.Equal("before Logo & name", Engine.Text(output, "word/document"));
                     Assert.DoesNotContain(elements, e => e.Name.LocalName == "r" && e.Parent.Name.LocalName == "r");

@@ -474,7 +474,7 @@ namespace SollaTra.Common
                                                 string imageId = getAttributeValueFromDescendants(elements, "Rel", "id");
 
                                                 ImageRelatioshipXref irxf = Util.RelationXrefs.FirstOrDefault(p => p.ImageSource == _inputFile.path && p.OfficeId == imageId
-                                                    && p.EntryName.Contains(tempEntryName));
+                                                    && p.EntryName.Contains(EntryName));
                                                 if (irxf != null)
                                                 {
                                                     ImageClass thisImage = Util.Images.FirstOrDefault(p => p.ImageUniqueId == irxf.ImageUniqueId && (p.changed || p.changedText || p.RemoveImage));
@@ -1239,7 +1239,8 @@ namespace SollaTra.Common
                                         if (!elementAttributeNames.Any(a => a == "xmlns:xsi")) thisXml = string.Format("{0} {1}", thisXml, "xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"");
                                     }
 
-                                    thisXml = string.Format("{0}{1}", thisXml, elementClose);
+                                    // A dropped element (a removed picture bullet's reference) gets no close either.
+                                    if (thisXml.Length > 0) thisXml = string.Format("{0}{1}", thisXml, elementClose);
                                     // The root start tag becomes the wrapper for paragraph
                                     // fragments, so buffered paragraphs are parsed with the part's
                                     // own namespace declarations.
@@ -1575,7 +1576,7 @@ namespace SollaTra.Common
 
                             case XmlNodeType.ProcessingInstruction:
                                 {
-                                    writemyxml(xmlWriter, string.Format("<?{0}?>", reader.Name));
+                                    writemyxml(xmlWriter, string.Format("<?{0} {1}?>", reader.Name, reader.Value));
                                     break;
                                 }
 

@@ -938,6 +938,7 @@ namespace SollaTra.Common
                 if (el.Name.LocalName == cellName)
                 {
                     attrcount = 0;
+                    foundfindAttribute = false;
                     foreach (XAttribute attr in el.Attributes())
                     {
                         attrcount++;
@@ -947,8 +948,7 @@ namespace SollaTra.Common
                         }
                     }
 
-                    // foundfindAttribute carries over to later elements until a replacement clears
-                    // it.
+                    // foundfindAttribute holds for this element alone.
                     if (foundfindAttribute && attrcount == limitNumberOfAttributes)
                     {
                         foreach (XAttribute attr in el.Attributes())

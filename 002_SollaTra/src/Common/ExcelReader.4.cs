@@ -78,7 +78,9 @@ namespace SollaTra.Common
                         {
                             foreach (var d in xElement.Descendants())
                             {
-                                if (d.Value != null)
+                                // A val of 0, false, off or none switches the format off.
+                                string onOff = (string)d.Attributes().FirstOrDefault(a => a.Name.LocalName == "val");
+                                if (d.Value != null && onOff != "0" && onOff != "false" && onOff != "off" && onOff != "none")
                                 {
                                     if (d.Name.LocalName == "u") mainTextFormat.Underlined = true;
                                     if (d.Name.LocalName == "strike") mainTextFormat.Strike = true;
@@ -110,9 +112,9 @@ namespace SollaTra.Common
                                     {
                                         mainTextFormat.highlightId = attr.Value;
                                     }
-                                    // Any val other than "superscript" clears VerticalAlign again,
-                                    // so only a superscript val keeps the flag set by vertAlign.
-                                    if (d.Value != null && attr.Value != null && attr.Name.LocalName == "val" && attr.Value != "superscript")
+                                    // A vertAlign val other than "superscript" clears VerticalAlign
+                                    // again, so only a superscript val keeps the flag.
+                                    if (d.Value != null && attr.Value != null && attr.Name.LocalName == "val" && attr.Value != "superscript" && d.Name.LocalName == "vertAlign")
                                     {
                                         mainTextFormat.VerticalAlign = false;
                                     }
@@ -504,10 +506,11 @@ namespace SollaTra.Common
                     // work out previous and next valus correctly
                     var elvalue = element.StripNamespaces().ToString();
                    
-                    // IndexOf finds the first textual match of the marker, so two identical
-                    // markers inside one Text element both resolve to the text after the first of
-                    // them.
-                    var beginPOS = textElementValue.IndexOf(elvalue) + elvalue.Length;
+                    // Identical markers before this one are skipped, so each resolves to the text
+                    // after its own occurrence.
+                    var beginPOS = -1;
+                    for (int n = element.ElementsBeforeSelf().Count(e => e.Name == element.Name && (string)e.Attribute("IX") == (string)xa); n >= 0; n--) beginPOS = textElementValue.IndexOf(elvalue, beginPOS + 1);
+                    beginPOS += elvalue.Length;
                     var endPos = textElementValue.IndexOf("<", beginPOS + 1);
                     // The value is cut from the raw Text XML between the end of this marker
                     // element and the next '<', so it holds the text that follows the marker, not
@@ -607,8 +610,8 @@ namespace SollaTra.Common
                         listOfXmlTrace.Add(updateTraceXmlRuns);
                         runValue = "";
                         completeelementwithtrace = string.Format("{0}[[(({1}))]]", completeelementwithtrace, listOfXmlTrace.Count - 1);
-                        // get the next text node
-                        startAt = element.IndexOf("<Text", startAt + 5);
+                        // get the next text node once this one closes
+                        if (string.CompareOrdinal(element, i, "</Text>", 0, 7) == 0) startAt = element.IndexOf("<Text", startAt + 5);
                         endAt = element.IndexOf("/Text>", startAt + 5) + 6;
 
                     }

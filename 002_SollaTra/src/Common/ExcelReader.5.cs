@@ -630,14 +630,14 @@ namespace SollaTra.Common
                 else if (parameter.VerticalAlignSuperscriptPre == "N" && (textFormat.VerticalAlign)) return false;
                 else if (parameter.StylePre == "Y" && (textFormat.StyleId != parameter.StylePreId)) return false;
                 else if (parameter.StylePre == "N" && (textFormat.StyleId == parameter.StylePreId)) return false;
-                else if (parameter.FontColorPre == "Y" && (!(parameter.FontColorIdPre.EndsWith(textFormat.colorId)))) return false;
+                else if (parameter.FontColorPre == "Y" && textFormat.colorId != null && (!(parameter.FontColorIdPre.EndsWith(textFormat.colorId)))) return false;
                 else if (parameter.FontColorPre == "Y" && (String.IsNullOrEmpty(textFormat.colorId))) return false;
                 else if (parameter.FontColorPre == "N" && !String.IsNullOrEmpty(textFormat.colorId) && (parameter.FontColorIdPre.EndsWith(textFormat.colorId))) return false;
                 else
                 {
                     if (!_isThisWord && !_isThisPdf)
                     {
-                        if (parameter.HighlightColorPre == "Y" && (!(parameter.HighlightColorIdPre.EndsWith(textFormat.highlightId)))) return false;
+                        if (parameter.HighlightColorPre == "Y" && textFormat.highlightId != null && (!(parameter.HighlightColorIdPre.EndsWith(textFormat.highlightId)))) return false;
                         if (parameter.HighlightColorPre == "Y" && (String.IsNullOrEmpty(textFormat.highlightId))) return false;
                         if (parameter.HighlightColorPre == "N" && !String.IsNullOrEmpty(textFormat.highlightId) && ((parameter.HighlightColorIdPre.EndsWith(textFormat.highlightId)))) return false;
                     }
@@ -957,12 +957,13 @@ namespace SollaTra.Common
                     try
                     {
                         thisProcess.Start();
-                        // The process is polled until it exits before its output is read.
-                        // WaitForExit then waits for the streams to finish.
+                        // Both output streams are read while the process runs, so it never
+                        // waits on a full pipe; it is then polled until it exits.
+                        System.Threading.Tasks.Task<string> errorRead = thisProcess.StandardError.ReadToEndAsync();
+                        output = thisProcess.StandardOutput.ReadToEnd();
                         while (!thisProcess.HasExited)
                         { Thread.Sleep(10); }
-                        output = thisProcess.StandardOutput.ReadToEnd();
-                        errorOutput = thisProcess.StandardError.ReadToEnd();
+                        errorOutput = errorRead.Result;
                         thisProcess.WaitForExit();
                     }
                     catch (Exception z)

@@ -750,7 +750,7 @@ namespace SollaTra.Common
                 return newString.ToLower(CultureInfo.CurrentCulture);
             bool isOriginalAllUpper = false;
             bool firstWordShouldBeUpper = false;
-            bool everyFirstLetterShouldBeLower = true;
+            bool everyFirstLetterShouldBeLower = false;
             bool letterProcessedAlready = false;
             string[] arry = originalString.Split(' ');
             short k = 0;
