@@ -1980,10 +1980,10 @@ namespace SollaTra
                     {
                         // Any file not ending in ".csv" is opened as an xlsx zip package. Headers
                         // are keyed by cell.ColumnIndex rather than position. The first row that
-                        // yields any header is the header row. Disposing the ZipArchive in read
-                        // mode also closes this FileStream.
-                        System.IO.FileStream fs = new System.IO.FileStream(ofd.FileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
-                        ZipArchive ZAfrom = new ZipArchive(fs, ZipArchiveMode.Read);
+                        // yields any header is the header row. Both are disposed when this block
+                        // ends, a failed read included.
+                        using System.IO.FileStream fs = new System.IO.FileStream(ofd.FileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
+                        using ZipArchive ZAfrom = new ZipArchive(fs, ZipArchiveMode.Read);
                         foreach (Excel.worksheet worksheet in Excel.Workbook.Worksheets(ZAfrom))
                         {
 

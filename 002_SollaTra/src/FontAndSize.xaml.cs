@@ -193,6 +193,7 @@ namespace SollaTra
 
             TBfontSize.Text = "";
             this.selectedFontSizeInt = 0;
+            this.selectedFontSizeDec = 0;
             this.SelectedFontSizeString = "";
             this._selectedFontFamily = null;
             this._selectedFontFamilyMajor = null;

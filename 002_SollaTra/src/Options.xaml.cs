@@ -52,9 +52,10 @@ namespace SollaTra
         private void OptionsWindow_Closing(object sender, CancelEventArgs e)
         {
 
-            // The save runs on a worker thread. Failures are passed with their stack trace to the
-            // main page's error handler instead of stopping the window from closing.
-            Task.Factory.StartNew(
+            // The save runs on a worker thread, which closing waits for. Failures are passed with
+            // their stack trace to the main page's error handler instead of stopping the window
+            // from closing.
+            Task saving = Task.Factory.StartNew(
                     () => {
                         if (!_initialize) {
                             _initialize= true;
@@ -67,7 +68,7 @@ namespace SollaTra
                         }
                     }
                 ).ContinueWith(ret => {});
-                Task.WaitAll();
+                Task.WaitAll(saving);
         }
 
         public void BThelpButtonClicked(object sender, RoutedEventArgs e)

@@ -239,8 +239,9 @@ public partial class SelectSpecificFiles2 : Window, INotifyPropertyChanged
         }
 
         updateMessageToUser();
-        // Recompute folder ticks so a folder follows the state of its files.
+        // Recompute folder ticks so a folder follows the state of its files, and the files box.
         setFolderSelectedLogic();
+        SelectAll = !_specificFilesSelected.Any(p => p.useFile == false);
     }
         
     public async void updateMessageToUser()
@@ -319,6 +320,7 @@ public partial class SelectSpecificFiles2 : Window, INotifyPropertyChanged
             messageText = "";
             
             updateMessageToUser();
+            setFolderSelectedLogic();
         }
     }
 

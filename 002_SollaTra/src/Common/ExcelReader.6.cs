@@ -426,9 +426,10 @@ namespace SollaTra.Common
                                 }
                             }
                         }
-                        catch
+                        catch (Exception e)
                         {
-
+                            numberOfErrors++;
+                            writeError(String.Format("Could not set the file date of {0}", writtenFileName), e.Message);
                         }
                     }
 
@@ -619,9 +620,9 @@ namespace SollaTra.Common
                     else
                     {
                         writeMessageToLogFile(
-                             String.Format("{7},{6}, {7},No changes were found in {5},{0},{1}, {2}, {3}, {4}",
+                             String.Format("{7},{8},{6},No changes were found in {5},{0},{1}, {2}, {3}, {4}",
                                       numberOfSubstitutions, numberOfImageSubstitutions, documentPropertyChanges, connectionStringChanges,
-                                           status, st.Elapsed, datetimeended, fileLength),
+                                           status, st.Elapsed, datetimeended, fileLength, datetimestarted),
                                 sourceFilenameToUse);
                     }
 
