@@ -93,6 +93,19 @@ namespace SollaTra.Tests
         }
 
         /// <summary>
+        /// The text of one part of the package, or null where it has none.
+        /// </summary>
+        public static string Entry(string package, string name)
+        {
+            using (System.IO.Compression.ZipArchive zip = System.IO.Compression.ZipFile.OpenRead(package))
+            {
+                System.IO.Compression.ZipArchiveEntry e = zip.GetEntry(name);
+                if (e == null) return null;
+                using (StreamReader r = new StreamReader(e.Open())) return r.ReadToEnd();
+            }
+        }
+
+        /// <summary>
         /// The text of every w:t, a:t, t or Visio Text of the package's parts, joined.
         /// </summary>
         public static string Text(string path, string partPrefix)

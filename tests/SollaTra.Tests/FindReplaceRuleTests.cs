@@ -132,11 +132,7 @@ namespace SollaTra.Tests
                 Assert.Equal(1, reader.numberOfSubstitutions);
                 string output = Path.Combine(folder.Root, "out", "doc.docx");
                 Assert.Equal("plain old, italic new upright old sup old", Engine.Text(output, "word/document"));
-                using (System.IO.Compression.ZipArchive zip = System.IO.Compression.ZipFile.OpenRead(output))
-                using (StreamReader r = new StreamReader(zip.GetEntry("word/document.xml").Open()))
-                {
-                    Assert.Contains("<w:r><w:rPr><w:b /><w:i /></w:rPr><w:t>new</w:t></w:r>", r.ReadToEnd());
-                }
+                Assert.Contains("<w:r><w:rPr><w:b /><w:i /></w:rPr><w:t>new</w:t></w:r>", Engine.Entry(output, "word/document.xml"));
                 parameters ignoringCase = Engine.Find("O.D", "new");
                 ignoringCase.RegExpFind = true;
                 ignoringCase.caseInsensitive = true;
@@ -169,13 +165,9 @@ namespace SollaTra.Tests
                     doc.MainDocumentPart.Document.Body.GetFirstChild<W.Paragraph>().Append(new W.Hyperlink(new W.Run(new W.Text("link"))) { Anchor = "top" });
                 }
                 await Engine.Run(input, Engine.Settings(folder.Sub("out")), Engine.Find("old", "two{{/p}}three"));
-                using (System.IO.Compression.ZipArchive zip = System.IO.Compression.ZipFile.OpenRead(Path.Combine(folder.Root, "out", "doc.docx")))
-                using (StreamReader r = new StreamReader(zip.GetEntry("word/document.xml").Open()))
-                {
-                    System.Xml.Linq.XElement body = System.Xml.Linq.XElement.Parse(r.ReadToEnd());
-                    Assert.Equal(new[] { "one two", "three link" }, body.Descendants().Where(e => e.Name.LocalName == "p").Select(e => e.Value));
-                    Assert.Equal("link", body.Descendants().Single(e => e.Name.LocalName == "hyperlink").Value);
-                }
+                System.Xml.Linq.XElement body = System.Xml.Linq.XElement.Parse(Engine.Entry(Path.Combine(folder.Root, "out", "doc.docx"), "word/document.xml"));
+                Assert.Equal(new[] { "one two", "three link" }, body.Descendants().Where(e => e.Name.LocalName == "p").Select(e => e.Value));
+                Assert.Equal("link", body.Descendants().Single(e => e.Name.LocalName == "hyperlink").Value);
             }
         }
 
@@ -194,11 +186,7 @@ namespace SollaTra.Tests
                 Assert.Equal(4, reader.numberOfSubstitutions);
                 Assert.Equal("new valuekeep new", Engine.Text(Path.Combine(folder.Root, "out", "book.xlsx"), "xl/sharedStrings"));
                 // In a formula, quoted literals keep their doubled quotes and a bracket inside a literal loses no text.
-                using (System.IO.Compression.ZipArchive zip = System.IO.Compression.ZipFile.OpenRead(Path.Combine(folder.Root, "out", "book.xlsx")))
-                using (StreamReader r = new StreamReader(zip.GetEntry("xl/worksheets/sheet1.xml").Open()))
-                {
-                    Assert.Contains("<f>Table1[new]&amp;\"say \"\"new\"\"\"&amp;\"[\"&amp;A1</f>", r.ReadToEnd());
-                }
+                Assert.Contains("<f>Table1[new]&amp;\"say \"\"new\"\"\"&amp;\"[\"&amp;A1</f>", Engine.Entry(Path.Combine(folder.Root, "out", "book.xlsx"), "xl/worksheets/sheet1.xml"));
             }
         }
 
@@ -229,11 +217,7 @@ namespace SollaTra.Tests
                 ExcelReader reader = await Engine.Run(input, settings, Engine.Find("old", "new"));
                 Assert.Equal(4, reader.numberOfSubstitutions);
                 Assert.Equal("new shapenew one new twonew three", Engine.Text(Path.Combine(folder.Root, "out", "plan.vsdx"), "visio/pages"));
-                using (System.IO.Compression.ZipArchive zip = System.IO.Compression.ZipFile.OpenRead(Path.Combine(folder.Root, "out", "plan.vsdx")))
-                using (StreamReader r = new StreamReader(zip.GetEntry("visio/pages/page1.xml").Open()))
-                {
-                    Assert.Contains("<Cell N=\"Color\" V=\"#ff0000\"", r.ReadToEnd());
-                }
+                Assert.Contains("<Cell N=\"Color\" V=\"#ff0000\"", Engine.Entry(Path.Combine(folder.Root, "out", "plan.vsdx"), "visio/pages/page1.xml"));
                 // A colour filter passes over the formatted text of another colour or none.
                 parameters blue = Engine.Find("old", "new");
                 blue.FontColorPre = "Y";

@@ -43,9 +43,11 @@ namespace SollaTra.Tests
                 }
                 workbook.Workbook = new S.Workbook(new S.Sheets(new S.Sheet() { Id = workbook.GetIdOfPart(sheet), SheetId = 1, Name = "Sheet1" }));
                 if (vba != null)
-                using (Stream s = workbook.AddNewPart<VbaProjectPart>().GetStream(FileMode.Create))
                 {
-                    s.Write(Encoding.ASCII.GetBytes(vba));
+                    using (Stream s = workbook.AddNewPart<VbaProjectPart>().GetStream(FileMode.Create))
+                    {
+                        s.Write(Encoding.ASCII.GetBytes(vba));
+                    }
                 }
             }
             return path;

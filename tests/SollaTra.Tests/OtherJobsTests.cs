@@ -29,16 +29,6 @@ namespace SollaTra.Tests
             return list;
         }
 
-        private static string entry(string package, string name)
-        {
-            using (ZipArchive zip = ZipFile.OpenRead(package))
-            {
-                ZipArchiveEntry e = zip.GetEntry(name);
-                if (e == null) return null;
-                using (StreamReader r = new StreamReader(e.Open())) return r.ReadToEnd();
-            }
-        }
-
         [Fact]
         public async Task ReplacesHyperlinkTargets()
         {
@@ -52,7 +42,7 @@ namespace SollaTra.Tests
                 p.RegExpFind = true;
                 ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")), p);
                 Assert.Equal(2, reader.numberOfSubstitutions);
-                string rels = entry(Path.Combine(folder.Root, "out", "links.docx"), "word/_rels/document.xml.rels");
+                string rels = Engine.Entry(Path.Combine(folder.Root, "out", "links.docx"), "word/_rels/document.xml.rels");
                 Assert.Contains("Target=\"http://example.com/new/page\"", rels);
                 Assert.Contains("Target=\"My%20Docs\\new.docx\"", rels);
             }
@@ -70,7 +60,7 @@ namespace SollaTra.Tests
                 ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")), new List<parameters>(), new List<parameters>(), catalogue(folder),
                     new List<parameters>() { change }, new List<parameters>());
                 Assert.Equal(1, reader.connectionStringChanges);
-                Assert.Contains("connection=\"Provider=SQLOLEDB;Data Source=newserver\"", entry(Path.Combine(folder.Root, "out", "data.xlsx"), "xl/connections.xml"));
+                Assert.Contains("connection=\"Provider=SQLOLEDB;Data Source=newserver\"", Engine.Entry(Path.Combine(folder.Root, "out", "data.xlsx"), "xl/connections.xml"));
             }
         }
 
@@ -96,15 +86,15 @@ namespace SollaTra.Tests
                 ExcelReader reader = await Engine.Run(input, Engine.Settings(folder.Sub("out")), new List<parameters>(), new List<parameters>() { author, title, project, modified }, schema,
                     new List<parameters>(), new List<parameters>());
                 string output = Path.Combine(folder.Root, "out", "props.docx");
-                string core = entry(output, "docProps/core.xml");
+                string core = Engine.Entry(output, "docProps/core.xml");
                 Assert.Contains("<dc:creator>New Author</dc:creator>", core);
                 Assert.Contains(">New Title</dc:title>", core);
                 Assert.Contains("<dcterms:modified xsi:type=\"dcterms:W3CDTF\">2020-01-02T03:04:05Z</dcterms:modified>", core);
-                Assert.Contains("name=\"Project\"><vt:lpwstr>Apollo &amp; Co</vt:lpwstr>", entry(output, "docProps/custom.xml"));
+                Assert.Contains("name=\"Project\"><vt:lpwstr>Apollo &amp; Co</vt:lpwstr>", Engine.Entry(output, "docProps/custom.xml"));
                 // The new relationship takes an id that no other one has.
-                Assert.Contains("<Relationship Id=\"rId3\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/custom-properties\" Target=\"docProps/custom.xml\"", entry(output, "_rels/.rels"));
-                Assert.DoesNotContain("custom.xml", entry(output, "word/_rels/document.xml.rels"));
-                Assert.Contains("/docProps/custom.xml", entry(output, "[Content_Types].xml"));
+                Assert.Contains("<Relationship Id=\"rId3\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/custom-properties\" Target=\"docProps/custom.xml\"", Engine.Entry(output, "_rels/.rels"));
+                Assert.DoesNotContain("custom.xml", Engine.Entry(output, "word/_rels/document.xml.rels"));
+                Assert.Contains("/docProps/custom.xml", Engine.Entry(output, "[Content_Types].xml"));
                 Assert.Equal(new DateTime(2020, 1, 2, 3, 4, 5, DateTimeKind.Utc), File.GetLastWriteTimeUtc(output));
                 Assert.Equal(1, reader.documentPropertyChanges);
             }
@@ -128,7 +118,7 @@ namespace SollaTra.Tests
                 DateTime date = new DateTime(2020, 1, 2, 3, 4, 5, DateTimeKind.Utc);
                 await Engine.Run(input, Engine.Settings(folder.Sub("out")), new List<parameters>(), new List<parameters>() { project, modified }, schema, new List<parameters>(), new List<parameters>(), false, folders, 1);
                 string output = Path.Combine(folder.Root, "out", "sub", "props.docx");
-                Assert.Single(System.Xml.Linq.XElement.Parse(entry(output, "docProps/custom.xml")).Elements(), p => (string)p.Attribute("name") == "Project" && p.Value == "Zeus");
+                Assert.Single(System.Xml.Linq.XElement.Parse(Engine.Entry(output, "docProps/custom.xml")).Elements(), p => (string)p.Attribute("name") == "Project" && p.Value == "Zeus");
                 Assert.Equal(date, File.GetLastWriteTimeUtc(output));
 
                 localSettings settings = Engine.Settings("");
@@ -153,7 +143,7 @@ namespace SollaTra.Tests
                 heading.XmlSchemaId = 70;
                 heading.ContainerElement = "Heading1";
                 await Engine.Run(input, settings, new List<parameters>(), new List<parameters>(), catalogue(folder), new List<parameters>(), new List<parameters>() { heading });
-                string styles = entry(Path.Combine(folder.Root, "out", "fonts.docx"), "word/styles.xml");
+                string styles = Engine.Entry(Path.Combine(folder.Root, "out", "fonts.docx"), "word/styles.xml");
                 Assert.Contains("<w:rFonts w:ascii=\"Arial\" w:hAnsi=\"Arial\"", styles);
                 Assert.Contains("<w:sz w:val=\"24\"", styles);
                 Assert.Contains("<w:rFonts w:ascii=\"Georgia\" w:hAnsi=\"Cambria\"", styles);
@@ -165,11 +155,11 @@ namespace SollaTra.Tests
                     "xl/theme/theme1.xml", "<a:theme xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\"><a:themeElements><a:fontScheme name=\"Office\"><a:majorFont><a:latin typeface=\"Calibri Light\"/></a:majorFont>"
                         + "<a:minorFont><a:latin typeface=\"Calibri\"/></a:minorFont></a:fontScheme></a:themeElements></a:theme>");
                 await Engine.Run(book, settings, new List<parameters>(), new List<parameters>(), new List<xmlBySchemaCategory>(), new List<parameters>(), new List<parameters>());
-                string excelStyles = entry(Path.Combine(folder.Root, "out", "book.xlsx"), "xl/styles.xml");
+                string excelStyles = Engine.Entry(Path.Combine(folder.Root, "out", "book.xlsx"), "xl/styles.xml");
                 Assert.Contains("<font> <sz val=\"12\" /><color theme=\"1\" /><name val=\"Arial\" /></font></fonts>", excelStyles);
                 Assert.Contains("<xf numFmtId=\"0\" fontId=\"2\" fillId=\"0\" borderId=\"0\" xfId=\"0\" applyFont=\"1\"/></cellXfs>", excelStyles);
-                Assert.Contains("<cols> <col max=\"16384\" min=\"1\" width=\"8.7265625\" style=\"1\" /></cols><sheetData><row r=\"1\"><c r=\"A1\" s=\"1\"", entry(Path.Combine(folder.Root, "out", "book.xlsx"), "xl/worksheets/sheet1.xml"));
-                string theme = entry(Path.Combine(folder.Root, "out", "book.xlsx"), "xl/theme/theme1.xml");
+                Assert.Contains("<cols> <col max=\"16384\" min=\"1\" width=\"8.7265625\" style=\"1\" /></cols><sheetData><row r=\"1\"><c r=\"A1\" s=\"1\"", Engine.Entry(Path.Combine(folder.Root, "out", "book.xlsx"), "xl/worksheets/sheet1.xml"));
+                string theme = Engine.Entry(Path.Combine(folder.Root, "out", "book.xlsx"), "xl/theme/theme1.xml");
                 Assert.Contains("<a:majorFont><a:latin typeface=\"Calibri Light\"", theme);
                 Assert.Contains("<a:minorFont><a:latin typeface=\"Arial\"", theme);
             }
@@ -256,28 +246,28 @@ namespace SollaTra.Tests
                     }
                     Assert.Equal(0, run.numberOfErrors);
                     string output = Path.Combine(folder.Root, "out", "pictures.docx");
-                    string document = entry(output, "word/document.xml");
+                    string document = Engine.Entry(output, "word/document.xml");
                     List<System.Xml.Linq.XElement> elements = System.Xml.Linq.XElement.Parse(document).Descendants().ToList();
                     Assert.Equal(2, elements.Count(e => e.Name.LocalName == "drawing"));
                     Assert.DoesNotContain("srcRect", document);
                     Assert.Equal(4, elements.Count(e => e.Attribute("cx")?.Value == "2000000" && e.Attribute("cy")?.Value == "1000000"));
                     Assert.Equal(new[] { "width:101.0pt;height:50.5pt;mso-width-relative:margin", "width:80pt" }, elements.Where(e => e.Name.LocalName == "shape").Select(e => e.Attribute("style").Value));
                     // Every relationship left points at a part of the package; the header's went with it.
-                    System.Xml.Linq.XElement rels = System.Xml.Linq.XElement.Parse(entry(output, "word/_rels/document.xml.rels"));
-                    Assert.All(rels.Elements(), r => Assert.NotNull(entry(output, "word/" + r.Attribute("Target").Value)));
+                    System.Xml.Linq.XElement rels = System.Xml.Linq.XElement.Parse(Engine.Entry(output, "word/_rels/document.xml.rels"));
+                    Assert.All(rels.Elements(), r => Assert.NotNull(Engine.Entry(output, "word/" + r.Attribute("Target").Value)));
                     Assert.Equal(new[] { "rId6", "rId7", "rId8", "rId9" }, rels.Elements().Select(r => r.Attribute("Id").Value));
                     Assert.Contains("<w:r><w:rPr><w:rFonts w:ascii=\"Arial\" w:hAnsi=\"Arial\" w:cs=\"Arial\" /><w:sz w:val=\"24\" /><w:szCs w:val=\"24\" /></w:rPr><w:t xml:space=\"preserve\">Logo &amp; name</w:t></w:r>", document);
-                    Assert.Null(entry(output, "word/media/image1.png"));
+                    Assert.Null(Engine.Entry(output, "word/media/image1.png"));
                     // The removed picture was also a list bullet: the bullet and the list level's reference to it are gone.
-                    System.Xml.Linq.XElement numbering = System.Xml.Linq.XElement.Parse(entry(output, "word/numbering.xml"));
+                    System.Xml.Linq.XElement numbering = System.Xml.Linq.XElement.Parse(Engine.Entry(output, "word/numbering.xml"));
                     Assert.Equal(new[] { "numbering", "abstractNum", "lvl" }, numbering.DescendantsAndSelf().Select(e => e.Name.LocalName));
                     Assert.Empty(numbering.Value);
-                    Assert.StartsWith("\uFFFDPNG", entry(output, "word/media/image3.png"));
+                    Assert.StartsWith("\uFFFDPNG", Engine.Entry(output, "word/media/image3.png"));
                     Assert.Equal("before Logo & name", Engine.Text(output, "word/document"));
                     Assert.DoesNotContain(elements, e => e.Name.LocalName == "r" && e.Parent.Name.LocalName == "r");
                     string slides = Path.Combine(folder.Root, "out", "slides.pptx");
                     Assert.Equal("Logo & name", Engine.Text(slides, "ppt/slides"));
-                    Assert.Single(System.Xml.Linq.XElement.Parse(entry(slides, "ppt/slides/slide1.xml")).Descendants(), e => e.Name.LocalName == "pic");
+                    Assert.Single(System.Xml.Linq.XElement.Parse(Engine.Entry(slides, "ppt/slides/slide1.xml")).Descendants(), e => e.Name.LocalName == "pic");
                 }
                 finally
                 {
