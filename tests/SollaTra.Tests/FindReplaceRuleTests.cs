@@ -143,6 +143,15 @@ namespace SollaTra.Tests
                 superscript.VerticalAlignSuperscriptPre = "Y";
                 await Engine.Run(input, Engine.Settings(folder.Sub("supout")), superscript);
                 Assert.Equal("plain old, italic old upright old sup new", Engine.Text(Path.Combine(folder.Root, "supout", "doc.docx"), "word/document"));
+                // Removing text: the plain occurrence the filter passes over is left behind, and the run ends.
+                string removal = Engine.Package(Path.Combine(folder.Sub("removal"), "doc.docx"),
+                    "word/document.xml", "<w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body><w:p><w:r><w:t xml:space=\"preserve\">plain old, </w:t></w:r><w:r><w:rPr><w:i/></w:rPr><w:t>old</w:t></w:r></w:p></w:body></w:document>");
+                parameters italicRemoved = Engine.Find("old", "");
+                italicRemoved.ItalicsPre = "Y";
+                Task<ExcelReader> removing = Task.Run(() => Engine.Run(removal, Engine.Settings(folder.Sub("removalout")), italicRemoved));
+                Assert.Same(removing, await Task.WhenAny(removing, Task.Delay(60000)));
+                Assert.Equal(1, (await removing).numberOfSubstitutions);
+                Assert.Equal("plain old, ", Engine.Text(Path.Combine(folder.Root, "removalout", "doc.docx"), "word/document"));
 
                 string slide = Engine.Package(Path.Combine(folder.Sub("slides"), "deck.pptx"),
                     "ppt/slides/slide1.xml", "<p:sld xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\" xmlns:p=\"http://schemas.openxmlformats.org/presentationml/2006/main\"><p:cSld><p:spTree><p:sp><p:txBody><a:p><a:r><a:rPr lang=\"en-US\"/><a:t>plain old</a:t></a:r></a:p></p:txBody></p:sp></p:spTree></p:cSld></p:sld>");

@@ -82,6 +82,7 @@ namespace SollaTra.Common
                         {
                             result = CalculateVariablesAndConstants(result);
                         }
+                        bool textRemoved = true;
                         // The XML trace is edited only for body text. Document properties,
                         // connection strings and file names are plain strings and take the else
                         // branch.
@@ -89,7 +90,8 @@ namespace SollaTra.Common
                         {
                             //Xml doesn't support every single character so for finds it is important to remove them all from the Xml, but then put what is desired on insert (case insensitive).
 
-                            if (removeFromXmlTraceAndInsertNewValue(thisLocation, (thisLocation + parm.TextToFind.Length - 1), result, parm))
+                            textRemoved = removeFromXmlTraceAndInsertNewValue(thisLocation, (thisLocation + parm.TextToFind.Length - 1), result, parm);
+                            if (textRemoved)
                             {
                                 recalcXmlTrace();
                                 //modify what has been replaced.
@@ -136,10 +138,11 @@ namespace SollaTra.Common
                         }
                         // This moves past the inserted text, so the replacement is not matched
                         // again. For example, replacing "a" with "aa" would otherwise loop
-                        // forever. With an empty result the next search starts at the removal point.
+                        // forever. With an empty result the next search starts at the removal point;
+                        // an occurrence the format filter passed over stays, and the search moves past it.
                         if (!String.IsNullOrEmpty(result) && result.Length > 0)
                             thisLocation = thisLocation + result.Length - 1;
-                        else
+                        else if (textRemoved)
                             thisLocation--;
                         inVal = beforeReplacement;
                     }
