@@ -412,7 +412,7 @@ public partial class SelectSpecificFiles2 : Window, INotifyPropertyChanged
                         // Removing items from collections bound to the grids runs on the
                         // dispatcher, whose errors come back here. Files go before their folder,
                         // and the table is written last from what remains.
-                        Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                        Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
                             //remove files
                             _mainPage._listOfSpecificFilesSelected.RemoveAll(x => x.FolderId == it);
@@ -424,7 +424,7 @@ public partial class SelectSpecificFiles2 : Window, INotifyPropertyChanged
                             //update table
                             _mainPage._mydb.writeSelectedFilesList(_mainPage._listOfSpecificFilesSelected);
 
-                        }));
+                        }), System.Windows.Threading.DispatcherPriority.Normal);
                         
                     }
                     catch (Exception ex)
