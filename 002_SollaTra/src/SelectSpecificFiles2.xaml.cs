@@ -109,7 +109,8 @@ public partial class SelectSpecificFiles2 : Window, INotifyPropertyChanged
     }
         
     /// <summary>
-    /// Stays true until PageLoaded has bound the window. While true, the select-all getters compute
+    /// Stays true until PageLoaded has bound the window, and is true again while fileClicked sets
+    /// SelectAll. While true, the select-all getters compute
     /// their value from the data and the click handlers do nothing.
     /// </summary>
     private bool _initialize = true;
@@ -238,10 +239,14 @@ public partial class SelectSpecificFiles2 : Window, INotifyPropertyChanged
             //ignore
         }
 
-        updateMessageToUser();
-        // Recompute folder ticks so a folder follows the state of its files, and the files box.
-        setFolderSelectedLogic();
+        // The files box follows the files. _initialize is true while it is set, so the Checked or
+        // Unchecked event its binding raises is ignored instead of overwriting every file.
+        _initialize = true;
         SelectAll = !_specificFilesSelected.Any(p => p.useFile == false);
+        _initialize = false;
+        updateMessageToUser();
+        // Recompute folder ticks so a folder follows the state of its files.
+        setFolderSelectedLogic();
     }
         
     public async void updateMessageToUser()
