@@ -284,13 +284,13 @@ namespace LorsaNex
             return ret;
         }
         /// <summary>
-        /// Reads the config file kept next to the given assembly, named after it with a ".configx"
+        /// Reads the config file kept next to the given assembly, named after it with a ".config"
         /// suffix.
         /// </summary>
         public static System.Configuration.Configuration GetDllConfiguration(Assembly targetAsm)
         {
             ExeConfigurationFileMap exeConfigurationFileMap = new ExeConfigurationFileMap();
-            string filename = targetAsm.Location + ".configx";
+            string filename = targetAsm.Location + ".config";
             exeConfigurationFileMap.ExeConfigFilename = filename;
 
             return System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(exeConfigurationFileMap, ConfigurationUserLevel.None);
