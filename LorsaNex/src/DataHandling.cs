@@ -143,10 +143,10 @@ namespace LorsaNex.Common {
             int count = 0;
             // A NUL character marks the one "*" that becomes a greedy ".*" instead of the
             // non-greedy ".*?". It is used because it is not expected in search text.
-            string dollar = '\u0000'.ToString();
+            string greedyMarker = '\u0000'.ToString();
 
             // foreach walks the string that pattern held when the loop began. Remove(counter,
-            // 1).Insert(counter, dollar) keeps the length the same, so count still lines up with
+            // 1).Insert(counter, greedyMarker) keeps the length the same, so count still lines up with
             // the modified pattern. For example, "<ab*>" turns its "*" at index 3 into the marker.
             foreach (char c in pattern) { //this section = \bword\b and gets last * which is *word\b
                 if (c == '<') {
@@ -159,7 +159,7 @@ namespace LorsaNex.Common {
                 if (c == '>' & skip) //edited
                 {
                     if (counter > -1) {
-                        pattern = pattern.Remove(counter, 1).Insert(counter, dollar);
+                        pattern = pattern.Remove(counter, 1).Insert(counter, greedyMarker);
                     }
                     skip = false;
                     counter = -1;
@@ -183,7 +183,7 @@ namespace LorsaNex.Common {
 
             // The marker is expanded last, after the "*" and backslash replacements, so the ".*"
             // it produces is not changed by them.
-            pattern = pattern.Replace(dollar, ".*");
+            pattern = pattern.Replace(greedyMarker, ".*");
 
             return pattern;
 
@@ -222,7 +222,7 @@ namespace LorsaNex.Common {
         /// <param name="fileName"></param>
         /// <param name="Errorhandler"></param>
         /// <returns></returns>
-        internal static bool exporClass<T>(List<T> poco, String fileName, errorHandler Errorhandler) {
+        internal static bool exportClass<T>(List<T> poco, String fileName, errorHandler Errorhandler) {
             try {
                 // FileMode.Create overwrites any existing file of the same name.
                 using (Stream stream = new FileStream(fileName, FileMode.Create, FileAccess.Write)) {
@@ -464,9 +464,9 @@ namespace LorsaNex.Common {
         /// <summary>
         /// Called via dynamic object from WPF
         /// </summary>
-        /// <param name="dynamic"></param>
+        /// <param name="row"></param>
         /// <returns></returns>
-        internal static parameters UpdateParametersFromDictionary(dynamic dynamic) {
+        internal static parameters UpdateParametersFromDictionary(dynamic row) {
             // Start from defaults so that any key absent from the dictionary keeps its default
             // value. Keys must match exactly, including case, and unknown keys are ignored.
             parameters rtn = createDefaultParameter("text", false);
@@ -474,7 +474,7 @@ namespace LorsaNex.Common {
                 // The dynamic argument must be an IDictionary<string, object>, such as an
                 // ExpandoObject. Any other type throws here, and the catch below then returns the
                 // defaults unchanged.
-                foreach (KeyValuePair<string, object> thesevalues in (IDictionary<string, object>)dynamic) {
+                foreach (KeyValuePair<string, object> thesevalues in (IDictionary<string, object>)row) {
                     switch (thesevalues.Key) {
                         case ("TextToFind"): rtn.TextToFind = getStringFromValue(thesevalues.Value); break;
                         case ("entireCellMustMatch"): rtn.entireCellMustMatch = getTrueFalseFromValue(thesevalues.Value); break;
@@ -539,10 +539,10 @@ namespace LorsaNex.Common {
         /// createDefaultSettings, unknown keys are ignored, and an error stops the loop but keeps
         /// the values read so far.
         /// </summary>
-        internal static localSettings UpdateLocalSettingsFromDictionary(dynamic dynamic) {
+        internal static localSettings UpdateLocalSettingsFromDictionary(dynamic row) {
             localSettings rtn = createDefaultSettings();
             try {
-                foreach (KeyValuePair<string, object> thesevalues in (IDictionary<string, object>)dynamic) {
+                foreach (KeyValuePair<string, object> thesevalues in (IDictionary<string, object>)row) {
                     switch (thesevalues.Key) {
                         case ("CBexcel"): rtn.CBexcel = getTrueFalseFromValue(thesevalues.Value); break;
                         case ("CBvisio"): rtn.CBvisio = getTrueFalseFromValue(thesevalues.Value); break;
@@ -688,7 +688,7 @@ namespace LorsaNex.Common {
         /// </summary>
         private static bool getTrueFalseFromValue(object value) {
             if (value != null) {
-                if ((value).ToString() == "True") {
+                if (value.ToString() == "True") {
                     return true;
                 } else {
                     return false;

@@ -7,7 +7,7 @@ namespace LorsaNex.Common
     public class GofrMessages
     {
         public string Id { get; set; }
-        public string message1 { get; set; }
-        public string message2 { get; set; }
+        public string fileName { get; set; }
+        public string target { get; set; }
     }
 }

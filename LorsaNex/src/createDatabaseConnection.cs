@@ -80,11 +80,9 @@ namespace LorsaNex
                     Errorhandler(userFilePath, null, null);
                 }
 
-                // Non-short-circuit operators: both sides are always evaluated, which is harmless
-                // here because neither has side effects.
-                if (!File.Exists(configFilePath) | forceDBOverwrite)
+                if (!File.Exists(configFilePath) || forceDBOverwrite)
                 {
-                    if (File.Exists(configFilePath) & forceDBOverwrite)
+                    if (File.Exists(configFilePath) && forceDBOverwrite)
                     {
                         // The name uses hour, minute, second and millisecond, so a second
                         // overwrite in the same minute does not meet the first backup.
@@ -156,13 +154,13 @@ namespace LorsaNex
                                     newLocalSettings = LorsaNexUtil.UpdateLocalSettingsFromDictionary(ls[0]);
                                     // Identity insert is switched on the template context, which
                                     // saves the rows.
-                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT localSettings ON", new object[0]);
+                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT localSettings ON");
                                     context.localSettings.Add(newLocalSettings);
                                     // Each table is saved on its own, so a failure partway leaves
                                     // the earlier tables already written into the template copy.
                                     context.SaveChanges();
                                     Errorhandler("Local settings preserved successfully.", null, null);
-                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT localSettings OFF", new object[0]);
+                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT localSettings OFF");
                                 }
                                 if (newParams != null && newParams.Count > 0)
                                 {
@@ -171,11 +169,11 @@ namespace LorsaNex
                                     {
                                         newParameters.Add(LorsaNexUtil.UpdateParametersFromDictionary(od));
                                     }
-                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT parameters ON", new object[0]);
+                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT parameters ON");
                                     context.parameters.AddRange(newParameters);
                                     context.SaveChanges();
                                     Errorhandler("parameters preserved successfully.", null, null);
-                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT parameters OFF", new object[0]);
+                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT parameters OFF");
                                 }
 
                                 // handle folders
@@ -184,22 +182,22 @@ namespace LorsaNex
                                 Dictionary<int, Folders> foldersByOldId = lFolders.ToDictionary(f => f.Id);
                                 if (lFolders != null && lFolders.Count > 0)
                                 {
-                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT Folders ON", new object[0]);
+                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT Folders ON");
                                     context.Folders.AddRange(lFolders);
                                     context.SaveChanges();
                                     Errorhandler("Folders preserved successfully.", null, null);
-                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT Folders OFF", new object[0]);
+                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT Folders OFF");
                                 }
 
                                 lFiles = ret.specificFilesSelected.SqlQuery("SELECT * from specificFilesSelected").ToList();
                                 if (lFiles != null && lFiles.Count > 0)
                                 {
                                     foreach (specificFilesSelected file in lFiles.Where(f => foldersByOldId.ContainsKey(f.FolderId))) file.FolderId = foldersByOldId[file.FolderId].Id;
-                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT specificFilesSelected ON", new object[0]);
+                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT specificFilesSelected ON");
                                     context.specificFilesSelected.AddRange(lFiles);
                                     context.SaveChanges();
                                     Errorhandler("Files preserved successfully.", null, null);
-                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT specificFilesSelected OFF", new object[0]);
+                                    context.Database.ExecuteSqlCommand("SET IDENTITY_INSERT specificFilesSelected OFF");
                                 }
                             }
                             catch (Exception ex)

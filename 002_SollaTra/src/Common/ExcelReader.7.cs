@@ -1015,8 +1015,8 @@ namespace SollaTra.Common
                                                             this._GofrMessageList.Add(new LorsaNex.Common.GofrMessages()
                                                             {
                                                                 Id = el.Attribute("Id").Value,
-                                                                message1 = this._inputFile.path,
-                                                                message2 = el.Attribute("Target").Value
+                                                                fileName = this._inputFile.path,
+                                                                target = el.Attribute("Target").Value
                                                             });
                                                             if (_localSettings.RemoveHyperlinkLeaveText)
                                                             {
