@@ -69,8 +69,8 @@ namespace SollaTra
         private void ErrorWindow_Closing(object sender, CancelEventArgs e)
         {
             // A paragraph count below 1 is not kept; it falls back to 50.
-            if (_mainWindow._localSettings.NumberOfParagraphs < 1)
-                _mainWindow._localSettings.NumberOfParagraphs = 50;
+            if (_mainWindow.localSettings.NumberOfParagraphs < 1)
+                _mainWindow.localSettings.NumberOfParagraphs = 50;
             // Images are reset only when the image expression was edited. The reset is marshalled
             // back to the UI dispatcher, so it runs after this handler returns and cannot delay
             // the close.
@@ -167,7 +167,7 @@ namespace SollaTra
                     }
                     else
                     {
-                        _mainWindow._localSettings.DontPerformBackup = false;
+                        _mainWindow.localSettings.DontPerformBackup = false;
                     }
             }
         }
@@ -178,11 +178,11 @@ namespace SollaTra
             {
                 // Starting a folder path opens it in the shell; an empty or missing path ends in
                 // the message below.
-                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(_mainWindow._localSettings.BackupDirectory) { UseShellExecute = true });
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(_mainWindow.localSettings.BackupDirectory) { UseShellExecute = true });
             }
             catch (Exception)
             {
-                MessageBox.Show(string.Format("I was unable to automatically open {0}. Please make sure the backup folder is correctly set. Please use your file explorer to navigate there.", _mainWindow._localSettings.BackupDirectory));
+                MessageBox.Show(string.Format("I was unable to automatically open {0}. Please make sure the backup folder is correctly set. Please use your file explorer to navigate there.", _mainWindow.localSettings.BackupDirectory));
             }
         }
 

@@ -29,10 +29,6 @@ namespace SollaTra
         public SettingsDataAccess _mydb;
 
         public localSettings localSettings { get; set; }
-        /// <summary>
-        /// The same settings as localSettings.
-        /// </summary>
-        public localSettings _localSettings { get { return localSettings; } set { localSettings = value; } }
 
         public ObservableCollection<parameters> _textParameters = new ObservableCollection<parameters>();
         public ObservableCollection<parameters> _documentSettings = new ObservableCollection<parameters>();

@@ -264,7 +264,7 @@ public partial class SelectSpecificFiles2 : Window, INotifyPropertyChanged
         // With no folders left there is no input folder, so the stored setting is cleared.
         if (_mainPage._listOfFolders.Count == 0)
         {
-            _mainPage._localSettings.InputFolder = "";
+            _mainPage.localSettings.InputFolder = "";
         }
         _mainPage.setUIVisibility();
     }
