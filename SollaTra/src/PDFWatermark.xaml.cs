@@ -1,9 +1,8 @@
-using std = System;
 using Common = SollaTra.Common;
 
 namespace SollaTra
 {
-    public partial class PDFWatermark : std.Windows.Window
+    public partial class PDFWatermark : System.Windows.Window
     {
         public MainPage _mainWindow;
         private FontPicker _fontPicker = null;
@@ -17,7 +16,7 @@ namespace SollaTra
             this.DataContext = _mainWindow;
         }
 
-        private void window_loaded(object sender, std.Windows.RoutedEventArgs e)
+        private void window_loaded(object sender, System.Windows.RoutedEventArgs e)
         {
             // Without a font the button bound to PDFWatermarkFont would show nothing, so Calibri
             // is stored as the default.
@@ -30,7 +29,7 @@ namespace SollaTra
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void BTsaveandcloseClick(object sender, std.Windows.RoutedEventArgs e)
+        private void BTsaveandcloseClick(object sender, System.Windows.RoutedEventArgs e)
         {
             // The trial help message is shown before closing, using this window's Top and Left
             // while they are still valid.
@@ -40,15 +39,15 @@ namespace SollaTra
         }
 
         #region Help button
-        private void BThelpButtonClicked(object sender, std.Windows.RoutedEventArgs e)
+        private void BThelpButtonClicked(object sender, System.Windows.RoutedEventArgs e)
         {
             try
             {
                 Common.Util.showhelp("PDF Conversion.htm");
             }
-            catch (std.Exception ex)
+            catch (System.Exception ex)
             {
-                _mainWindow._errorHandler.Invoke(ex.Message, ex, new std.Diagnostics.StackTrace(true));
+                _mainWindow._errorHandler.Invoke(ex.Message, ex, new System.Diagnostics.StackTrace(true));
             }
         }
         #endregion
@@ -59,10 +58,10 @@ namespace SollaTra
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private async void Button_Click(object sender, std.Windows.RoutedEventArgs e)
+        private async void Button_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             // Yields once so the click finishes before a new window opens.
-            await std.Threading.Tasks.Task.Delay(1); // Let the page events fire
+            await System.Threading.Tasks.Task.Delay(1); // Let the page events fire
             try
             {
                 // Only one picker is kept open. A second click closes the old one, so its
@@ -77,23 +76,23 @@ namespace SollaTra
                 _fontPicker.returnValue += new System.Action<string>(fontPicker_returnValueForAll);
                 _fontPicker.Show(); // show the window
             }
-            catch (std.Exception ex)
+            catch (System.Exception ex)
             {
-                _mainWindow._errorHandler.Invoke(ex.Message, ex, new std.Diagnostics.StackTrace(true));
+                _mainWindow._errorHandler.Invoke(ex.Message, ex, new System.Diagnostics.StackTrace(true));
             }
         }
 
         void fontPicker_returnValueForAll(string obj)
         {
             // An empty or null result means no choice was made, and the current font is kept.
-            if (!std.String.IsNullOrEmpty((std.String)obj))
+            if (!System.String.IsNullOrEmpty(obj))
             {
                 _mainWindow.localSettings.PDFWatermarkFont = obj;
             }
         }
         #endregion
 
-        private void BTcancelButtonClicked(object sender, std.Windows.RoutedEventArgs e)
+        private void BTcancelButtonClicked(object sender, System.Windows.RoutedEventArgs e)
         {
             // Cancel also turns PDF conversion off and clears the watermark, not just this
             // dialog's edits. Step 4 is then refreshed to match.
@@ -104,9 +103,9 @@ namespace SollaTra
         }
 
         #region Size Buttons
-        private async void BTupdateAllSizes(object sender, std.Windows.RoutedEventArgs e)
+        private async void BTupdateAllSizes(object sender, System.Windows.RoutedEventArgs e)
         {
-            await std.Threading.Tasks.Task.Delay(1); // Let the page events fire
+            await System.Threading.Tasks.Task.Delay(1); // Let the page events fire
             try
             {
                 if (_fontSizePicker != null) // the window has been opened and hidden, close it now.
@@ -115,21 +114,21 @@ namespace SollaTra
                     _fontSizePicker = null;
                 }
                 _fontSizePicker = new SizePicker(this._mainWindow.localSettings._PDFWatermarkFontSize.ToString());
-                _fontSizePicker.returnValue += new std.Action<std.String>(sizePicker_returnValueForAll);
+                _fontSizePicker.returnValue += new System.Action<System.String>(sizePicker_returnValueForAll);
                 _fontSizePicker.Show(); // show the window
             }
-            catch (std.Exception ex)
+            catch (System.Exception ex)
             {
-                _mainWindow._errorHandler.Invoke(ex.Message, ex, new std.Diagnostics.StackTrace(true));
+                _mainWindow._errorHandler.Invoke(ex.Message, ex, new System.Diagnostics.StackTrace(true));
             }
         }
 
-        void sizePicker_returnValueForAll(std.String obj)
+        void sizePicker_returnValueForAll(System.String obj)
         {
             // Any text that does not parse as a short, such as empty, non-numeric or above 32767,
             // resets the size to 90. Negative or zero values that do parse are stored as they are.
             short size = 90;
-            if (!std.Int16.TryParse(obj, out size)) size = 90;
+            if (!System.Int16.TryParse(obj, out size)) size = 90;
             _mainWindow.localSettings._PDFWatermarkFontSize = size;
         }
         #endregion

@@ -68,7 +68,7 @@ namespace SollaTra.Common
             // Values outside paragraphs (attributes, relationship targets) are replaced as plain
             // text, not through this paragraph's trace.
             listOfXmlTrace = new List<UpdateXMLtrace>();
-            writemyxml(xmlWriter, result.Replace("{{/n}}", _isThisExcel ? "\n" : "{{/n}}"));
+            writemyxml(xmlWriter, result.Replace(carriageReturnStringPattern, _isThisExcel ? "\n" : carriageReturnStringPattern));
         }
 
         /// <summary>

@@ -1816,16 +1816,16 @@ namespace SollaTra.Common
 
                                                             else
                                                             {
-                                                                string pppp = "";
+                                                                string prefix = "";
                                                                 // An element name without a prefix borrows the
                                                                 // closing container's prefix. For example, inside
                                                                 // cp:coreProperties "title" becomes "cp:title".
                                                                 if (!xmlSchema.element.Contains(':') && reader.Name.Contains(":"))
                                                                 {
-                                                                    pppp = reader.Name.Substring(0, reader.Name.IndexOf(':') + 1);
+                                                                    prefix = reader.Name.Substring(0, reader.Name.IndexOf(':') + 1);
                                                                 }
                                                                 string xmlTemp = string.Format("<{2}{0} {3}>{1}</{2}{0}>", xmlSchema.element, replaceXmlInvalidCharacters(p.TextToReplace, true),
-                                                                    pppp, xmlSchema.nameSpace);
+                                                                    prefix, xmlSchema.nameSpace);
                                                                 writemyxml(xmlWriter, xmlTemp);
                                                             }
 

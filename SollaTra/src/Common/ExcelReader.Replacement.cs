@@ -28,7 +28,7 @@ namespace SollaTra.Common
             bool ignoreTextChanges = ignoretextchanges(parm);
             string startingStringVal = inVal;
             // In merge mode each parameter row applies once per document. After a row has made a
-            // change (line 329), further calls return the input unchanged.
+            // change (MarkAsUsedForDocument is set below), further calls return the input unchanged.
             if (parm.MarkAsUsedForDocument)
             {
                 return inVal;
@@ -486,7 +486,7 @@ namespace SollaTra.Common
                             run.value = run.value.Remove(updatestartPositionXML, updateendPositionXML);
                         }
                         // This records whether the run already starts or ends with a space after
-                        // the removal, before the insert. The flag stops line 503 from acting on
+                        // the removal, before the insert. The flag stops the preserveSpace check below from acting on
                         // spaces that were not introduced by the insert.
                         if (run.value.Length > 0 && (run.value[0] == ' ' || run.value[run.value.Length - 1] == ' ')) hasSpaceAtBeginningOrEndOfNode = true; //check for respace
                     }
@@ -566,8 +566,8 @@ namespace SollaTra.Common
                                     formatXMLtrace.HighlightColorEnd = updatestartPositionXML + newValue.Length - 1;
                                     // Word and PDF highlight values go through
                                     // Util.fromColorPickerTranslater. Other formats store the
-                                    // picker id unchanged. The same split is used when matching on
-                                    // line 532.
+                                    // picker id unchanged. The same split is used when matching in
+                                    // TextToFindformattingPasses.
                                     if (_isThisWord || _isThisPdf)
                                     {
                                         if (parameter.HighlightColorPost == "Y")
