@@ -9,8 +9,6 @@ using System.Text;
 using System.Xml;
 using System.Xml.Linq;
 using DocumentFormat.OpenXml.Presentation;
-using Microsoft.VisualBasic                      ;
-using Microsoft.VisualBasic.Devices;
 using SollaTra.Common;
 
 using LorsaNex;
