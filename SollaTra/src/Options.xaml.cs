@@ -29,7 +29,7 @@ namespace SollaTra
         /// Set on the first close so the settings are saved at most once for this window, even if
         /// closing is raised again.
         /// </summary>
-        private bool _initialize= false;
+        private bool _settingsSaved= false;
         public Options(MainPage inMainWindow)
         {
             InitializeComponent();
@@ -57,8 +57,8 @@ namespace SollaTra
             // from closing.
             Task saving = Task.Factory.StartNew(
                     () => {
-                        if (!_initialize) {
-                            _initialize= true;
+                        if (!_settingsSaved) {
+                            _settingsSaved= true;
                             try {
                                 _mainWindow._mydb.saveSettings();
                             } catch (Exception ex) {
