@@ -744,7 +744,6 @@ namespace SollaTra.Common
                 originalString = originalString.Substring(startingIndex, length);
             }
 
-            string tempString = "";
             if (originalString == originalString.ToUpper(CultureInfo.CurrentCulture))
                 return newString.ToUpper(CultureInfo.CurrentCulture);
             if (originalString == originalString.ToLower(CultureInfo.CurrentCulture))
@@ -759,17 +758,15 @@ namespace SollaTra.Common
             short numOfLower = 0;
             foreach (string item in arry)
             {
-                k = (short)(k + 1);
+                k++;
                 bool isUpperFound = false;
                 bool isLowerFound = false;
-                string item2 = item;
-                bool isLetterFound = false;
-                for (int cc = 0; cc < item2.Length; cc++)
+                for (int cc = 0; cc < item.Length; cc++)
                 {
-                    char item3 = item2[cc];      // 'c' is of type 'char'.
-                    if (char.IsLetter(item3))
+                    char c = item[cc];
+                    if (char.IsLetter(c))
                     {
-                        if (char.IsUpper(item3))
+                        if (char.IsUpper(c))
                         {
                             isUpperFound = true;
                             break;
@@ -785,8 +782,8 @@ namespace SollaTra.Common
                 {
                     firstWordShouldBeUpper = true;
                 }
-                if (isUpperFound) numOfUpper = (short)(numOfUpper + 1);
-                else numOfLower = (short)(numOfLower + 1);
+                if (isUpperFound) numOfUpper++;
+                else numOfLower++;
             }
             if (numOfUpper == arry.Count())
                 isOriginalAllUpper = true;
@@ -797,13 +794,13 @@ namespace SollaTra.Common
             StringBuilder sb = new StringBuilder();
             foreach (var item in arry)
             {
-                k = (short)(k + 1);
+                k++;
                 if (k > 1)
                     sb.Append(' ');
                 letterProcessedAlready = false;
                 for (int cc = 0; cc < item.Length; cc++)
                 {
-                    char c = item[cc];      // 'c' is of type 'char'.
+                    char c = item[cc];
                     if (char.IsLetter(c) && !letterProcessedAlready)
                     {
                         letterProcessedAlready = true;
